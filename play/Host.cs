@@ -1,0 +1,38 @@
+// The start's setup: where the game's data is, the scene builders, the first scene.
+using System;
+using System.IO;
+using UnityEngine;
+
+public static partial class Host
+{
+	public const string first_scene = "_Publisher_Logos";
+	static bool registered;
+
+	/// <summary>The Assets folder: beside the working folder or above the program's own folder.</summary>
+	public static string FindAssets()
+	{
+		foreach (string start in new string[] { Directory.GetCurrentDirectory(), AppDomain.CurrentDomain.BaseDirectory })
+			for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent)
+				if (Directory.Exists(Path.Combine(d.FullName, "Assets")) && File.Exists(Path.Combine(d.FullName, "Game.sln")))
+					return Path.Combine(d.FullName, "Assets");
+		return Path.GetFullPath("Assets");
+	}
+
+	/// <summary>Registers every scene's builder, once.</summary>
+	public static void RegisterScenes()
+	{
+		if (registered)
+			return;
+		registered = true;
+		Engine.data_path = FindAssets();
+		Engine.RegisterScene("_Publisher_Logos", Scenes.PublisherLogos);
+	}
+
+	/// <summary>A fresh player at the given scene.</summary>
+	public static void Start(string scene)
+	{
+		RegisterScenes();
+		Engine.Reset();
+		Engine.LoadScene(scene);
+	}
+}
