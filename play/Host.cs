@@ -1,6 +1,7 @@
 // The start's setup: where the game's data is, the scene builders, the first scene.
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 
 public static partial class Host
@@ -25,7 +26,9 @@ public static partial class Host
 			return;
 		registered = true;
 		Engine.data_path = FindAssets();
-		Engine.RegisterScene("_Publisher_Logos", Scenes.PublisherLogos);
+		foreach (MethodInfo m in typeof(Scenes).GetMethods(BindingFlags.Public | BindingFlags.Static))
+			foreach (SceneAttribute scene in m.GetCustomAttributes(typeof(SceneAttribute), false))
+				Engine.RegisterScene(scene.name, (Action)Delegate.CreateDelegate(typeof(Action), m));
 	}
 
 	/// <summary>A fresh player at the given scene.</summary>
@@ -35,4 +38,12 @@ public static partial class Host
 		Engine.Reset();
 		Engine.LoadScene(scene);
 	}
+}
+
+/// <summary>Marks a method of Scenes as the builder of the scene of that name.</summary>
+[AttributeUsage(AttributeTargets.Method)]
+public class SceneAttribute : Attribute
+{
+	public readonly string name;
+	public SceneAttribute(string name) { this.name = name; }
 }

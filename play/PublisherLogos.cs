@@ -4,6 +4,7 @@ using UnityEngine;
 public static partial class Scenes
 {
 	/// <summary>The first scene: one camera that shows the publisher's logos.</summary>
+	[Scene("_Publisher_Logos")]
 	public static void PublisherLogos()
 	{
 		GameObject camera = new GameObject("Camera");

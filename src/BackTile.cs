@@ -32,6 +32,19 @@ public class BackTile
 	private bool cbe_update;
 	private bool last_cbe_update;
 	
+	/// <summary>
+	/// The cell at column, row of the level on the "Game" object; its highlight is made at the
+	/// cell's place on the board.
+	/// </summary>
+	public BackTile(int column, int row)
+	{
+		this.column = column;
+		this.row = row;
+		level = (Level)GameObject.Find("Game").GetComponent(typeof(Level));
+		way = Level.way;
+		position = new Vector3(BaseObj.CalcPosX(column), 0, BaseObj.CalcPosY(row));
+	}
+	
 	public void Release()
 	{
 		if ((Object)highlight != null)

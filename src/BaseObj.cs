@@ -363,6 +363,12 @@ public class BaseObj : MonoBehaviourEx {
         if (_debug) Debug.Log("play sound " + _sound_name);
     }
 
+    //--------------------------------------------------------------------------------------------
+    public static IEnumerator WaitAndPlaySound(float _time, string _sound_name, Vector3 _pos)
+    {
+        return WaitAndPlaySound(_time, _sound_name, _pos, null);
+    }
+
 
 
 

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 
-public class Character : BaseObj {   
+public partial class Character : BaseObj {   
 
     private enum CharacterStates
     {

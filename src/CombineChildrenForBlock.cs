@@ -81,5 +81,5 @@ public class CombineChildrenForBlock : MonoBehaviour {
 		renderer.material = mesh_filter_list[0].renderer.sharedMaterial;
 		}
 		
-	[SerializeField] bool find_combine_controlers = true;
+	[SerializeField] protected bool find_combine_controlers = true;
 	}

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class GCharUV : MonoBehaviour {
+public partial class GCharUV : MonoBehaviour {
 	
 	private Vector2 offset;
 	private GameObject user;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using TMatchOnline;
 
 public partial class Level : BaseObj
 {

@@ -247,6 +247,11 @@ public class SoundControl : MonoBehaviour
         }
     }
 
+    public void PlaySound(string _key, Vector3 _pos)
+    {
+        PlaySound(_key, _pos, null);
+    }
+
     public void PlaySound(string _key, Vector3 _pos, Transform _parent)
     {
         PlaySound(_key, _pos, _parent, false);

@@ -69,7 +69,7 @@ public class Tutorial : MonoBehaviour {
 				wait_fraze_time = 0;
 				wait_and_next_frase = false;
 				if (!GameLoop.stop_all_coroutines)
-				if (Level.dialogue_script.CheckStartedDialogue()) {
+				if (Level.dialogue_script.CheckStartedDialogue() != DialogueState.isNotStarted) {
 					Level.dialogue_script.NextPhrase();
 					frase_num++;
 				}
@@ -105,7 +105,7 @@ public class Tutorial : MonoBehaviour {
 		
 		// The dialogue has closed on its own, so the pending timed close is cancelled. Otherwise
 		// the close would later increment tutorial_index a second time.
-		if (fairy_tips_started) if (Level.dialogue_script.CheckStartedDialogue() == false) {
+		if (fairy_tips_started) if (Level.dialogue_script.CheckStartedDialogue() == DialogueState.isNotStarted) {
 			fairy_tips_started = false;
 			
 			Level.hero_script.HideFairy();
@@ -191,7 +191,7 @@ public class Tutorial : MonoBehaviour {
 		
 		{
 			
-			if (Level.dialogue_script.CheckStartedDialogue() == false) {
+			if (Level.dialogue_script.CheckStartedDialogue() == DialogueState.isNotStarted) {
 				WaitAndStartTipsDialog(0.5f);
 				WaitAndCloseDialog(10, true);
 				
@@ -283,7 +283,7 @@ public class Tutorial : MonoBehaviour {
 		// This needs a scene object named "Game" with a Level component, because level is used by
 		// every tutorial step.
 		level = (Level)temp_scene.GetComponent(typeof(Level));
-		if (Level.dialogue_script.CheckStartedDialogue())
+		if (Level.dialogue_script.CheckStartedDialogue() != DialogueState.isNotStarted)
 			Level.dialogue_script.CloseDialogue();
 			
 		tutorial_index=0;
@@ -325,7 +325,7 @@ public class Tutorial : MonoBehaviour {
 		
 		switch (tutorial_index) {
 			case 1:
-				if (Level.dialogue_script.CheckStartedDialogue() == false) {
+				if (Level.dialogue_script.CheckStartedDialogue() == DialogueState.isNotStarted) {
 						
 						// If the dialogue data is absent, the block and input locks are undone so
 						// the level can still be played without the tutorial.
@@ -453,7 +453,7 @@ public class Tutorial : MonoBehaviour {
 				
 				
 			default:
-				if (Level.dialogue_script.CheckStartedDialogue() == false) {
+				if (Level.dialogue_script.CheckStartedDialogue() == DialogueState.isNotStarted) {
 					Level.disable_mouse_reaction = false;
 					
 					if (hide_fairy == false) {
@@ -596,7 +596,7 @@ public class Tutorial : MonoBehaviour {
 		
 		switch (tutorial_index) {
 			case 1:
-				if (Level.dialogue_script.CheckStartedDialogue() == false) {
+				if (Level.dialogue_script.CheckStartedDialogue() == DialogueState.isNotStarted) {
 					
 
 						// Starting the dialogue is delayed 0.5 s while the fairy and arrow appear
@@ -659,7 +659,7 @@ public class Tutorial : MonoBehaviour {
 				
 				
 			default:
-				if (Level.dialogue_script.CheckStartedDialogue() == false) 
+				if (Level.dialogue_script.CheckStartedDialogue() == DialogueState.isNotStarted) 
 				if (hide_fairy == false) {
 					Level.hero_script.HideFairy();
 					hide_fairy = true;
@@ -703,7 +703,7 @@ public class Tutorial : MonoBehaviour {
 		
 		switch (tutorial_index) {
 			case 0:
-				if (Level.dialogue_script.CheckStartedDialogue() == false) {
+				if (Level.dialogue_script.CheckStartedDialogue() == DialogueState.isNotStarted) {
 					
 					StartCoroutine(WaitAndStartDialog(0.5f));
 					

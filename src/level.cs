@@ -578,17 +578,7 @@ public partial class Level : BaseObj
     public static bool hero_exit_in_secret_door = false;
     private bool start_block_init = false;
     
-    /// <summary>
-    /// Sets the difficulty level of the fruit sounds; the numbers 1 to 3 go from simple to hard.
-    /// </summary>
-    private enum SOUND_FOR_FRUITS
-    {
-        SIMPLE = 1,
-        MIDDLE = 2,
-        HARD = 3,
-    }
-
-    Level.SOUND_FOR_FRUITS current_sound_for_fruits = Level.SOUND_FOR_FRUITS.SIMPLE;
+    Level.SOUND_FOR_FRUITS current_sound_for_fruits = Level.SOUND_FOR_FRUITS.NONE;
 
     private bool check_dialog_if_exist = false;
     private Character check_dialog_character;

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -12,11 +13,19 @@ public abstract class GameTest : IDisposable
 	protected readonly StringWriter log = new StringWriter();
 	protected readonly string temp_dir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 
+	/// <summary>The repository's Assets folder, wherever the tests were built.</summary>
+	protected static readonly string assets = Path.Combine(Path.GetDirectoryName(Path.GetDirectoryName(SourcePath())), "Assets");
+
+	static string SourcePath([CallerFilePath] string path = "")
+	{
+		return path;
+	}
+
 	protected GameTest()
 	{
 		Directory.CreateDirectory(temp_dir);
 		Host.RegisterScenes();
-		Engine.data_path = Host.FindAssets();
+		Engine.data_path = assets;
 		PlayerPrefs.file_path = Path.Combine(temp_dir, "prefs.txt");
 		Engine.Output = log;
 		Engine.Reset();

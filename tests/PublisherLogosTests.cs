@@ -14,7 +14,7 @@ public class PublisherLogosTests : GameTest
 		File.WriteAllText(Path.Combine(dir, "logo.xml"),
 			"<logoData><logo_speed_appear>2</logo_speed_appear><logo_speed_disappear>2</logo_speed_disappear>" +
 			"<logo path=\"missing.png\" sleep_sec=\"1\" show=\"true\"/><logo path=\"found.png\" sleep_sec=\"1\" show=\"true\"/></logoData>");
-		File.Copy(Path.Combine(Host.FindAssets(), "screenbranding", "publisher.png"), Path.Combine(dir, "found.png"));
+		File.Copy(Path.Combine(assets, "screenbranding", "publisher.png"), Path.Combine(dir, "found.png"));
 		Engine.data_path = temp_dir;
 		Load("_Publisher_Logos");
 
