@@ -228,11 +228,32 @@ public class Commands
 		Type ft = f != null ? f.FieldType : prop != null ? prop.PropertyType : null;
 		if (ft == null)
 			throw new ArgumentException("no field " + field + " on " + t.Name);
-		object v = ft.IsEnum ? Enum.Parse(ft, value, true) : Convert.ChangeType(value, ft, CultureInfo.InvariantCulture);
+		object v = ft.IsEnum ? Enum.Parse(ft, value, true)
+			: typeof(UnityEngine.Object).IsAssignableFrom(ft) ? Reference(ft, value) : Convert.ChangeType(value, ft, CultureInfo.InvariantCulture);
 		if (f != null)
 			f.SetValue(c, v);
 		else
 			prop.SetValue(c, v, null);
+	}
+
+	/// <summary>
+	/// A reference field: the scene object of that name (or its transform or component of the type),
+	/// else a blank placeholder asset of that name, as the designer would drag one in.
+	/// </summary>
+	static object Reference(Type type, string name)
+	{
+		GameObject go = FindObject(name);
+		if (go != null)
+			return type == typeof(GameObject) ? go : type == typeof(Transform) ? go.transform : (object)go.GetComponent(type);
+		if (typeof(Texture).IsAssignableFrom(type))
+			return new Texture2D(64, 64) { name = name };
+		if (type == typeof(Material))
+			return new Material((Shader)null) { name = name, color = Color.white };
+		if (type == typeof(Mesh))
+			return Mesh.Quad();
+		if (type == typeof(AudioClip))
+			return AudioClip.Create(name, 1f);
+		throw new ArgumentException("no object named " + name);
 	}
 
 	void Set(string name, string component, string field, string value)

@@ -11,6 +11,7 @@ public static partial class Scenes
 		camera.tag = "MainCamera";
 		camera.transform.position = new Vector3(0f, 0f, -10f);
 		camera.AddComponent<Camera>();
+		camera.AddComponent<CheckResolutions>();
 		camera.AddComponent<PublisherLogoHandler>();
 	}
 }

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 
 /// <summary>
 /// Sits on the root of the artefacts shelf. Keeps the three inventory slots that the bottles and
@@ -41,6 +42,26 @@ public class ArtefactsManager : MonoBehaviour
 	}
 	
 	/// <summary>
+	/// When the shelf shows, each item is told whether the player has found it (_OnEnable), and
+	/// goes into its saved slot. They are told a frame later, once they have all started.
+	/// </summary>
+	void OnEnable()
+	{
+		StartCoroutine(TellItemsFound());
+	}
+	
+	IEnumerator TellItemsFound()
+	{
+		yield return 0;
+		bool[] found;
+		InsertHighScore.GetAvailableArtefacts(out found);
+		foreach (BottleLogic item in GetComponentsInChildren<BottleLogic>())
+		{
+			item.SendMessage("_OnEnable", found[item.artefact_id]);
+		}
+	}
+	
+	/// <summary>
 	/// Sent a second after the shelf is left. Every item lying in a slot hangs at its own place
 	/// again, and the slot is empty. The next visit takes that place as the item's original
 	/// position before it puts the item into its saved slot again.
@@ -51,7 +72,7 @@ public class ArtefactsManager : MonoBehaviour
 		{
 			if (bottles[i] != null)
 			{
-				bottles[i].BroadcastMessage("FixPosition");
+				bottles[i].SendMessage("FixPosition");
 				bottles[i] = null;
 			}
 		}

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class ChangeShadow : MonoBehaviourEx {
+public partial class ChangeShadow : MonoBehaviourEx {
 
 	public Vector3 offset;
 	public float scale_coeff;

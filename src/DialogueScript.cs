@@ -243,7 +243,6 @@ public partial class DialogueScript : BaseObj {
 		}
 		
 		is_enabled = true;
-		dialogue_line_current = ReplaceNameTagInDialogueLine(dialogue_line_current);
 
 		dialogue_screen_number = 0;
 		// A leading "#" line is skipped, so the first shown phrase is at screen 1 and the second
@@ -252,6 +251,7 @@ public partial class DialogueScript : BaseObj {
 			dialogue_screen_number++;
 			dialogue_line_current = gt.dialogue_phrases_pack1_text[dialogue_start_line + dialogue_screen_number];
 		}
+		dialogue_line_current = ReplaceNameTagInDialogueLine(dialogue_line_current);
 		
 		// Must run after the "#" skip, because the speaker tags are read from the first shown line
 		// and stripped from it before display.

@@ -49,6 +49,7 @@ public class FadeColor : MonoBehaviour
 	public void Play()
 	{
 		x1 = 0;				
+		first_iteration_after_delay = true;
 		flipflop_state = flipflop;
 		
 		old_time = 0;

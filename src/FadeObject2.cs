@@ -55,6 +55,7 @@ public class FadeObject2 : MonoBehaviour
 	public void Play()
 	{		
 				x1 = 0;				
+				first_iteration_after_delay = true;
 				flipflop_state = flipflop;
 				
 				old_time = 0;
@@ -120,8 +121,6 @@ public class FadeObject2 : MonoBehaviour
 				{
 					if (old_time2 > delay_in_between)
 					{
-						// first_iteration_after_delay is never set back, so only the first descent
-						// after Start restarts x1 here.
 						if (first_iteration_after_delay)
 						{
 							x1 = 0;

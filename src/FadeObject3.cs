@@ -54,6 +54,7 @@ public class FadeObject3 : MonoBehaviour
 	public void Play()
 	{		
 				x1 = 0;				
+				first_iteration_after_delay = true;
 				flipflop_state = flipflop;
 				
 				old_time = 0;
@@ -103,8 +104,6 @@ public class FadeObject3 : MonoBehaviour
 					{
 						if (first_iteration_after_delay)
 						{
-							// This reset happens only once per component, because the flag is
-							// never set back to true.
 							x1 = 0;
 							first_iteration_after_delay = false;
 						}

@@ -65,7 +65,7 @@ public class FadeObject4 : MonoBehaviour {
 		else
 			fade_c.a = maximum;
 		
-		renderer.material.SetColor("_Color", fade_c);
+		renderer.material.SetColor(color_name_in_shader, fade_c);
 	}
 	
 	public void Play () 

@@ -68,6 +68,7 @@ public class FadeObjectWithChildren : MonoBehaviour
 	public void Play()
 	{		
 		x1 = 0;				
+		first_iteration_after_delay = true;
 		flipflop_state = flipflop;
 		
 		old_time = 0;

@@ -367,6 +367,7 @@ public class MapFlagLogic : MonoBehaviour
             {
                 Debug.Log("could not get level progress");
             }
+        }
 
             // disable level 10 of pack 8 and all of pack 7
             if (pack_id == 8 && (level_id == 10) || pack_id == 7)
@@ -374,7 +375,6 @@ public class MapFlagLogic : MonoBehaviour
                 ready = false;
                 UpdateTexture();
             }
-        }
     }
     
     /// <summary>

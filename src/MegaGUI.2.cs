@@ -41,7 +41,8 @@ public partial class MegaGUI
     /// Runs on the black frame of the fade, as its siblings do: the splash goes, the map comes and
     /// the camera moves over it. The map lies as far from the menu as the loading screen of a map
     /// player (.5, 200, -1241) lies from the menu's one (0, 200, 0), see DrawFadeWithLoading.
-    /// Scrolling is allowed once the map is shown.
+    /// The "intro end" button stays hidden until the game is complete. Scrolling is allowed once
+    /// the map is shown, unless the fairy flies to a new level first.
     /// </summary>
     void ChangeToMapMode()
     {
@@ -53,10 +54,12 @@ public partial class MegaGUI
         artefacts_mode = false;
         splash_go.SetActiveRecursively(false);
         maine_map_go.SetActiveRecursively(true);
+        HideIntroEndButton();
         transform.position = new Vector3(original_camera_position.x + .5f, original_camera_position.y, original_camera_position.z - 1241f);
         RemoveFairy();
         ShowMap();
         allow_scroll = true;
+        StartFairyRally();
     }
 
     /// <summary>

@@ -1386,6 +1386,7 @@ public partial class MegaGUI : MonoBehaviour
     		// This reads index 0 without checking. That is only valid because the delete button
     		// stays disabled while a single player is left, so at least one player always remains.
     		current_player = (string)player_list[0];
+    		InsertHighScore.SetLastActivePlayer(current_player);
             gfh.RewriteText("Hello, " + current_player + "!");
 
 			UpdatePL(InsertHighScore.GetLastLevelEasy());
@@ -1650,8 +1651,8 @@ public partial class MegaGUI : MonoBehaviour
     private Texture fade_texture;
     public float pause_after_fade;
     private float pause_loading;
-    private float save_sound_volume;
-    private float save_music_volume;
+    private float save_sound_volume = -1;
+    private float save_music_volume = -1;
     
     /// <summary>
     /// Draws the loading fade in two phases. Before the loading screen exists, alpha rises and the
@@ -2516,6 +2517,7 @@ public partial class MegaGUI : MonoBehaviour
         ShowMenu(target_2, true);
         main_menu_mode = false;
         are_you_sure_window_show = true;
+        yesno_mode = true;
     }
 
     void SetMainMenuModeTrue()

@@ -15,7 +15,7 @@ public class ObjectController : MonoBehaviour
         }
     }
 
-    ~ObjectController()
+    void OnDestroy()
     {
         --count;
     }

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class Rocket : MonoBehaviour {
+public partial class Rocket : MonoBehaviour {
 
         public GameObject target;
         public float speed = 300f;

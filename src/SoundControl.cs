@@ -432,7 +432,7 @@ public class SoundControl : MonoBehaviour
             if (hero_sound)
             {
                 this.hero_sounds.Add(new_sound_object);
-                this.current_hero_sound = sound_item.name;
+                this.current_hero_sound = sound_item.name.Remove(sound_item.name.Length - 4);
             }
             AudioSource audio_source = (AudioSource) new_sound_object.GetComponent(typeof (AudioSource));
             // A clip not cached yet is loaded with group pitch and volume; a cached clip plays at

@@ -7,9 +7,8 @@ public class SpecialFolderManager : MonoBehaviour {
 
 	private string special_folder;
 	void Start () {
-		// Windows path separators are used, and the folder is created on start; CreateDirectory
-		// does nothing if it exists.
-		special_folder = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\FairyTale\\";
+		// The folder is created on start; CreateDirectory does nothing if it exists.
+		special_folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "FairyTale") + Path.DirectorySeparatorChar;
 		Directory.CreateDirectory(special_folder);
 	}
 	

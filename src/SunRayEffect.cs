@@ -5,7 +5,7 @@ using System.Collections;
 /// Scrolls uv_y between 0 and uv_scroll_length_y; fly-in and fly-out only raise flags here, the
 /// coroutines move the value.
 /// </summary>
-public class SunRayEffect : MonoBehaviour {
+public partial class SunRayEffect : MonoBehaviour {
 	private float uv_x, uv_y;
 	public float uv_start_x, uv_start_y;
 	private Vector2 uv_offset;

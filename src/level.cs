@@ -191,7 +191,7 @@ public partial class Level : BaseObj
     private static int[] using_artefacts;
     [SerializeField]
     bool level_cheat_on;
-    int[] coins_and_gems_count_on_level;
+    int[] coins_and_gems_count_on_level = new int[9];
 
     [SerializeField]
     private GameObject click_effect;
@@ -347,6 +347,7 @@ public partial class Level : BaseObj
             }
         }
         way=(ShowWay)this.GetComponent(typeof(ShowWay));
+        mms = (MouseMapScroll2)Camera.mainCamera.GetComponent(typeof(MouseMapScroll2));
 
         // With the cheat flag set in the inspector, the level and pack set in the inspector are
         // kept instead of those from GameSettings.
@@ -395,8 +396,6 @@ public partial class Level : BaseObj
                 // fixed isometric camera angle with map scrolling on and character-follow off.
                 is_mini_game_labirint = false;
                 Camera.mainCamera.transform.eulerAngles = new Vector3(43.35f, 225, 0);
-                // mms is a static that this class never assigns; it must be set elsewhere before a
-                // pack change happens, or this line throws.
                 mms.enabled = true;
                 TopDownCameraCharacterFollow tdc = (TopDownCameraCharacterFollow)Camera.mainCamera.GetComponent(typeof(TopDownCameraCharacterFollow));
                 tdc.enabled = false;
@@ -549,9 +548,9 @@ public partial class Level : BaseObj
         // and level_num are reloaded instead.
         if (xml_level)
         {
-            LoadLevelFromXml(xml_level);
             pack_num = pack;
             level_num = lev;
+            LoadLevelFromXml(xml_level);
         }
         else
         {

@@ -31,7 +31,7 @@ public class PublisherLogosTests : GameTest
 		int top = alphas.IndexOf(alphas.Max());
 		Assert.True(alphas.Max() > 0.95f && top > 10, "the logo fades in");
 		Assert.True(alphas.Last() < 0.1f && alphas.Count - top > 10, "the logo fades out");
-		Assert.Contains("[scene] no builder for scene _ShowLogo", log.ToString());
+		Assert.Equal("_ShowLogo", Application.loadedLevelName);
 	}
 
 	[Fact]
@@ -41,6 +41,6 @@ public class PublisherLogosTests : GameTest
 		Load("_Publisher_Logos");
 		Frames(2);
 		Assert.Contains("config NOT found!", log.ToString());
-		Assert.Contains("_ShowLogo", log.ToString());
+		Assert.Equal("_ShowLogo", Application.loadedLevelName);
 	}
 }

@@ -308,6 +308,7 @@ namespace UnityEngine
 				if (!s.playing)
 					continue;
 				s.time += dt * s.speed;
+				SampleCurves(s);
 				WrapMode mode = s.wrapMode != WrapMode.Default ? s.wrapMode : wrapMode;
 				bool past = s.speed >= 0f ? s.time >= s.length : s.time <= 0f;
 				if (!past)

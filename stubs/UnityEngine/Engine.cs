@@ -288,8 +288,9 @@ namespace UnityEngine
 					if (!go.dont_destroy_on_load && go.transform.parent == null)
 						DestroyNow(go);
 				pending_destroy.RemoveAll(p => p.Key.destroyed);
-				Application.loaded_level_name = name;
 			}
+			// The last level loaded, additively too.
+			Application.loaded_level_name = name;
 			Report("[scene] loaded " + name + (additive ? " (additive)" : ""));
 			List<GameObject> before = new List<GameObject>(scene);
 			deferred_awake = new List<Component>();

@@ -111,7 +111,7 @@ namespace UnityEngine
 			return new Vector2(m.x, Screen.height - m.y);
 		}
 
-		/// <summary>Runs the OnGUI of every script: once for each queued event, topmost first, then to paint.</summary>
+		/// <summary>Runs the OnGUI of every script: once for each queued event, topmost first, then to lay out and to paint.</summary>
 		internal static void RunFrame(List<MonoBehaviour> behaviours)
 		{
 			List<Event> events = new List<Event>(pending);
@@ -133,6 +133,10 @@ namespace UnityEngine
 						break;
 				}
 			}
+			Event layout = new Event { type = EventType.Layout, mousePosition = GuiMouse() };
+			foreach (MonoBehaviour mb in behaviours.OrderBy(b => Depth(b)).ToArray())
+				if (!mb.destroyed && mb.enabled && mb.gameObject.active)
+					CallOnGui(mb, layout);
 			recording = new List<GuiRecord>();
 			Event paint = new Event { type = EventType.Repaint, mousePosition = GuiMouse() };
 			foreach (MonoBehaviour mb in behaviours.OrderByDescending(b => Depth(b)).ToArray())

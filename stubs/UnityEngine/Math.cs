@@ -283,7 +283,8 @@ namespace UnityEngine
 		public static Color operator *(Color a, float d) { return new Color(a.r * d, a.g * d, a.b * d, a.a * d); }
 		public static Color operator *(float d, Color a) { return a * d; }
 		public static Color operator /(Color a, float d) { return new Color(a.r / d, a.g / d, a.b / d, a.a / d); }
-		public static bool operator ==(Color a, Color b) { return a.r == b.r && a.g == b.g && a.b == b.b && a.a == b.a; }
+		// As Unity compares colours: as 4-vectors, nearly equal counts as equal.
+		public static bool operator ==(Color a, Color b) { return (a.r - b.r) * (a.r - b.r) + (a.g - b.g) * (a.g - b.g) + (a.b - b.b) * (a.b - b.b) + (a.a - b.a) * (a.a - b.a) < 1e-9f; }
 		public static bool operator !=(Color a, Color b) { return !(a == b); }
 
 		public override bool Equals(object o) { return o is Color && this == (Color)o; }

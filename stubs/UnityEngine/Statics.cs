@@ -227,6 +227,9 @@ namespace UnityEngine
 
 		public static void SetResolution(int width, int height, bool full_screen, int preferred_refresh_rate)
 		{
+			// A size of zero or less makes no window: the screen keeps the size it has.
+			if (width <= 0 || height <= 0)
+				return;
 			screen_width = width;
 			screen_height = height;
 			fullScreen = full_screen;
@@ -265,7 +268,16 @@ namespace UnityEngine
 		public static void CaptureScreenshot(string file_name)
 		{
 			Texture2D shot = new Texture2D(Screen.width, Screen.height);
-			File.WriteAllBytes(file_name, shot.EncodeToPNG());
+			// As in Unity, a file that can't be written is reported, not thrown to the caller.
+			try
+			{
+				File.WriteAllBytes(file_name, shot.EncodeToPNG());
+			}
+			catch (IOException e)
+			{
+				Engine.Report("[screenshot] not written: " + e.Message);
+				return;
+			}
 			Engine.Report("[screenshot] " + file_name);
 		}
 	}

@@ -1,0 +1,320 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The game scene: a level loads from its XML and the board plays.</summary>
+public class GameSceneTests : GameTest
+{
+	Level level;
+
+	/// <summary>A player made in the menu, and the game started after the given level of the pack.</summary>
+	void StartGame(int pack, int level_before)
+	{
+		PlayerPrefs.SetString("PlayersList", "Anna");
+		PlayerPrefs.SetString("Active", "Anna");
+		// A fresh player: nothing left over from a game played before in this process.
+		Level.ai_take_hero_life = false;
+		GameLoop.reset_level = false;
+		GameLoop.need_set_fade_pause = false;
+		GameSettings.pack_to_launch = pack;
+		GameSettings.level_to_launch = level_before;
+		Load("_Game_scene");
+		level = GameObject.Find("Game").GetComponent<Level>();
+	}
+
+	/// <summary>Waits until every block has landed and the hero stands.</summary>
+	void Settle()
+	{
+		FramesUntil(() => !level.CheckFlyingBlock() && !Level.disable_mouse_reaction, 600, "the blocks land");
+		Frames(60);
+	}
+
+	static Vector3 CellPoint(int column, int row)
+	{
+		return Camera.main.WorldToScreenPoint(new Vector3(BaseObj.CalcPosX(column), 0f, BaseObj.CalcPosY(row)));
+	}
+
+	/// <summary>The mouse goes to the cell, and stays a few frames, as a player's would.</summary>
+	void Hover(int column, int row)
+	{
+		Vector3 p = CellPoint(column, row);
+		Command("mouse " + p.x + " " + p.y);
+		Frames(3);
+	}
+
+	void ClickCell(int column, int row)
+	{
+		Hover(column, row);
+		Vector3 p = CellPoint(column, row);
+		Command("click " + p.x + " " + p.y);
+	}
+
+	string Type(int column, int row)
+	{
+		Block b = level.FindBlock(column, row, 1);
+		return b == null ? "-" : b.block_type.ToString();
+	}
+
+	/// <summary>Waits until no block moves and nothing waits to explode.</summary>
+	void Still()
+	{
+		FramesUntil(() => level.moving_object == null && !level.blocks_array.Any(b => b.moving_object != null || b.for_explode || b.NeedDelete), 600, "the board is still");
+	}
+
+	/// <summary>Selects the block at (from) and sends it to the empty cell (to), as a player clicks.</summary>
+	void Move(int from_column, int from_row, int to_column, int to_row)
+	{
+		ClickCell(from_column, from_row);
+		Hover(to_column, to_row);
+		ClickCell(to_column, to_row);
+		Still();
+		Frames(5);
+	}
+
+	[Fact]
+	public void LevelLoadsFromItsXml()
+	{
+		StartGame(1, 0);
+		Assert.Equal(1, level.pack_num);
+		Assert.Equal(1, level.level_num);
+		Assert.Equal(8, BaseObj.level_size_x);
+		Assert.Equal(64, level.back_tiles.Count);
+		Assert.Equal(0, Level.hero_script.column);
+		Assert.Equal("1", Type(1, 1));
+		// The flower 95 on (1, 1) is a coin hidden under the block; flower 2 is a decoration.
+		Assert.Equal(63, level.FindBlock(1, 1, 1).hidden_bonus_type);
+		Assert.NotNull(GameObject.Find("flower_2(Clone)"));
+		Assert.NotNull(GameObject.Find("skybox_1(Clone)"));
+		Assert.True(RenderSettings.fog);
+		Assert.Equal(0.8f, GameObject.Find("maine_base_direct_light").light.intensity, 3);
+		Settle();
+		Assert.Contains("[sound] music_for_town_music (loop)", log.ToString());
+		Assert.Contains("[sound] hero_appear", log.ToString());
+
+		// Restarting the level builds it anew.
+		level.BeginLevel(1, 1);
+		Settle();
+		Assert.Equal("1", Type(5, 2));
+		Assert.Equal(64, level.back_tiles.Count);
+	}
+
+	[Fact]
+	public void AfterThePacksLastLevelTheNextPackBegins()
+	{
+		// Pack 1 has no level 2 here, so the level after 1-1 is 2-1: the pack changes, the camera
+		// takes the isometric angle and scrolls again.
+		StartGame(1, 1);
+		Assert.Equal(2, level.pack_num);
+		Assert.Equal(1, level.level_num);
+		Assert.True(Camera.main.GetComponent<MouseMapScroll2>().enabled);
+		Assert.DoesNotContain("[exception]", log.ToString());
+	}
+
+	[Fact]
+	public void BeginLevelCountsTheCoinsCollectedOnTheLevelItLoads()
+	{
+		StartGame(1, 1);
+		// The coin hidden on 1-1 was collected before.
+		InsertHighScore.SetFoundedCoinsOnLevel(1, 1, 1, 0, 0, 1);
+		level.BeginLevel(1, 1);
+		Assert.Equal(1, level.pack_num);
+		Assert.Equal(0, level.FindBlock(1, 1, 1).hidden_bonus_type);
+	}
+
+	[Fact]
+	public void SelectedBlockMovesAlongTheWayToAClickedCell()
+	{
+		StartGame(1, 0);
+		Settle();
+		ClickCell(5, 2);
+		GameObject red = level.selected_object;
+		Assert.Equal(level.FindBlock(5, 2, 1).gameObject, red);
+		Assert.NotNull(level.showing_object);
+
+		// The way to the cell under the mouse is found and its preview follows.
+		Hover(7, 7);
+		Assert.Equal(7, Level.way.column);
+		Assert.True(Level.way.CheckPath());
+
+		// A right click lets the block go.
+		Command("rclick " + CellPoint(7, 7).x + " " + CellPoint(7, 7).y);
+		Assert.Null(level.selected_object);
+
+		// A click on a cell moves it there along the way.
+		ClickCell(5, 2);
+		Hover(7, 7);
+		ClickCell(7, 7);
+		Assert.Equal(red, red.GetComponent<Block>().moving_object);
+		Still();
+		Assert.Equal(red, level.FindBlock(7, 7, 1).gameObject);
+		Assert.Equal("-", Type(5, 2));
+	}
+
+	[Fact]
+	public void ACellWithoutAWayIsDenied()
+	{
+		StartGame(1, 0);
+		Settle();
+		// The corner (7, 0) is closed in by two blocks.
+		ClickCell(4, 4);
+		Hover(7, 0);
+		ClickCell(7, 0);
+		Assert.Null(level.moving_object);
+		Assert.Contains("[sound] hero_denial", log.ToString());
+		Assert.Equal("2", Type(4, 4));
+	}
+
+	[Fact]
+	public void ThreeOrMoreOfAColourExplode()
+	{
+		StartGame(1, 0);
+		Settle();
+		// Red to (3, 1): reds (1, 1), (2, 1), (3, 1) and (3, 0) make a chain of four.
+		Move(5, 2, 3, 1);
+		// 4*10*(4-4+1) for the chain and 10 for each block.
+		Assert.Equal(80, Level.this_level_score);
+		Assert.Equal("-", Type(2, 1));
+		Assert.Equal("-", Type(3, 0));
+		// The coin hidden under (1, 1) comes out.
+		Assert.Equal(63, level.FindBlock(1, 1, 1).object_type);
+		Assert.Contains("[sound] hidden_coin_appear", log.ToString());
+	}
+
+	/// <summary>The blocks born but not yet in play, by their cell.</summary>
+	string[] Marks()
+	{
+		return Object.FindObjectsOfType(typeof(Block)).Cast<Block>().Where(b => b.newborn)
+			.Select(b => BaseObj.CalcColumn(b.transform.position.x) + "," + BaseObj.CalcRow(b.transform.position.z)).OrderBy(x => x).ToArray();
+	}
+
+	[Fact]
+	public void AfterAMoveWithoutMatchNewBlocksAreBornOnTheMarkedCells()
+	{
+		StartGame(1, 0);
+		Settle();
+		int blocks = level.blocks_array.Count;
+		Move(5, 2, 7, 6);
+		// Two cells (blocks_per_turn) are marked, none on the last row (nospawns).
+		string[] marks = Marks();
+		Assert.Equal(2, marks.Length);
+		Assert.DoesNotContain(marks, m => m.EndsWith(",7"));
+		Assert.Equal(blocks, level.blocks_array.Count);
+
+		Move(4, 4, 5, 5);
+		FramesUntil(() => Marks().Length == 2 && !marks.Intersect(Marks()).Any(), 600, "new marks");
+		Frames(120);
+		foreach (string m in marks)
+		{
+			string[] cell = m.Split(',');
+			Assert.NotEqual("-", Type(int.Parse(cell[0]), int.Parse(cell[1])));
+		}
+		Assert.Equal(blocks + 2, level.blocks_array.Count);
+	}
+
+	[Fact]
+	public void TheComputerMovesAfterThePlayerAndItsStonesStrikeTheHero()
+	{
+		StartGame(1, 1);
+		Settle();
+		LifeIndicator hero_life = Level.hero_script.GetComponentInChildren<LifeIndicator>();
+		Assert.Equal(100f, hero_life.LifePercent);
+
+		// Blue to (2, 4) makes three blues; their mana flies to the gift button (blue, 2).
+		MagicButton gift = GameLoop.GetMagicButtonScript("game gift");
+		Move(6, 1, 2, 4);
+		FramesUntil(() => gift.ManaCount > 0, 300, "mana on the gift button");
+
+		// Then Nexus moves: his stone (5, 1) joins the two at (2, 3), (3, 3), and the three fly at
+		// the hero, who has no life left: the fight is lost.
+		Assert.True(level.ai_next_turn);
+		FramesUntil(() => Level.hero_script.curr_life <= 0f, 900, "the hero struck");
+		Assert.Equal(0f, hero_life.LifePercent);
+		Assert.Equal("-", Type(5, 1));
+		Assert.True(level.restart);
+		Assert.NotEqual(DialogueState.isNotStarted, Level.dialogue_script.CheckStartedDialogue());
+	}
+
+	[Fact]
+	public void StonesOfThePlayerStrikeNexusAndWinTheFight()
+	{
+		StartGame(1, 1);
+		Settle();
+		Character nexus = level.FindCharacter(250);
+		Move(5, 1, 4, 3);
+		FramesUntil(() => nexus.IsLifeZero(), 600, "Nexus struck");
+		Assert.Equal(0f, nexus.GetComponentInChildren<LifeIndicator>().LifePercent);
+		FramesUntil(() => Level.dialogue_script.CheckStartedDialogue() != DialogueState.isNotStarted, 300, "the fight's dialogue");
+		Assert.True(Level.end_level);
+	}
+
+	[Fact]
+	public void LightAndFogChangeOverTime()
+	{
+		StartGame(1, 0);
+		Color fog = RenderSettings.fogColor;
+		float sun = GameObject.Find("maine_base_direct_light").light.intensity;
+		Command("seconds 2");
+		// Half of the level's 4 s: half way from the first colours to the second.
+		Assert.Equal(0.4f, RenderSettings.fogColor.r, 1);
+		Assert.Equal(0.6f, GameObject.Find("maine_base_direct_light").light.intensity, 1);
+		Assert.Equal(0.002f, RenderSettings.fogDensity, 3);
+		Assert.NotEqual(fog, RenderSettings.fogColor);
+		Assert.NotEqual(sun, GameObject.Find("maine_base_direct_light").light.intensity);
+	}
+
+	[Fact]
+	public void TheHudShowsTheScoreAndItsButtonsWork()
+	{
+		PlayerPrefs.SetInt("PlayerScore@" + MegaGUI.current_player, 1200);
+		StartGame(1, 0);
+		Settle();
+		GText score = GameObject.Find("gfont_scores").GetComponent<GText>();
+		Assert.Equal("001200", score.gword);
+		Move(5, 2, 3, 1);
+		Frames(2);
+		Assert.Equal("001280", score.gword);
+
+		// The fairy's hint is off on 1-1.
+		Command("click game help");
+		Frames(60);
+		Assert.Equal(DialogueState.isNotStarted, Level.dialogue_script.CheckStartedDialogue());
+
+		// F2 takes a screenshot, in the working folder and on the desktop.
+		string cwd = System.IO.Directory.GetCurrentDirectory();
+		string desktop = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Desktop);
+		bool made_desktop = !System.IO.Directory.Exists(desktop);
+		System.IO.Directory.CreateDirectory(desktop);
+		string[] shots;
+		try
+		{
+			System.IO.Directory.SetCurrentDirectory(temp_dir);
+			Command("key F2");
+			shots = System.IO.Directory.GetFiles(desktop, "screenshot*.png");
+		}
+		finally
+		{
+			System.IO.Directory.SetCurrentDirectory(cwd);
+			foreach (string shot in System.IO.Directory.GetFiles(desktop, "screenshot*.png"))
+				System.IO.File.Delete(shot);
+			if (made_desktop)
+				System.IO.Directory.Delete(desktop);
+		}
+		Assert.NotEmpty(shots);
+		Assert.NotEmpty(System.IO.Directory.GetFiles(temp_dir, "screenshot*.png"));
+		Assert.Contains("[sound] screenshot", log.ToString());
+
+		// The door button pauses the game with its window.
+		Command("click game door");
+		Assert.True(Level.paused);
+		Assert.True(GamePausedWindow.game_paused_window_show);
+		Assert.Contains(GUI.drawn, r => r.text == "Continue");
+		Command("key Escape");
+		Assert.False(Level.paused);
+
+		// On 2-1 the fairy gives her hint.
+		StartGame(1, 1);
+		Settle();
+		Command("click game help");
+		FramesUntil(() => GUI.drawn.Any(r => r.text != null && r.text.Contains("dark stones")), 120, "the fairy's hint");
+	}
+}
