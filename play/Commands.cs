@@ -228,7 +228,10 @@ public class Commands
 		Type ft = f != null ? f.FieldType : prop != null ? prop.PropertyType : null;
 		if (ft == null)
 			throw new ArgumentException("no field " + field + " on " + t.Name);
+		// Vectors and colours as "x y z" and "r g b a".
+		float[] n = ft == typeof(Vector3) || ft == typeof(Color) ? value.Split(new char[] { ' ', ',', '(', ')' }, StringSplitOptions.RemoveEmptyEntries).Select(Number).ToArray() : null;
 		object v = ft.IsEnum ? Enum.Parse(ft, value, true)
+			: ft == typeof(Vector3) ? new Vector3(n[0], n[1], n[2]) : ft == typeof(Color) ? (object)new Color(n[0], n[1], n[2], n.Length > 3 ? n[3] : 1f)
 			: typeof(UnityEngine.Object).IsAssignableFrom(ft) ? Reference(ft, value) : Convert.ChangeType(value, ft, CultureInfo.InvariantCulture);
 		if (f != null)
 			f.SetValue(c, v);

@@ -17,6 +17,7 @@ public static partial class Scenes
 		GameCursor();
 		GameHud();
 		GameButtons();
+		GameWindows();
 		// Last: Level.Awake looks up everything above and loads the level.
 		GameLevel();
 	}
@@ -235,8 +236,8 @@ public static partial class Scenes
 			GamePrefabs.Set(way, part, WayPart(part));
 
 		Tutorial tutorial = game.AddComponent<Tutorial>();
-		tutorial.arrow = GamePrefabs.Effect("arrow", true, 0f);
-		tutorial.arrow_hor = GamePrefabs.Effect("arrow_hor", true, 0f);
+		tutorial.arrow = Arrow("arrow");
+		tutorial.arrow_hor = Arrow("arrow_hor");
 
 		Level level = game.AddComponent<Level>();
 		level.start_move_speed = 100f;
@@ -250,7 +251,7 @@ public static partial class Scenes
 			go.AddComponent<EmptyBackTile>();
 		});
 		level.chain_light_effect = Engine.MakePrefab("chain_light_effect", go => go.AddComponent<ChainMoveEffect>());
-		GamePrefabs.Set(level, "fx_chain_light_for_magic", Engine.MakePrefab("fx_chain_light_for_magic", go => go.AddComponent<MeteoritMove>()));
+		GamePrefabs.Set(level, "fx_chain_light_for_magic", Meteorite("fx_chain_light_for_magic", false, true));
 		level.lock_for_door = GamePrefabs.Effect("lock_for_door", false, 0f);
 		level.lock_for_door_1 = GamePrefabs.Effect("lock_for_door_1", false, 0f);
 		level.lock_for_door_2 = GamePrefabs.Effect("lock_for_door_2", false, 0f);
@@ -262,7 +263,7 @@ public static partial class Scenes
 			"explode_center_dynamite_effect", "explode_center_dynamite_effect_2", "explode_child_dynamite_effect",
 			"magic_impuls_effect", "magic_impuls_effect_2", "earthquake_effect", "create_tile_effect", "teleport_apply_effect");
 		foreach (string m in new string[] { "meteorit", "meteorit_2", "meteorit_main", "meteorit_main_2" })
-			GamePrefabs.Set(level, m, Engine.MakePrefab(m, go => go.AddComponent<MeteoritMove>()));
+			GamePrefabs.Set(level, m, Meteorite(m, m.StartsWith("meteorit_main"), false));
 		foreach (string area in new string[] { "town", "village", "forest", "boss", "boss_1", "boss_2" })
 			GamePrefabs.Set(level, "music_for_" + area, MusicPrefab("music_for_" + area));
 	}
@@ -273,7 +274,10 @@ public static partial class Scenes
 		return Engine.MakePrefab(name, go =>
 		{
 			AnimatedTexture at = GamePrefabs.Clip(go, "part", false);
-			at.gameObject.AddComponent<FadeObject>().play_automatically = false;
+			FadeObject fade = at.gameObject.AddComponent<FadeObject>();
+			fade.play_automatically = false;
+			// A part on show rests above 0: ShowWay lowers its minimum to 0 when it fades it out.
+			fade.minimum = 0.5f;
 			at.gameObject.AddComponent<FadeScale>();
 			at.gameObject.AddComponent<AnimationControl>();
 		});

@@ -26,6 +26,9 @@ public static partial class Host
 			return;
 		registered = true;
 		Engine.data_path = FindAssets();
+		// The project's Script Execution Order: Level.Update runs after the blocks', so a block that
+		// raises NeedDelete (and sends its mana and hidden bonus) is taken off the board in the same frame.
+		Engine.execution_order[typeof(Level)] = 100;
 		foreach (MethodInfo m in typeof(Scenes).GetMethods(BindingFlags.Public | BindingFlags.Static))
 			foreach (SceneAttribute scene in m.GetCustomAttributes(typeof(SceneAttribute), false))
 				Engine.RegisterScene(scene.name, (Action)Delegate.CreateDelegate(typeof(Action), m));

@@ -23,7 +23,7 @@ public static partial class Scenes
 	public static void Splash()
 	{
 		SplashMusic();
-		SplashGlobal();
+		GameGlobal();
 		Resources.Register("_sound_objects/sound_object_0", Engine.MakePrefab("sound_object_0", go =>
 		{
 			go.AddComponent<AudioSource>();
@@ -95,29 +95,6 @@ public static partial class Scenes
 		}));
 	}
 
-	/// <summary>"GlobalGo": the game's texts (Assets/Resources/_texts) and its three fonts (_fonts) with the letter prefab.</summary>
-	static void SplashGlobal()
-	{
-		GameObject global = new GameObject("GlobalGo");
-		global.AddComponent<MeshRenderer>().sharedMaterials = new Material[] {
-			new Material((Shader)null) { name = "font_1" }, new Material((Shader)null) { name = "font_2" }, new Material((Shader)null) { name = "font_3" } };
-		global.AddComponent<TextTmp>().xml_asset = (TextAsset)Resources.Load("_texts/GameText");
-		GFontXmlConfigHandler fonts = global.AddComponent<GFontXmlConfigHandler>();
-		fonts.font_xml_asset = (TextAsset)Resources.Load("_fonts/font_1");
-		fonts.font_texture = (Texture2D)Resources.Load("_fonts/font_1_texture");
-		fonts.font_xml_asset2 = (TextAsset)Resources.Load("_fonts/font_2");
-		fonts.font_texture2 = (Texture2D)Resources.Load("_fonts/font_2_texture");
-		fonts.font_xml_asset3 = (TextAsset)Resources.Load("_fonts/font_3");
-		fonts.font_texture3 = (Texture2D)Resources.Load("_fonts/font_3_texture");
-		fonts.gfont_letter = Engine.MakePrefab("gfont_letter", go =>
-		{
-			go.AddComponent<MeshFilter>().sharedMesh = Mesh.Quad();
-			go.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null) { name = "letter" };
-			go.AddComponent<GCharUV>();
-			go.AddComponent<LetterFly>();
-		});
-	}
-
 	/// <summary>A GText of the first font, merged into one mesh.</summary>
 	static GameObject SplashText(string name, Transform parent, Vector3 local_position, string word)
 	{
@@ -126,7 +103,8 @@ public static partial class Scenes
 		go.transform.localPosition = local_position;
 		go.AddComponent<MeshFilter>();
 		go.AddComponent<MeshRenderer>();
-		go.AddComponent<CombineChildrenG>();
+		// Letters carry no CombineController: the combiner merges every one, as set in the inspector.
+		go.AddComponent<CombineChildrenG>().InitCombiner(false, false);
 		GText text = go.AddComponent<GText>();
 		text.gword = word;
 		text.letter_prefab = GameObject.Find("GlobalGo").GetComponent<GFontXmlConfigHandler>().gfont_letter;

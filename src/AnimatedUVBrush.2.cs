@@ -10,12 +10,8 @@ public partial class AnimatedUVBrush
 	/// </summary>
 	public void SetSpriteAnimation(int colCount, int rowCount, int rowNumber, int colNumber, int totalCells, int fps)
 	{
-		int index = fps % totalCells;
 		Vector2 size = new Vector2(1f / colCount, 1f / rowCount);
-		int u_index = index % colCount;
-		int v_index = index / colCount;
-		// v counts from the bottom of the texture, so the row is turned over.
-		offset = new Vector2((u_index + colNumber) * size.x, (1f - size.y) - (v_index + rowNumber) * size.y);
+		offset = AnimatedTextureBrush.CellOffset(colCount, rowCount, rowNumber, colNumber, totalCells, fps);
 		
 		Vector3 min = verts[0];
 		Vector3 max = verts[0];

@@ -209,6 +209,7 @@ public partial class GamePausedWindow : MonoBehaviour
 		// window is off screen.
 		are_you_sure_window_show = true;
 		Level.paused = false;
+		RestoreDialogue();
 	}
 	private void AreYouSureReset()
 	{
@@ -381,6 +382,7 @@ public partial class GamePausedWindow : MonoBehaviour
 		options_window_show = true;
         game_paused_window_enabled = false;
 		Level.paused = false;
+		RestoreDialogue();
 		
 		GameSettings.FlagHQ = InsertHighScore.GetOptionsHQ();
 		
@@ -544,6 +546,7 @@ public partial class GamePausedWindow : MonoBehaviour
 				options_mode = false;
 				Level.paused = false;
 				game_paused_window_enabled = false;
+				RestoreDialogue();
 				// OK writes to storage. Cancel only reloads the stored values, so every preview
 				// change made since opening the panel is undone.
 				InsertHighScore.SetOptionsFromDisc ( sound_volume, music_volume, fullscreen_toggle, custom_cursor_toggle, brightness_value);

@@ -349,6 +349,7 @@ public partial class Level : BaseObj
     IEnumerator WaitAndLevelComplete(float waitTime)
     {
         yield return new WaitForSeconds(waitTime);
+        level_complete = true;
     }
 
     void Update()
@@ -934,6 +935,7 @@ public partial class Level : BaseObj
         dialogue_script.StartDialogue(true, text, 0, "", null, false,
                                       character_for_fairy_exist, false, GameSounds.voice_restart, -1, GameSounds.voice_restart_kate,
                                       "", null, false);
+        need_restart_after_dialog = true;
     }
 
     /// <summary>

@@ -121,6 +121,8 @@ public partial class Level : BaseObj
 			{
 				speak_character_positions = target;
 			}
+			// A walk to an artefact ends with its opening (CheckHeroInExitOrOnBlock).
+			artefact_block = found && bl != null && IsArtefact(bl.block_type) ? bl : null;
 			return found;
 		}
 
@@ -152,10 +154,17 @@ public partial class Level : BaseObj
 	/// <summary>
 	/// Checks the hero's cell for an exit, a door without a lock, and for a block the hero can take.
 	/// With apply set the hero goes into the door (Block.hero_in_door) or takes the block
-	/// (Block.take_block); without it only the answer is given.
+	/// (Block.take_block), and an artefact that the hero walked to opens; without it only the
+	/// answer is given.
 	/// </summary>
 	public bool CheckHeroInExitOrOnBlock(bool apply)
 	{
+		// The hero stops beside the artefact that it walked to.
+		if (apply && artefact_block != null)
+		{
+			OpenArtefact();
+		}
+
 		Block block = FindBlock(hero_script.column, hero_script.row, 1);
 		if (block == null)
 			return false;
@@ -170,7 +179,12 @@ public partial class Level : BaseObj
 		if (BlockCanTake(block.block_type))
 		{
 			if (apply)
+			{
 				block.take_block = true;
+				// A gem or a gift that leaves the board may open the gem doors.
+				if (block.block_type == ITEM_JEVEL)
+					StartCoroutine(WaitTakenAndOpenGemsLock(block));
+			}
 			return true;
 		}
 

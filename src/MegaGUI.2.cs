@@ -6,35 +6,18 @@ public partial class MegaGUI
     /// Centres each window on the screen point of the panel it belongs to, as UpdateScreenPosition
     /// left it in func_rect, func_rect_2 and func_rect_3: target carries the main windows (options,
     /// briefing, profile, artefacts, rewards, help, high scores), target_2 the yes/no window and
-    /// target_3 the name window. OnGUI scales the windows by CheckResolutions.k about the screen
-    /// centre (outside the editor), so the point is taken back through that scale first.
+    /// target_3 the name window.
     /// </summary>
     void RecalculateWindowRect()
     {
-        float scale = CheckResolutions.k;
-        if (Application.isEditor)
-        {
-            scale = 1f;
-        }
-        float cx = Screen.width * 0.5f;
-        float cy = Screen.height * 0.5f;
-
         window_width = box_width;
         window_height = box_height;
 
-        windowRect = new Rect(cx + (func_rect.x - cx) / scale - window_width * 0.5f,
-                              cy + (func_rect.y - cy) / scale - window_height * 0.5f,
-                              window_width, window_height);
+        windowRect = CheckResolutions.WindowRectAt(new Vector2(func_rect.x, func_rect.y), window_width, window_height);
         windowRect_4 = windowRect;
         windowRect_5 = windowRect;
-
-        windowRect_2 = new Rect(cx + (func_rect_2.x - cx) / scale - are_you_sure_window_width * 0.5f,
-                                cy + (func_rect_2.y - cy) / scale - are_you_sure_window_height * 0.5f,
-                                are_you_sure_window_width, are_you_sure_window_height);
-
-        windowRect_3 = new Rect(cx + (func_rect_3.x - cx) / scale - are_you_sure_window_width * 0.5f,
-                                cy + (func_rect_3.y - cy) / scale - are_you_sure_window_height * 0.5f,
-                                are_you_sure_window_width, are_you_sure_window_height);
+        windowRect_2 = CheckResolutions.WindowRectAt(new Vector2(func_rect_2.x, func_rect_2.y), are_you_sure_window_width, are_you_sure_window_height);
+        windowRect_3 = CheckResolutions.WindowRectAt(new Vector2(func_rect_3.x, func_rect_3.y), are_you_sure_window_width, are_you_sure_window_height);
     }
 
     /// <summary>

@@ -44,7 +44,7 @@ public partial class Level : BaseObj
 
     private int dynamite_radius;
     
-    private int clone_strenght;    
+    private int clone_strenght = 2;    
     private int rocket_count;
     
     public float braking_distance;

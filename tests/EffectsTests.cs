@@ -50,67 +50,64 @@ public class EffectsTests : GameTest
 		return c.renderer.material.mainTextureOffset;
 	}
 
-	[Fact]
-	public void FadesPlayedAgainGoDownSmoothlyAfterTheirDelayInBetween()
+	static Animation Clips(string name, params string[] clips)
 	{
-		FadeObject2 f2 = null; FadeObject3 f3 = null; FadeColor fc = null; FadeScale fs = null; FadeObjectWithChildren fw = null;
-		Build(() =>
-		{
-			f2 = Quad("f2").AddComponent<FadeObject2>();
-			f3 = Quad("f3").AddComponent<FadeObject3>();
-			fc = Quad("fc").AddComponent<FadeColor>();
-			fs = Quad("fs").AddComponent<FadeScale>();
-			GameObject parent = new GameObject("fw");
-			Quad("child").transform.parent = parent.transform;
-			fw = parent.AddComponent<FadeObjectWithChildren>();
-			f2.speed = f3.speed = fc.speed = fs.speed = fw.speed = 1f;
-			f2.delay_in_between = f3.delay_in_between = fc.delay_in_between = fs.delay_in_between = fw.delay_in_between = 0.5f;
-			f2.play_automatically = f3.play_automatically = fc.play_automatically = fs.play_automatically = fw.play_automatically = false;
-			fc.medium = Color.black;
-			fc.maximum = Color.white;
-			fs.transform.localScale = Vector3.one * 1.1f;
-			// They start clear, where their fades start.
-			foreach (Renderer r in UnityEngine.Object.FindObjectsOfType(typeof(Renderer)))
-				r.sharedMaterial.color = new Color(1f, 1f, 1f, 0f);
-		});
-		Frames(1);
-		// Up, a wait, down: played twice.
-		Func<float>[] values =
-		{
-			() => f2.GetFadeCA(), () => f3.GetFadeCA(), () => fc.renderer.material.color.g, () => fs.transform.localScale.x,
-			() => fw.GetComponentInChildren<Renderer>().material.color.a
-		};
-		for (int play = 0; play < 2; play++)
-		{
-			f2.Play(); f3.Play(); fc.Play(); fs.Play(); fw.Play();
-			float[] steps = new float[values.Length];
-			for (int i = 0; i < 150; i++)
-			{
-				float[] before = values.Select(v => v()).ToArray();
-				Engine.Frame();
-				for (int k = 0; k < values.Length; k++)
-					steps[k] = Mathf.Max(steps[k], Mathf.Abs(values[k]() - before[k]));
-			}
-			Assert.All(steps, s => Assert.InRange(s, 0.001f, 0.1f));
-		}
+		Animation a = new GameObject(name).AddComponent<Animation>();
+		a.playAutomatically = false;
+		foreach (string c in clips)
+			a.AddClip(new AnimationClip { name = c, length = 2f }, c);
+		return a;
 	}
 
-	[Fact]
-	public void FadeObject4WritesTheColourItIsSetTo()
+	static float Alpha(Component c)
 	{
-		FadeObject4 fade = null;
-		Build(() =>
-		{
-			GameObject go = Quad("glow");
-			go.renderer.sharedMaterial.SetColor("_Color", Color.red);
-			go.renderer.sharedMaterial.SetColor("_TintColor", new Color(1f, 1f, 1f, 0.7f));
-			fade = go.AddComponent<FadeObject4>();
-			fade.color_name_in_shader = "_TintColor";
-			fade.delay_before_start = 1f;
-		});
-		Frames(1);
-		Assert.Equal(0f, fade.renderer.material.GetColor("_TintColor").a);
-		Assert.Equal(Color.red, fade.renderer.material.GetColor("_Color"));
+		return c.renderer.material.color.a;
+	}
+
+	static GuiRecord Overlay(string texture)
+	{
+		return GUI.drawn.LastOrDefault(r => r.kind == "Texture" && r.text == "<" + texture + ">");
+	}
+
+	static GameObject Camera()
+	{
+		GameObject cam = new GameObject("Camera");
+		cam.tag = "MainCamera";
+		cam.AddComponent<Camera>().transform.position = new Vector3(0f, 0f, -10f);
+		return cam;
+	}
+
+	void MouseOn(GameObject go)
+	{
+		Vector3 p = Commands.ScreenPointOf(go);
+		Command("mouse " + p.x + " " + p.y);
+	}
+
+	static Color Emission(Component c)
+	{
+		return c.renderer.material.GetColor("_Emission");
+	}
+
+	static void SetField(Component c, string field, object value)
+	{
+		c.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).SetValue(c, value);
+	}
+
+	static int Vertices(Component c)
+	{
+		return c.GetComponent<MeshFilter>().sharedMesh.vertexCount;
+	}
+
+	static ParticleEmitter Emitter(string name, bool emit)
+	{
+		ParticleEmitter e = new GameObject(name).AddComponent<ParticleEmitter>();
+		e.emit = emit;
+		return e;
+	}
+
+	static GuiRecord Drawn(string text)
+	{
+		return GUI.drawn.LastOrDefault(r => r.text == text);
 	}
 
 	[Fact]
@@ -194,15 +191,6 @@ public class EffectsTests : GameTest
 		Assert.Equal("row_2", loop.renderer.material.mainTexture.name);
 	}
 
-	static Animation Clips(string name, params string[] clips)
-	{
-		Animation a = new GameObject(name).AddComponent<Animation>();
-		a.playAutomatically = false;
-		foreach (string c in clips)
-			a.AddClip(new AnimationClip { name = c, length = 2f }, c);
-		return a;
-	}
-
 	[Fact]
 	public void LegacyAnimationHelpersPlayBackLoopSpeedUpAndQueue()
 	{
@@ -234,16 +222,6 @@ public class EffectsTests : GameTest
 		Assert.True(starter.IsPlaying("start"));
 		Frames(120);
 		Assert.False(starter.isPlaying);
-	}
-
-	static float Alpha(Component c)
-	{
-		return c == null ? -1f : c.renderer.material.color.a;
-	}
-
-	static GuiRecord Overlay(string texture)
-	{
-		return GUI.drawn.LastOrDefault(r => r.kind == "Texture" && r.text == "<" + texture + ">");
 	}
 
 	[Fact]
@@ -334,25 +312,70 @@ public class EffectsTests : GameTest
 		white.SendMessage("FadeOn");
 		Frames(60);
 		Assert.True(Overlay("tx_for_fade").color.a > 0.9f);
+		FadeShadow.ShadowEnable = FadeShadowDoor.ShadowEnable = false;
 	}
 
-	static GameObject Camera()
+	[Fact]
+	public void FadesPlayedAgainGoDownSmoothlyAfterTheirDelayInBetween()
 	{
-		GameObject cam = new GameObject("Camera");
-		cam.tag = "MainCamera";
-		cam.AddComponent<Camera>().transform.position = new Vector3(0f, 0f, -10f);
-		return cam;
+		FadeObject2 f2 = null; FadeObject3 f3 = null; FadeColor fc = null; FadeScale fs = null; FadeObjectWithChildren fw = null;
+		Build(() =>
+		{
+			f2 = Quad("f2").AddComponent<FadeObject2>();
+			f3 = Quad("f3").AddComponent<FadeObject3>();
+			fc = Quad("fc").AddComponent<FadeColor>();
+			fs = Quad("fs").AddComponent<FadeScale>();
+			GameObject parent = new GameObject("fw");
+			Quad("child").transform.parent = parent.transform;
+			fw = parent.AddComponent<FadeObjectWithChildren>();
+			f2.speed = f3.speed = fc.speed = fs.speed = fw.speed = 1f;
+			f2.delay_in_between = f3.delay_in_between = fc.delay_in_between = fs.delay_in_between = fw.delay_in_between = 0.5f;
+			f2.play_automatically = f3.play_automatically = fc.play_automatically = fs.play_automatically = fw.play_automatically = false;
+			fc.medium = Color.black;
+			fc.maximum = Color.white;
+			fs.transform.localScale = Vector3.one * 1.1f;
+			// They start clear, where their fades start.
+			foreach (Renderer r in UnityEngine.Object.FindObjectsOfType(typeof(Renderer)))
+				r.sharedMaterial.color = new Color(1f, 1f, 1f, 0f);
+		});
+		Frames(1);
+		// Up, a wait, down: played twice.
+		Func<float>[] values =
+		{
+			() => f2.GetFadeCA(), () => f3.GetFadeCA(), () => fc.renderer.material.color.g, () => fs.transform.localScale.x,
+			() => fw.GetComponentInChildren<Renderer>().material.color.a
+		};
+		for (int play = 0; play < 2; play++)
+		{
+			f2.Play(); f3.Play(); fc.Play(); fs.Play(); fw.Play();
+			float[] steps = new float[values.Length];
+			for (int i = 0; i < 150; i++)
+			{
+				float[] before = values.Select(v => v()).ToArray();
+				Engine.Frame();
+				for (int k = 0; k < values.Length; k++)
+					steps[k] = Mathf.Max(steps[k], Mathf.Abs(values[k]() - before[k]));
+			}
+			Assert.All(steps, s => Assert.InRange(s, 0.001f, 0.1f));
+		}
 	}
 
-	void MouseOn(GameObject go)
+	[Fact]
+	public void FadeObject4WritesTheColourItIsSetTo()
 	{
-		Vector3 p = Commands.ScreenPointOf(go);
-		Command("mouse " + p.x + " " + p.y);
-	}
-
-	static Color Emission(Component c)
-	{
-		return c.renderer.material.GetColor("_Emission");
+		FadeObject4 fade = null;
+		Build(() =>
+		{
+			GameObject go = Quad("glow");
+			go.renderer.sharedMaterial.SetColor("_Color", Color.red);
+			go.renderer.sharedMaterial.SetColor("_TintColor", new Color(1f, 1f, 1f, 0.7f));
+			fade = go.AddComponent<FadeObject4>();
+			fade.color_name_in_shader = "_TintColor";
+			fade.delay_before_start = 1f;
+		});
+		Frames(1);
+		Assert.Equal(0f, fade.renderer.material.GetColor("_TintColor").a);
+		Assert.Equal(Color.red, fade.renderer.material.GetColor("_Color"));
 	}
 
 	[Fact]
@@ -454,16 +477,6 @@ public class EffectsTests : GameTest
 		Assert.Equal(1f, shadow.transform.localScale.x, 3);
 	}
 
-	static void SetField(Component c, string field, object value)
-	{
-		c.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).SetValue(c, value);
-	}
-
-	static int Vertices(Component c)
-	{
-		return c.GetComponent<MeshFilter>().sharedMesh.vertexCount;
-	}
-
 	[Fact]
 	public void CombinersMergeChildrenAndTakeMovingPartsOut()
 	{
@@ -505,13 +518,6 @@ public class EffectsTests : GameTest
 		Frames(1);
 		Assert.Equal(8, Vertices(blocks));
 		Assert.False(moving.renderer.enabled);
-	}
-
-	static ParticleEmitter Emitter(string name, bool emit)
-	{
-		ParticleEmitter e = new GameObject(name).AddComponent<ParticleEmitter>();
-		e.emit = emit;
-		return e;
 	}
 
 	[Fact]
@@ -763,11 +769,6 @@ public class EffectsTests : GameTest
 		Assert.False(blinker.enabled);
 	}
 
-	static GuiRecord Drawn(string text)
-	{
-		return GUI.drawn.LastOrDefault(r => r.text == text);
-	}
-
 	[Fact]
 	public void GuiTestSceneLoadsAdditivelyWakesItsCamerasAndItsPiecesWork()
 	{
@@ -843,23 +844,35 @@ public class EffectsTests : GameTest
 	}
 
 	[Fact]
-	public void SpecialFolderIsMadeUnderTheApplicationData()
+	public void SpecialFolderIsMadeUnderTheApplicationDataAndScreenshotsGoToTheirFiles()
 	{
-		string before = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+		string[] names = { "XDG_CONFIG_HOME", "XDG_DESKTOP_DIR" };
+		string[] before = names.Select(Environment.GetEnvironmentVariable).ToArray();
+		string cwd = Environment.CurrentDirectory;
 		Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", temp_dir);
+		Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", Directory.CreateDirectory(Path.Combine(temp_dir, "Desktop")).FullName);
+		Environment.CurrentDirectory = temp_dir;
 		try
 		{
-			SpecialFolderManager folders = null;
-			Build(() => folders = new GameObject("folders").AddComponent<SpecialFolderManager>());
-			Frames(1);
+			Load("_Game_scene");
+			SpecialFolderManager folders = new GameObject("folders").AddComponent<SpecialFolderManager>();
+			Frames(2);
 			string app_data = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
 			Assert.Equal(Path.Combine(app_data, "FairyTale") + Path.DirectorySeparatorChar, folders.GetSpecialFolderPath());
 			Assert.True(Directory.Exists(Path.Combine(app_data, "FairyTale")));
 			Assert.DoesNotContain(":", folders.GetTimeStamp());
+
+			// F2 in the game: a screenshot beside the game and one on the desktop, a sound, a message.
+			Command("key F2");
+			Assert.Equal(2, Directory.GetFiles(temp_dir, "screenshot*.png", SearchOption.AllDirectories).Length);
+			Assert.Contains("[sound] screenshot", log.ToString());
+			Assert.Equal("Screenshot!", GameObject.Find("message").GetComponent<GText>().gword);
 		}
 		finally
 		{
-			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", before);
+			Environment.CurrentDirectory = cwd;
+			for (int i = 0; i < names.Length; i++)
+				Environment.SetEnvironmentVariable(names[i], before[i]);
 		}
 	}
 }

@@ -101,9 +101,9 @@ public class GameSceneTests : GameTest
 	[Fact]
 	public void AfterThePacksLastLevelTheNextPackBegins()
 	{
-		// Pack 1 has no level 2 here, so the level after 1-1 is 2-1: the pack changes, the camera
+		// Pack 1 has no level 10 here, so the level after 1-9 is 2-1: the pack changes, the camera
 		// takes the isometric angle and scrolls again.
-		StartGame(1, 1);
+		StartGame(1, 9);
 		Assert.Equal(2, level.pack_num);
 		Assert.Equal(1, level.level_num);
 		Assert.True(Camera.main.GetComponent<MouseMapScroll2>().enabled);
@@ -214,7 +214,7 @@ public class GameSceneTests : GameTest
 	[Fact]
 	public void TheComputerMovesAfterThePlayerAndItsStonesStrikeTheHero()
 	{
-		StartGame(1, 1);
+		StartGame(2, 0);
 		Settle();
 		LifeIndicator hero_life = Level.hero_script.GetComponentInChildren<LifeIndicator>();
 		Assert.Equal(100f, hero_life.LifePercent);
@@ -237,7 +237,7 @@ public class GameSceneTests : GameTest
 	[Fact]
 	public void StonesOfThePlayerStrikeNexusAndWinTheFight()
 	{
-		StartGame(1, 1);
+		StartGame(2, 0);
 		Settle();
 		Character nexus = level.FindCharacter(250);
 		Move(5, 1, 4, 3);
@@ -312,7 +312,7 @@ public class GameSceneTests : GameTest
 		Assert.False(Level.paused);
 
 		// On 2-1 the fairy gives her hint.
-		StartGame(1, 1);
+		StartGame(2, 0);
 		Settle();
 		Command("click game help");
 		FramesUntil(() => GUI.drawn.Any(r => r.text != null && r.text.Contains("dark stones")), 120, "the fairy's hint");

@@ -9,14 +9,14 @@ using Xunit;
 public class TextAndSoundTests : GameTest
 {
 	/// <summary>Builds the objects as a scene file would: they wake after the builder returns.</summary>
-	protected void Build(Action build)
+	void Build(Action build)
 	{
 		Engine.RegisterScene("_fx_test", build);
 		Load("_fx_test");
 	}
 
 	/// <summary>A GFont XML with glyphs from the space to 'z', each 8 x 16 pixels, side by side on a 1024 x 64 sheet.</summary>
-	public static TextAsset FontXml()
+	static TextAsset FontXml()
 	{
 		StringBuilder xml = new StringBuilder("<Font>");
 		for (int c = 32; c <= 'z'; c++)
@@ -25,7 +25,7 @@ public class TextAndSoundTests : GameTest
 	}
 
 	/// <summary>GlobalGo with the font handler (three font materials) and the letter prefab.</summary>
-	public static GFontXmlConfigHandler FontHandler()
+	static GFontXmlConfigHandler FontHandler()
 	{
 		GameObject global = new GameObject("GlobalGo");
 		global.AddComponent<MeshRenderer>().sharedMaterials = new Material[] { new Material((Shader)null), new Material((Shader)null), new Material((Shader)null) };
@@ -50,6 +50,116 @@ public class TextAndSoundTests : GameTest
 		if (combine)
 			go.AddComponent<CombineChildrenG>().InitCombiner(false, false);
 		return text;
+	}
+
+	/// <summary>Writes the sounds XML and a silent WAV of each sound into the test's data folder.</summary>
+	void Sounds(string xml, params string[] wavs)
+	{
+		string dir = Path.Combine(Path.Combine(temp_dir, "Resources"), "_sounds");
+		Directory.CreateDirectory(dir);
+		File.WriteAllText(Path.Combine(dir, "sounds.xml"), "<Sounds>" + xml + "</Sounds>");
+		foreach (string wav in wavs)
+			using (BinaryWriter w = new BinaryWriter(File.Create(Path.Combine(dir, wav))))
+			{
+				int rate = 8000, size = rate * 2 / 2;
+				w.Write(Encoding.ASCII.GetBytes("RIFF")); w.Write(36 + size); w.Write(Encoding.ASCII.GetBytes("WAVEfmt "));
+				w.Write(16); w.Write((short)1); w.Write((short)1); w.Write(rate); w.Write(rate * 2); w.Write((short)2); w.Write((short)16);
+				w.Write(Encoding.ASCII.GetBytes("data")); w.Write(size); w.Write(new byte[size]);
+			}
+		Engine.data_path = temp_dir;
+		ResLoader.UnloadAll();
+		Resources.Register("_sound_objects/sound_object_0", Engine.MakePrefab("sound_object_0", go =>
+		{
+			go.AddComponent<AudioSource>();
+			go.AddComponent<DestroySoundObject>();
+		}));
+	}
+
+	static AudioSource[] Playing(string group)
+	{
+		return Engine.SceneObjects().Where(o => o.name.StartsWith("sound_object_0")).Select(o => o.audio)
+			.Where(a => a.clip != null && a.clip.name.StartsWith(group)).ToArray();
+	}
+
+	/// <summary>A music prefab: one child a source, each clip named for its part.</summary>
+	static GameObject MusicPrefab(string name)
+	{
+		return Engine.MakePrefab(name, go =>
+		{
+			foreach (string part in new string[] { "music", "voice", "ambience", "night" })
+			{
+				GameObject child = new GameObject(part);
+				child.transform.parent = go.transform;
+				AudioSource source = child.AddComponent<AudioSource>();
+				source.clip = AudioClip.Create(name + "_" + part, 10f);
+				source.playOnAwake = false;
+				source.loop = true;
+			}
+		});
+	}
+
+	static void SetField(Component c, string field, object value)
+	{
+		c.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).SetValue(c, value);
+	}
+
+	/// <summary>The GameText XML: the buttons' texts and the phrases (20 lines a dialogue) given.</summary>
+	static TextAsset GameTextXml(params string[] phrases)
+	{
+		string lines = string.Concat(phrases.Select(p => "<string>" + p + "</string>").ToArray());
+		return new TextAsset("<?xml version=\"1.0\"?><GameText><dialogue_button_next_text>Next</dialogue_button_next_text>" +
+			"<dialogue_button_ok_text>OK</dialogue_button_ok_text><dialogue_phrases_pack1_text>" + lines + "</dialogue_phrases_pack1_text>" +
+			"<game_paused_window_text>Paused</game_paused_window_text></GameText>");
+	}
+
+	static GUIStyle Style(string name)
+	{
+		return new GUIStyle { name = name, normal = new GUIStyleState { background = new Texture2D(120, 40) } };
+	}
+
+	/// <summary>The game camera with its dialogues, GlobalGo with the texts and font, Music with the sounds.</summary>
+	DialogueScript Dialogues(params string[] phrases)
+	{
+		Sounds("<Group name=\"button_press\" volume=\"1\" pitch=\"1\" max_channels=\"3\"/><Sound name=\"press.wav\" group_name=\"button_press\"/>", "press.wav");
+		DialogueScript dialogues = null;
+		Build(() =>
+		{
+			GFontXmlConfigHandler fonts = FontHandler();
+			fonts.gameObject.AddComponent<TextTmp>().xml_asset = GameTextXml(phrases);
+			new GameObject("Music").AddComponent<SoundControl>();
+			GameObject cam = new GameObject("Camera");
+			cam.tag = "MainCamera";
+			cam.AddComponent<Camera>().transform.position = new Vector3(0f, 0f, -300f);
+			cam.AddComponent<FadeGUI>().play_automatically = false;
+			dialogues = cam.AddComponent<DialogueScript>();
+			foreach (string icon in new string[] { "hare_postman", "nexus", "hare", "goblin_mag", "wood", "goblin", "hero", "fairy", "scarecrow" })
+				SetField(dialogues, "icon_character_" + icon, new Texture2D(192, 192) { name = icon });
+			dialogues.fairy_gui_skin = ScriptableObject.CreateInstance<GUISkin>();
+			dialogues.fairy_gui_skin.customStyles = new string[] { "hint", "hintMedium", "hintBig", "windowDialogue", "lentaKrestik", "labelBubble", "bubbleButton" }.Select(Style).ToArray();
+			dialogues.lenta_krestik_offset = new Vector2(300f, 0f);
+			dialogues.next_button_offset = dialogues.ok_button_offset = new Vector2(0f, 200f);
+			dialogues.blocks = new Texture2D[] { new Texture2D(32, 32) { name = "block_0" } };
+			dialogues.mini_bubble_template = Engine.MakePrefab("bubble", go =>
+			{
+				go.AddComponent<MeshFilter>().sharedMesh = Mesh.Quad();
+				go.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
+			});
+			dialogues.background_pictures = new Texture2D[] { new Texture2D(64, 64) { name = "bubble_0" } };
+		});
+		Frames(2);
+		return dialogues;
+	}
+
+	static string[] Phrases(params string[] lines)
+	{
+		string[] all = Enumerable.Repeat("", 40).ToArray();
+		lines.CopyTo(all, 0);
+		return all;
+	}
+
+	static GuiRecord Drawn(string text)
+	{
+		return GUI.drawn.LastOrDefault(r => r.text == text);
 	}
 
 	[Fact]
@@ -103,33 +213,81 @@ public class TextAndSoundTests : GameTest
 		Assert.True(fly.transform.eulerAngles.z < 1f || fly.transform.eulerAngles.z > 359f);
 	}
 
-	/// <summary>Writes the sounds XML and a silent WAV of each sound into the test's data folder.</summary>
-	void Sounds(string xml, params string[] wavs)
+	[Fact]
+	public void TextTmpReadsTheGameTexts()
 	{
-		string dir = Path.Combine(Path.Combine(temp_dir, "Resources"), "_sounds");
-		Directory.CreateDirectory(dir);
-		File.WriteAllText(Path.Combine(dir, "sounds.xml"), "<Sounds>" + xml + "</Sounds>");
-		foreach (string wav in wavs)
-			using (BinaryWriter w = new BinaryWriter(File.Create(Path.Combine(dir, wav))))
-			{
-				int rate = 8000, size = rate * 2 / 2;
-				w.Write(Encoding.ASCII.GetBytes("RIFF")); w.Write(36 + size); w.Write(Encoding.ASCII.GetBytes("WAVEfmt "));
-				w.Write(16); w.Write((short)1); w.Write((short)1); w.Write(rate); w.Write(rate * 2); w.Write((short)2); w.Write((short)16);
-				w.Write(Encoding.ASCII.GetBytes("data")); w.Write(size); w.Write(new byte[size]);
-			}
-		Engine.data_path = temp_dir;
-		ResLoader.UnloadAll();
-		Resources.Register("_sound_objects/sound_object_0", Engine.MakePrefab("sound_object_0", go =>
+		TextTmp with = null, without = null;
+		Build(() =>
 		{
-			go.AddComponent<AudioSource>();
-			go.AddComponent<DestroySoundObject>();
-		}));
+			GameObject go = new GameObject("GlobalGo");
+			with = go.AddComponent<TextTmp>();
+			with.xml_asset = GameTextXml("Hello", "##");
+			without = new GameObject("other").AddComponent<TextTmp>();
+		});
+		Assert.Equal("Next", with.game_text.dialogue_button_next_text);
+		Assert.Equal("Paused", with.game_text.game_paused_window_text);
+		Assert.Equal(new string[] { "Hello", "##" }, with.game_text.dialogue_phrases_pack1_text);
+		Assert.Null(without.game_text.dialogue_button_next_text);
+		Assert.Contains("No xmltext file with game text!", log.ToString());
 	}
 
-	static AudioSource[] Playing(string group)
+	[Fact]
+	public void DialoguesPauseNameTheSpeakersAndCloseAndHintsMessagesAndBubblesShowAndGo()
 	{
-		return Engine.SceneObjects().Where(o => o.name.StartsWith("sound_object_0")).Select(o => o.audio)
-			.Where(a => a.clip != null && a.clip.name.StartsWith(group)).ToArray();
+		PlayerPrefs.SetString("Active", "Kate");
+		DialogueScript dialogues = Dialogues(Phrases("#", "[E][L]Hello #name#!", "Bye #name#.", "##"));
+
+		// Level 1's first dialogue: the "#" line is skipped; the hero and the fairy speak in turn.
+		Assert.True(dialogues.StartDialogue(1, 1, 1));
+		Assert.True(Level.paused);
+		Frames(1);
+		Assert.NotNull(Drawn("Hello Kate!"));
+		Assert.NotNull(Drawn("<fairy>"));
+		Command("press Next");
+		Assert.NotNull(Drawn("Bye Kate."));
+		Assert.NotNull(Drawn("<hero>"));
+		Assert.Null(Drawn("Next"));
+		Command("press OK");
+		Assert.False(Level.paused);
+		FramesUntil(() => Drawn("Bye Kate.") == null, 120, "the dialogue fades out");
+		Assert.Equal(0, dialogues.CheckStartedDialogue());
+
+		// A fairy dialogue does not pause; its bubble's button goes on to the end.
+		Assert.True(dialogues.StartFairyDialogue(1, 1, 1, 3, true, new Vector2(500f, 400f)));
+		Assert.False(Level.paused);
+		Frames(1);
+		Assert.NotNull(Drawn("Hello Kate!"));
+		Command("press Next");
+		Command("press Next");
+		FramesUntil(() => dialogues.CheckStartedDialogue() == 0, 120, "the fairy dialogue closes");
+
+		// A hint (of the medium size, with a block picture) fades in and out again.
+		dialogues.ShowHint(Vector3.zero, "Push it", 2f, 0, 1);
+		FramesUntil(() => Drawn("Push it") != null && Drawn("Push it").color.a >= 1f, 120, "the hint shows");
+		dialogues.HideHint(2f);
+		FramesUntil(() => !dialogues.Show_hint_, 120, "the hint goes");
+
+		// Queued messages: the newest is written first, the one before it after.
+		dialogues.StartMessage("one", 0.5f);
+		dialogues.StartMessage("two", 0.5f);
+		Frames(1);
+		GText message = dialogues.GetComponentInChildren<GText>();
+		Assert.Equal("two", message.gword);
+		Frames(40);
+		Assert.Equal("one", message.gword);
+		Frames(40);
+		Assert.False(message.gameObject.active);
+
+		// A mini bubble under a character, with its text combined a second later, then gone.
+		GameObject hare = new GameObject("hare");
+		dialogues.CreateMiniBubble(hare.transform, Vector3.up, null, 0, 0, Vector3.one, Vector3.zero, Vector3.zero, "Hi");
+		Transform bubble = hare.transform.Find("bubble(Clone)");
+		Assert.Equal("bubble_0", bubble.renderer.material.mainTexture.name);
+		Frames(70);
+		Assert.Equal(8, bubble.Find("bubble_text(Clone)").GetComponent<MeshFilter>().mesh.vertexCount);
+		dialogues.DestroyBubble(hare.transform);
+		Frames(1);
+		Assert.Null(hare.transform.Find("bubble(Clone)"));
 	}
 
 	[Fact]
@@ -186,23 +344,6 @@ public class TextAndSoundTests : GameTest
 		Assert.Empty(Playing("step"));
 	}
 
-	/// <summary>A music prefab: one child a source, each clip named for its part.</summary>
-	static GameObject MusicPrefab(string name)
-	{
-		return Engine.MakePrefab(name, go =>
-		{
-			foreach (string part in new string[] { "music", "voice", "ambience", "night" })
-			{
-				GameObject child = new GameObject(part);
-				child.transform.parent = go.transform;
-				AudioSource source = child.AddComponent<AudioSource>();
-				source.clip = AudioClip.Create(name + "_" + part, 10f);
-				source.playOnAwake = false;
-				source.loop = true;
-			}
-		});
-	}
-
 	[Fact]
 	public void MusicControlSetsMusicAndVolumesAndMusicButtonStepsAndSavesThem()
 	{
@@ -249,146 +390,5 @@ public class TextAndSoundTests : GameTest
 		Command("click music_button");
 		FramesUntil(() => PlayerPrefs.GetFloat("MusicVolume") == 80f, 300, "full volume");
 		Assert.True(music.IsPlaying());
-	}
-
-	static void SetField(Component c, string field, object value)
-	{
-		c.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).SetValue(c, value);
-	}
-
-	/// <summary>The GameText XML: the buttons' texts and the phrases (20 lines a dialogue) given.</summary>
-	public static TextAsset GameTextXml(params string[] phrases)
-	{
-		string lines = string.Concat(phrases.Select(p => "<string>" + p + "</string>").ToArray());
-		return new TextAsset("<?xml version=\"1.0\"?><GameText><dialogue_button_next_text>Next</dialogue_button_next_text>" +
-			"<dialogue_button_ok_text>OK</dialogue_button_ok_text><dialogue_phrases_pack1_text>" + lines + "</dialogue_phrases_pack1_text>" +
-			"<game_paused_window_text>Paused</game_paused_window_text></GameText>");
-	}
-
-	[Fact]
-	public void TextTmpReadsTheGameTexts()
-	{
-		TextTmp with = null, without = null;
-		Build(() =>
-		{
-			GameObject go = new GameObject("GlobalGo");
-			with = go.AddComponent<TextTmp>();
-			with.xml_asset = GameTextXml("Hello", "##");
-			without = new GameObject("other").AddComponent<TextTmp>();
-		});
-		Assert.Equal("Next", with.game_text.dialogue_button_next_text);
-		Assert.Equal("Paused", with.game_text.game_paused_window_text);
-		Assert.Equal(new string[] { "Hello", "##" }, with.game_text.dialogue_phrases_pack1_text);
-		Assert.Null(without.game_text.dialogue_button_next_text);
-		Assert.Contains("No xmltext file with game text!", log.ToString());
-	}
-
-	static GUIStyle Style(string name)
-	{
-		return new GUIStyle { name = name, normal = new GUIStyleState { background = new Texture2D(120, 40) } };
-	}
-
-	/// <summary>The game camera with its dialogues, GlobalGo with the texts and font, Music with the sounds.</summary>
-	DialogueScript Dialogues(params string[] phrases)
-	{
-		Sounds("<Group name=\"button_press\" volume=\"1\" pitch=\"1\" max_channels=\"3\"/><Sound name=\"press.wav\" group_name=\"button_press\"/>", "press.wav");
-		DialogueScript dialogues = null;
-		Build(() =>
-		{
-			GFontXmlConfigHandler fonts = FontHandler();
-			fonts.gameObject.AddComponent<TextTmp>().xml_asset = GameTextXml(phrases);
-			new GameObject("Music").AddComponent<SoundControl>();
-			GameObject cam = new GameObject("Camera");
-			cam.tag = "MainCamera";
-			cam.AddComponent<Camera>().transform.position = new Vector3(0f, 0f, -300f);
-			cam.AddComponent<FadeGUI>().play_automatically = false;
-			dialogues = cam.AddComponent<DialogueScript>();
-			foreach (string icon in new string[] { "hare_postman", "nexus", "hare", "goblin_mag", "wood", "goblin", "hero", "fairy", "scarecrow" })
-				SetField(dialogues, "icon_character_" + icon, new Texture2D(192, 192) { name = icon });
-			dialogues.fairy_gui_skin = ScriptableObject.CreateInstance<GUISkin>();
-			dialogues.fairy_gui_skin.customStyles = new string[] { "hint", "hintMedium", "hintBig", "windowDialogue", "lentaKrestik", "labelBubble", "bubbleButton" }.Select(Style).ToArray();
-			dialogues.lenta_krestik_offset = new Vector2(300f, 0f);
-			dialogues.next_button_offset = dialogues.ok_button_offset = new Vector2(0f, 200f);
-			dialogues.blocks = new Texture2D[] { new Texture2D(32, 32) { name = "block_0" } };
-			dialogues.mini_bubble_template = Engine.MakePrefab("bubble", go =>
-			{
-				go.AddComponent<MeshFilter>().sharedMesh = Mesh.Quad();
-				go.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
-			});
-			dialogues.background_pictures = new Texture2D[] { new Texture2D(64, 64) { name = "bubble_0" } };
-		});
-		Frames(2);
-		return dialogues;
-	}
-
-	static string[] Phrases(params string[] lines)
-	{
-		string[] all = Enumerable.Repeat("", 40).ToArray();
-		lines.CopyTo(all, 0);
-		return all;
-	}
-
-	static GuiRecord Drawn(string text)
-	{
-		return GUI.drawn.LastOrDefault(r => r.text == text);
-	}
-
-	[Fact]
-	public void DialoguesPauseNameTheSpeakersAndCloseAndHintsMessagesAndBubblesShowAndGo()
-	{
-		PlayerPrefs.SetString("Active", "Kate");
-		DialogueScript dialogues = Dialogues(Phrases("#", "[E][L]Hello #name#!", "Bye #name#.", "##"));
-
-		// Level 1's first dialogue: the "#" line is skipped; the hero and the fairy speak in turn.
-		Assert.True(dialogues.StartDialogue(1, 1, 1));
-		Assert.True(Level.paused);
-		Frames(1);
-		Assert.NotNull(Drawn("Hello Kate!"));
-		Assert.NotNull(Drawn("<fairy>"));
-		Command("press Next");
-		Assert.NotNull(Drawn("Bye Kate."));
-		Assert.NotNull(Drawn("<hero>"));
-		Assert.Null(Drawn("Next"));
-		Command("press OK");
-		Assert.False(Level.paused);
-		FramesUntil(() => Drawn("Bye Kate.") == null, 120, "the dialogue fades out");
-		Assert.Equal(0, dialogues.CheckStartedDialogue());
-
-		// A fairy dialogue does not pause; its bubble's button goes on to the end.
-		Assert.True(dialogues.StartFairyDialogue(1, 1, 1, 3, true, new Vector2(500f, 400f)));
-		Assert.False(Level.paused);
-		Frames(1);
-		Assert.NotNull(Drawn("Hello Kate!"));
-		Command("press Next");
-		Command("press Next");
-		FramesUntil(() => dialogues.CheckStartedDialogue() == 0, 120, "the fairy dialogue closes");
-
-		// A hint fades in with its picture and out again.
-		dialogues.ShowHint(Vector3.zero, "Push it", 2f, 0, 1);
-		FramesUntil(() => Drawn("Push it") != null && Drawn("Push it").color.a >= 1f, 120, "the hint shows");
-		dialogues.HideHint(2f);
-		FramesUntil(() => !dialogues.Show_hint_, 120, "the hint goes");
-
-		// Queued messages: the newest is written first, the one before it after.
-		dialogues.StartMessage("one", 0.5f);
-		dialogues.StartMessage("two", 0.5f);
-		Frames(1);
-		GText message = dialogues.GetComponentInChildren<GText>();
-		Assert.Equal("two", message.gword);
-		Frames(40);
-		Assert.Equal("one", message.gword);
-		Frames(40);
-		Assert.False(message.gameObject.active);
-
-		// A mini bubble under a character, with its text combined a second later, then gone.
-		GameObject hare = new GameObject("hare");
-		dialogues.CreateMiniBubble(hare.transform, Vector3.up, null, 0, 0, Vector3.one, Vector3.zero, Vector3.zero, "Hi");
-		Transform bubble = hare.transform.Find("bubble(Clone)");
-		Assert.Equal("bubble_0", bubble.renderer.material.mainTexture.name);
-		Frames(70);
-		Assert.Equal(8, bubble.Find("bubble_text(Clone)").GetComponent<MeshFilter>().mesh.vertexCount);
-		dialogues.DestroyBubble(hare.transform);
-		Frames(1);
-		Assert.Null(hare.transform.Find("bubble(Clone)"));
 	}
 }

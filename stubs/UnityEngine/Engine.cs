@@ -355,8 +355,16 @@ namespace UnityEngine
 			EndOfFrame();
 		}
 
+		/// <summary>
+		/// The project's script execution order (Unity's Script Execution Order settings): the
+		/// Update and LateUpdate of a type listed here run after those of every other script in
+		/// the frame, lower numbers first. The host fills it.
+		/// </summary>
+		public static readonly Dictionary<Type, int> execution_order = new Dictionary<Type, int>();
+
 		static void ForEachActive(string message)
 		{
+			List<MonoBehaviour> later = new List<MonoBehaviour>();
 			foreach (GameObject go in SceneObjects())
 			{
 				if (!go.active || go.destroyed)
@@ -364,10 +372,15 @@ namespace UnityEngine
 				foreach (Component c in go.components.ToArray())
 				{
 					MonoBehaviour mb = c as MonoBehaviour;
-					if (mb != null && mb.started && mb.enabled && !mb.destroyed && go.active)
+					if (mb != null && execution_order.ContainsKey(mb.GetType()))
+						later.Add(mb);
+					else if (mb != null && mb.started && mb.enabled && !mb.destroyed && go.active)
 						Messages.Call(mb, message);
 				}
 			}
+			foreach (MonoBehaviour mb in later.OrderBy(m => execution_order[m.GetType()]))
+				if (mb.started && mb.enabled && !mb.destroyed && mb.gameObject.active && !mb.gameObject.destroyed)
+					Messages.Call(mb, message);
 		}
 
 		static List<MonoBehaviour> OnGuiBehaviours()

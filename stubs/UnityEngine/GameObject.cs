@@ -157,7 +157,12 @@ namespace UnityEngine
 		{
 			List<Component> found = new List<Component>();
 			CollectInChildren(type, include_inactive, found);
-			return found.ToArray();
+			// As Unity's, the array is of the asked type, so that a caller may cast it to that type's array.
+			if (!typeof(Component).IsAssignableFrom(type))
+				return found.ToArray();
+			Component[] typed = (Component[])Array.CreateInstance(type, found.Count);
+			found.CopyTo(typed);
+			return typed;
 		}
 
 		void CollectInChildren(Type type, bool include_inactive, List<Component> found)
