@@ -293,7 +293,8 @@ public static partial class Scenes
 				GameObject source = new GameObject(part);
 				source.transform.parent = go.transform;
 				AudioSource a = source.AddComponent<AudioSource>();
-				a.clip = AudioClip.Create(name + "_" + part, 60f);
+				// MusicControl tells the sources apart by these words in their clips' names.
+				a.clip = AudioClip.Create(name.Substring("music_for_".Length) + "_" + part, 60f);
 				a.loop = true;
 			}
 		});

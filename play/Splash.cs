@@ -24,11 +24,7 @@ public static partial class Scenes
 	{
 		SplashMusic();
 		GameGlobal();
-		Resources.Register("_sound_objects/sound_object_0", Engine.MakePrefab("sound_object_0", go =>
-		{
-			go.AddComponent<AudioSource>();
-			go.AddComponent<DestroySoundObject>();
-		}));
+		GamePrefabs.SoundObjects();
 
 		GameObject black_camera = new GameObject("Camera");
 		black_camera.AddComponent<Camera>().depth = -1f;

@@ -88,7 +88,7 @@ public class GameSceneTests : GameTest
 		Assert.True(RenderSettings.fog);
 		Assert.Equal(0.8f, GameObject.Find("maine_base_direct_light").light.intensity, 3);
 		Settle();
-		Assert.Contains("[sound] music_for_town_music (loop)", log.ToString());
+		Assert.Contains("[sound] town_music (loop) on music", log.ToString());
 		Assert.Contains("[sound] hero_appear", log.ToString());
 
 		// Restarting the level builds it anew.
