@@ -44,7 +44,7 @@ public static partial class GamePrefabs
 
 		// Characters: the hare postman (249), the hare (251), the wood (253), the goblin (254).
 		foreach (int n in new int[] { 1, 3, 5, 6 })
-			Prefab("_characters/character_" + n, go => NoCollider(Character(go).gameObject));
+			Prefab("_characters/character_" + n, go => Character(go));
 
 		// A tile that the magic makes fades in on its own (Level.CreateBackTile adds a FadeObject to
 		// the tile, which fades the tile's renderer).
@@ -62,9 +62,9 @@ public static partial class GamePrefabs
 	}
 
 	/// <summary>
-	/// An item that the hero takes: a block without a collider. The item, the artefact and the
-	/// characters react to the mouse's cell on the board (Block.Update, ArtefactLogic.Update,
-	/// Character.Update), so a click on their cell goes to the board and sends the hero there.
+	/// An item that the hero takes: a block without a collider. The item and the artefact react to
+	/// the mouse's cell on the board (Block.Update, ArtefactLogic.Update), so a click on their cell
+	/// goes to the board and sends the hero there.
 	/// </summary>
 	static void Item(GameObject go, int type)
 	{
