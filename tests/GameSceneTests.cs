@@ -77,12 +77,13 @@ public class GameSceneTests : GameTest
 		StartGame(1, 0);
 		Assert.Equal(1, level.pack_num);
 		Assert.Equal(1, level.level_num);
-		Assert.Equal(8, BaseObj.level_size_x);
-		Assert.Equal(64, level.back_tiles.Count);
-		Assert.Equal(0, Level.hero_script.column);
-		Assert.Equal("1", Type(1, 1));
-		// The flower 95 on (1, 1) is a coin hidden under the block; flower 2 is a decoration.
-		Assert.Equal(63, level.FindBlock(1, 1, 1).hidden_bonus_type);
+		Assert.Equal(32, BaseObj.level_size_x);
+		Assert.Equal(217, level.back_tiles.Count);
+		Assert.Equal(17, Level.hero_script.column);
+		Assert.Equal(11, Level.hero_script.row);
+		Assert.Equal("1", Type(11, 18));
+		// The flower 95 on (11, 18) is a coin hidden under the block; flower 2 is a decoration.
+		Assert.Equal(63, level.FindBlock(11, 18, 1).hidden_bonus_type);
 		Assert.NotNull(GameObject.Find("flower_2(Clone)"));
 		Assert.NotNull(GameObject.Find("skybox_1(Clone)"));
 		Assert.True(RenderSettings.fog);
@@ -94,8 +95,8 @@ public class GameSceneTests : GameTest
 		// Restarting the level builds it anew.
 		level.BeginLevel(1, 1);
 		Settle();
-		Assert.Equal("1", Type(5, 2));
-		Assert.Equal(64, level.back_tiles.Count);
+		Assert.Equal("1", Type(15, 19));
+		Assert.Equal(217, level.back_tiles.Count);
 	}
 
 	[Fact]
@@ -118,7 +119,7 @@ public class GameSceneTests : GameTest
 		InsertHighScore.SetFoundedCoinsOnLevel(1, 1, 1, 0, 0, 1);
 		level.BeginLevel(1, 1);
 		Assert.Equal(1, level.pack_num);
-		Assert.Equal(0, level.FindBlock(1, 1, 1).hidden_bonus_type);
+		Assert.Equal(0, level.FindBlock(11, 18, 1).hidden_bonus_type);
 	}
 
 	[Fact]
@@ -126,28 +127,28 @@ public class GameSceneTests : GameTest
 	{
 		StartGame(1, 0);
 		Settle();
-		ClickCell(5, 2);
+		ClickCell(15, 19);
 		GameObject red = level.selected_object;
-		Assert.Equal(level.FindBlock(5, 2, 1).gameObject, red);
+		Assert.Equal(level.FindBlock(15, 19, 1).gameObject, red);
 		Assert.NotNull(level.showing_object);
 
 		// The way to the cell under the mouse is found and its preview follows.
-		Hover(7, 7);
-		Assert.Equal(7, Level.way.column);
+		Hover(17, 24);
+		Assert.Equal(17, Level.way.column);
 		Assert.True(Level.way.CheckPath());
 
 		// A right click lets the block go.
-		Command("rclick " + CellPoint(7, 7).x + " " + CellPoint(7, 7).y);
+		Command("rclick " + CellPoint(17, 24).x + " " + CellPoint(17, 24).y);
 		Assert.Null(level.selected_object);
 
 		// A click on a cell moves it there along the way.
-		ClickCell(5, 2);
-		Hover(7, 7);
-		ClickCell(7, 7);
+		ClickCell(15, 19);
+		Hover(17, 24);
+		ClickCell(17, 24);
 		Assert.Equal(red, red.GetComponent<Block>().moving_object);
 		Still();
-		Assert.Equal(red, level.FindBlock(7, 7, 1).gameObject);
-		Assert.Equal("-", Type(5, 2));
+		Assert.Equal(red, level.FindBlock(17, 24, 1).gameObject);
+		Assert.Equal("-", Type(15, 19));
 	}
 
 	[Fact]
@@ -155,13 +156,13 @@ public class GameSceneTests : GameTest
 	{
 		StartGame(1, 0);
 		Settle();
-		// The corner (7, 0) is closed in by two blocks.
-		ClickCell(4, 4);
-		Hover(7, 0);
-		ClickCell(7, 0);
+		// The corner (17, 17) is closed in by three blocks.
+		ClickCell(14, 21);
+		Hover(17, 17);
+		ClickCell(17, 17);
 		Assert.Null(level.moving_object);
 		Assert.Contains("[sound] hero_denial", log.ToString());
-		Assert.Equal("2", Type(4, 4));
+		Assert.Equal("2", Type(14, 21));
 	}
 
 	[Fact]
@@ -169,14 +170,14 @@ public class GameSceneTests : GameTest
 	{
 		StartGame(1, 0);
 		Settle();
-		// Red to (3, 1): reds (1, 1), (2, 1), (3, 1) and (3, 0) make a chain of four.
-		Move(5, 2, 3, 1);
+		// Red to (13, 18): reds (11, 18), (12, 18), (13, 18) and (13, 17) make a chain of four.
+		Move(15, 19, 13, 18);
 		// 4*10*(4-4+1) for the chain and 10 for each block.
 		Assert.Equal(80, Level.this_level_score);
-		Assert.Equal("-", Type(2, 1));
-		Assert.Equal("-", Type(3, 0));
-		// The coin hidden under (1, 1) comes out.
-		Assert.Equal(63, level.FindBlock(1, 1, 1).object_type);
+		Assert.Equal("-", Type(12, 18));
+		Assert.Equal("-", Type(13, 17));
+		// The coin hidden under (11, 18) comes out.
+		Assert.Equal(63, level.FindBlock(11, 18, 1).object_type);
 		Assert.Contains("[sound] hidden_coin_appear", log.ToString());
 	}
 
@@ -193,14 +194,14 @@ public class GameSceneTests : GameTest
 		StartGame(1, 0);
 		Settle();
 		int blocks = level.blocks_array.Count;
-		Move(5, 2, 7, 6);
+		Move(15, 19, 17, 23);
 		// Two cells (blocks_per_turn) are marked, none on the last row (nospawns).
 		string[] marks = Marks();
 		Assert.Equal(2, marks.Length);
-		Assert.DoesNotContain(marks, m => m.EndsWith(",7"));
+		Assert.DoesNotContain(marks, m => m.EndsWith(",24"));
 		Assert.Equal(blocks, level.blocks_array.Count);
 
-		Move(4, 4, 5, 5);
+		Move(14, 21, 15, 22);
 		FramesUntil(() => Marks().Length == 2 && !marks.Intersect(Marks()).Any(), 600, "new marks");
 		Frames(120);
 		foreach (string m in marks)
@@ -270,7 +271,7 @@ public class GameSceneTests : GameTest
 		Settle();
 		GText score = GameObject.Find("gfont_scores").GetComponent<GText>();
 		Assert.Equal("001200", score.gword);
-		Move(5, 2, 3, 1);
+		Move(15, 19, 13, 18);
 		Frames(2);
 		Assert.Equal("001280", score.gword);
 

@@ -47,12 +47,12 @@ public class MagicAndPauseTests : HeroLevelTest
 		Assert.Equal(20, Button("game bomb").ManaCount);
 
 		// The tiles preview the blast around the cell under the mouse.
-		Hover(4, 4);
+		Hover(14, 21);
 		Assert.True(level.can_use_magic);
-		Assert.Contains(level.back_tiles, t => t.column == 5 && t.row == 5 && t.for_explode);
-		ClickCell(4, 4);
+		Assert.Contains(level.back_tiles, t => t.column == 15 && t.row == 22 && t.for_explode);
+		ClickCell(14, 21);
 		Assert.False(Level.magic_mode);
-		FramesUntil(() => BlockAt(4, 4) == null && BlockAt(4, 5) == null, 600, "the meteorite's blast");
+		FramesUntil(() => BlockAt(14, 21) == null && BlockAt(14, 22) == null, 600, "the meteorite's blast");
 		Assert.Equal(20, Button("game bomb").ManaCount);
 	}
 
@@ -62,7 +62,7 @@ public class MagicAndPauseTests : HeroLevelTest
 		StartWithMagic();
 		Command("click game chain");
 		Assert.Equal(20, Button("game chain").ManaCount);
-		Vector3 p = CellPoint(6, 6);
+		Vector3 p = CellPoint(16, 23);
 		Command("rclick " + p.x + " " + p.y);
 		Assert.False(Level.magic_mode);
 		Assert.Equal(30, Button("game chain").ManaCount);
@@ -87,19 +87,19 @@ public class MagicAndPauseTests : HeroLevelTest
 	public void TheLightningStrikesEveryBlockOfTheColourTheImpulsePushes()
 	{
 		StartWithMagic();
-		Assert.Equal(4, Count(1));
+		Assert.Equal(7, Count(1));
 		Command("click game chain");
-		ClickCell(1, 1);
+		ClickCell(11, 18);
 		Assert.True(Said("magic_apply_chain"));
 		FramesUntil(() => Count(1) == 0, 600, "every red struck");
 
 		Command("click game impuls");
-		ClickCell(4, 4);
+		ClickCell(14, 21);
 		Assert.True(Said("magic_apply_impuls"));
 		Still();
-		// The blue on (4, 4) and its neighbour (4, 3) are pushed away.
-		Assert.Null(BlockAt(4, 4));
-		Assert.Null(BlockAt(4, 3));
+		// The blue on (14, 21) and its neighbour (14, 20) are pushed away.
+		Assert.Null(BlockAt(14, 21));
+		Assert.Null(BlockAt(14, 20));
 	}
 
 	[Fact]
@@ -107,7 +107,7 @@ public class MagicAndPauseTests : HeroLevelTest
 	{
 		StartWithMagic();
 		Command("click game clone");
-		ClickCell(4, 4);
+		ClickCell(14, 21);
 		Assert.Equal(2, log.ToString().Split('\n').Count(l => l.StartsWith("[sound] magic_apply_clone ")));
 	}
 
@@ -116,14 +116,14 @@ public class MagicAndPauseTests : HeroLevelTest
 	{
 		StartWithMagic();
 		Command("click game teleport");
-		Hover(2, 2);
+		Hover(19, 13);
 		Assert.True(level.can_use_magic);
-		ClickCell(2, 2);
-		FramesUntil(() => hero.column == 2 && hero.row == 2, 600, "the hero teleported");
+		ClickCell(19, 13);
+		FramesUntil(() => hero.column == 19 && hero.row == 13, 600, "the hero teleported");
 
 		// A cell too far for the teleport can't be chosen.
 		Command("click game teleport");
-		Hover(7, 7);
+		Hover(26, 16);
 		Assert.False(level.can_use_magic);
 		Command("click game teleport");
 
@@ -201,7 +201,7 @@ public class MagicAndPauseTests : HeroLevelTest
 	public void RestartFromThePauseWindowRebuildsTheLevelAndItsMana()
 	{
 		StartFromLogos(1, 0);
-		Move(5, 2, 3, 1);
+		Move(15, 19, 13, 18);
 		Assert.Equal(80, Level.this_level_score);
 		Command("type madab");
 		Command("key Escape");
@@ -213,7 +213,7 @@ public class MagicAndPauseTests : HeroLevelTest
 		FramesUntil(() => Level.this_level_score == 0, 600, "the level again");
 		Settle();
 		Assert.False(Level.paused);
-		Assert.Equal(1, BlockAt(5, 2).block_type);
+		Assert.Equal(1, BlockAt(15, 19).block_type);
 		// The mana that the buttons had when the level began.
 		Assert.Equal(0, Button("game bomb").ManaCount);
 	}
@@ -383,61 +383,38 @@ public class MagicAndPauseTests : HeroLevelTest
 		FramesUntil(() => !Level.disable_mouse_reaction && !Level.tutorial_gift, 900, "the lesson's end");
 	}
 
-	/// <summary>The first level's lesson needs the board it was made for (tests/Levels), bigger than this 1-1.</summary>
+	/// <summary>A new player's first level: the fairy shows the block to move, then leads the hero to the exit.</summary>
 	[Fact]
 	public void TheFirstLevelsTutorialLeadsToTheBlockThenTheHeroToTheExit()
 	{
-		string xml = System.IO.File.ReadAllText(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(assets), "tests", "Levels", "pack1-level1-tutorial.xml"));
-		Resources.Register("_levels/pack1-level1", new TextAsset(xml));
-		try
-		{
-			StartGame(1, 0);
-			Settle();
-			FramesUntil(() => Level.dialogue_script.CheckStartedDialogue() == 2, 600, "the fairy's lesson");
-			Assert.True(Level.disable_mouse_reaction);
-			// The hero can't be taken, nor the block before the fairy has said her first phrase.
-			ClickCell(17, 11);
-			Assert.Null(level.selected_object);
-			FramesUntil(() => BlockAt(15, 13).block_for_tutorial, 600, "the block shown");
-			ClickCell(15, 13);
-			Assert.Equal(BlockAt(15, 13).gameObject, level.selected_object);
-			Frames(2);
-			Assert.True(level.FindBackTile(19, 14).tile_for_tutorial);
-			Hover(19, 14);
-			ClickCell(19, 14);
-			Still();
-			Frames(5);
-			// The three reds burst; the exit is shown, and then the hero may go.
-			Assert.Null(BlockAt(19, 15));
-			Assert.True(BlockAt(22, 14).block_for_tutorial);
-			Assert.True(Level.disable_mouse_reaction);
-			ClickCell(17, 11);
-			Assert.Equal(hero.gameObject, level.selected_object);
-			Hover(22, 14);
-			ClickCell(22, 14);
-			FramesUntil(() => !Level.disable_mouse_reaction, 900, "the lesson's end");
-			Assert.Equal(22, hero.column);
-			Assert.Equal(14, hero.row);
-			Assert.DoesNotContain("[exception]", log.ToString());
-		}
-		finally
-		{
-			// Level 1-1 as its file has it, for the tests after this one.
-			string file = System.IO.Path.Combine(assets, "Resources/_levels/pack1-level1.xml");
-			Resources.Register("_levels/pack1-level1", new TextAsset(System.IO.File.ReadAllText(file)));
-		}
-	}
-
-	[Fact]
-	public void OnThisFirstLevelWithoutTheLessonsBlockTheLessonStepsAside()
-	{
 		StartGame(1, 0);
 		Settle();
-		Tutorial tutorial = level.GetComponent<Tutorial>();
-		Assert.True(tutorial.start_tutorial);
-		Frames(300);
-		Assert.False(Level.disable_mouse_reaction);
-		Assert.Equal(DialogueState.isNotStarted, Level.dialogue_script.CheckStartedDialogue());
+		FramesUntil(() => Level.dialogue_script.CheckStartedDialogue() == 2, 600, "the fairy's lesson");
+		Assert.True(Level.disable_mouse_reaction);
+		// The hero can't be taken, nor the block before the fairy has said her first phrase.
+		ClickCell(17, 11);
+		Assert.Null(level.selected_object);
+		FramesUntil(() => BlockAt(15, 13).block_for_tutorial, 600, "the block shown");
+		ClickCell(15, 13);
+		Assert.Equal(BlockAt(15, 13).gameObject, level.selected_object);
+		Frames(2);
+		Assert.True(level.FindBackTile(19, 14).tile_for_tutorial);
+		Hover(19, 14);
+		ClickCell(19, 14);
+		Still();
+		Frames(5);
+		// The four reds burst; the exit is shown, and then the hero may go.
+		Assert.Null(BlockAt(19, 15));
+		Assert.True(BlockAt(22, 14).block_for_tutorial);
+		Assert.True(Level.disable_mouse_reaction);
+		ClickCell(17, 11);
+		Assert.Equal(hero.gameObject, level.selected_object);
+		Hover(22, 14);
+		ClickCell(22, 14);
+		FramesUntil(() => !Level.disable_mouse_reaction, 900, "the lesson's end");
+		Assert.Equal(22, hero.column);
+		Assert.Equal(14, hero.row);
+		Assert.DoesNotContain("[exception]", log.ToString());
 	}
 
 	// ---- cheats ----
@@ -452,7 +429,7 @@ public class MagicAndPauseTests : HeroLevelTest
 		Command("type tbmoh");
 		Assert.True(Level.magic_mode);
 		Assert.Equal(BaseObj.MAGIC.M_BOMB, level.selected_magic);
-		Vector3 p = CellPoint(6, 6);
+		Vector3 p = CellPoint(16, 23);
 		Command("rclick " + p.x + " " + p.y);
 
 		showFPS fps = GameObject.Find("FPSText").GetComponent<showFPS>();
