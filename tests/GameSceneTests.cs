@@ -3,10 +3,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The game scene: a level loads from its XML and the board plays.</summary>
-public class GameSceneTests : GameTest
+public class GameSceneTests : HeroLevelTest
 {
-	Level level;
-
 	/// <summary>A player made in the menu, and the game started after the given level of the pack.</summary>
 	void StartGame(int pack, int level_before)
 	{
@@ -22,53 +20,10 @@ public class GameSceneTests : GameTest
 		level = GameObject.Find("Game").GetComponent<Level>();
 	}
 
-	/// <summary>Waits until every block has landed and the hero stands.</summary>
-	void Settle()
-	{
-		FramesUntil(() => !level.CheckFlyingBlock() && !Level.disable_mouse_reaction, 600, "the blocks land");
-		Frames(60);
-	}
-
-	static Vector3 CellPoint(int column, int row)
-	{
-		return Camera.main.WorldToScreenPoint(new Vector3(BaseObj.CalcPosX(column), 0f, BaseObj.CalcPosY(row)));
-	}
-
-	/// <summary>The mouse goes to the cell, and stays a few frames, as a player's would.</summary>
-	void Hover(int column, int row)
-	{
-		Vector3 p = CellPoint(column, row);
-		Command("mouse " + p.x + " " + p.y);
-		Frames(3);
-	}
-
-	void ClickCell(int column, int row)
-	{
-		Hover(column, row);
-		Vector3 p = CellPoint(column, row);
-		Command("click " + p.x + " " + p.y);
-	}
-
 	string Type(int column, int row)
 	{
 		Block b = level.FindBlock(column, row, 1);
 		return b == null ? "-" : b.block_type.ToString();
-	}
-
-	/// <summary>Waits until no block moves and nothing waits to explode.</summary>
-	void Still()
-	{
-		FramesUntil(() => level.moving_object == null && !level.blocks_array.Any(b => b.moving_object != null || b.for_explode || b.NeedDelete), 600, "the board is still");
-	}
-
-	/// <summary>Selects the block at (from) and sends it to the empty cell (to), as a player clicks.</summary>
-	void Move(int from_column, int from_row, int to_column, int to_row)
-	{
-		ClickCell(from_column, from_row);
-		Hover(to_column, to_row);
-		ClickCell(to_column, to_row);
-		Still();
-		Frames(5);
 	}
 
 	[Fact]
