@@ -57,9 +57,9 @@ public class GameSceneTests : HeroLevelTest
 	[Fact]
 	public void AfterThePacksLastLevelTheNextPackBegins()
 	{
-		// Pack 1 has no level 10 here, so the level after 1-9 is 2-1: the pack changes, the camera
+		// Pack 1 has no level 11, so the level after 1-10 is 2-1: the pack changes, the camera
 		// takes the isometric angle and scrolls again.
-		StartGame(1, 9);
+		StartGame(1, 10);
 		Assert.Equal(2, level.pack_num);
 		Assert.Equal(1, level.level_num);
 		Assert.True(Camera.main.GetComponent<MouseMapScroll2>().enabled);
