@@ -2522,6 +2522,7 @@ public partial class MegaGUI : MonoBehaviour
 
     void SetMainMenuModeTrue()
     {
+		HideMenu(target_2);
         main_menu_mode = true;
         yesno_mode = false;
     }

@@ -327,6 +327,8 @@ public class MenuTests : GameTest
 		Command("key escape");
 		Assert.True(Field<bool>("main_menu_mode"));
 		Assert.False(menu.target.animation.IsPlaying("Take 002"));
+		Frames(90);
+		Assert.False(Drawn("Are you sure you want to leave the game?"));
 
 		Click("exit");
 		Press("Yes");
