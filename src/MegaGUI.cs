@@ -1026,6 +1026,7 @@ public partial class MegaGUI : MonoBehaviour
                 SetNewGameButton(false);   
             }
             UpdatePL(llenew);
+			RewriteCoins();
             int[] level_progress_disc = new int[InsertHighScore.level_count];
             // Only the first entry is set to 1. All other levels in the new progress array start
             // at 0.
@@ -1104,6 +1105,7 @@ public partial class MegaGUI : MonoBehaviour
                 {
                     gfh.RewriteText("Hello, " + current_player + "!");
                 }
+				RewriteCoins();
                 int llenew = InsertHighScore.GetLastLevelEasy();
                 if (llenew < 1)
                 {
@@ -1390,6 +1392,7 @@ public partial class MegaGUI : MonoBehaviour
             gfh.RewriteText("Hello, " + current_player + "!");
 
 			UpdatePL(InsertHighScore.GetLastLevelEasy());
+			RewriteCoins();
     	}
     	else
     	{

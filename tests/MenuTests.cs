@@ -177,6 +177,8 @@ public class MenuTests : GameTest
 	public void ProfilesAreAddedSelectedAndDeleted()
 	{
 		FirstPlayer("Anna");
+		PlayerPrefs.SetInt("PlayerCoins@Anna", 37);
+		GText coins = GameObject.Find("coins").GetComponent<GText>();
 		Click("change players");
 
 		// New: the name window; the name of a player who exists keeps OK disabled.
@@ -190,10 +192,13 @@ public class MenuTests : GameTest
 		Assert.Equal("Anna|Bob", PlayerPrefs.GetString("PlayersList"));
 		Assert.Equal("Bob", PlayerPrefs.GetString("Active"));
 		Assert.Equal("playerSlotSelected", GUI.drawn.Last(r => r.kind == "Button" && r.text == "Bob").style);
+		Assert.Equal("0", coins.gword);
 
-		// Select: a click on a slot makes that player the active one.
+		// Select: a click on a slot makes that player the active one, with her coins.
 		Press("Anna");
+		Frames(2);
 		Assert.Equal("Anna", PlayerPrefs.GetString("Active"));
+		Assert.Equal("37", coins.gword);
 		Assert.Equal("playerSlotSelected", GUI.drawn.Last(r => r.kind == "Button" && r.text == "Anna").style);
 
 		// Delete Anna: her cross, then Yes; the first player left becomes the active one.
@@ -206,6 +211,7 @@ public class MenuTests : GameTest
 		Assert.Equal("Bob", PlayerPrefs.GetString("Active"));
 		Assert.False(PlayerPrefs.HasKey("LevelProgress@Anna"));
 		Assert.Equal("Hello, Bob!", GameObject.Find("GFont_Hello").GetComponent<GText>().gword);
+		Assert.Equal("0", coins.gword);
 		Assert.False(GUI.drawn.Last(r => r.style == "buttonKrestik").enabled);
 	}
 
