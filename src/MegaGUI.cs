@@ -1841,6 +1841,7 @@ public partial class MegaGUI : MonoBehaviour
         main_menu_mode = true; 
         rewards_mode = false;
         artefacts_mode = false;
+		map_mode = false;
         maine_map_go.SetActiveRecursively(false);
         transform.position = original_camera_position;
         RemoveFairy();
