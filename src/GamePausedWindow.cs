@@ -361,6 +361,7 @@ public partial class GamePausedWindow : MonoBehaviour
 		}
 		else
 		{
+			MegaGUI.entered_from_game = false;
 			MegaGUI.entered_from_game_into_menu = true;
 		}
 		Invoke("ProcessGoToMainMenu", time_before_going_back_to_main_menu);

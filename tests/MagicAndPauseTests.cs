@@ -291,6 +291,9 @@ public class MagicAndPauseTests : HeroLevelTest
 	public void MainMenuAsksThenGoesToTheMenu()
 	{
 		StartFromLogos(1, 0);
+		// A level finished first: the game was entered from the one before.
+		Command("type nxtli");
+		FramesUntil(() => level.level_num == 2, 600, "the next level");
 		Command("key Escape");
 		Frames(40);
 		Command("press Main Menu");
@@ -306,6 +309,8 @@ public class MagicAndPauseTests : HeroLevelTest
 		Command("press Yes");
 		FramesUntil(() => Application.loadedLevelName == "_Splash", 600, "the menu");
 		Assert.True(MegaGUI.entered_from_game_into_menu);
+		Frames(120);
+		Assert.Equal("_Splash", Application.loadedLevelName);
 	}
 
 	[Fact]
