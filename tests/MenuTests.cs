@@ -267,13 +267,15 @@ public class MenuTests : GameTest
 		// Cancel: what was moved goes back to what OK saved.
 		Click("options");
 		sliders = GUI.drawn.Where(r => r.kind == "Slider").ToArray();
-		ClickAt(sliders[0], 1f);
-		ClickAt(sliders[1], 1f);
+		ClickAt(sliders[0], 0.9f);
+		ClickAt(sliders[1], 0.9f);
+		ClickAt(sliders[2], 0.9f);
 		Press("ShowDialogues");
 		Press("Cancel");
 		Frames(60);
 		Assert.Equal(0.25f, RenderSettings.ambientLight.r, 2);
 		Assert.InRange(AudioListener.volume, 0.48f, 0.5f);
+		Assert.InRange(GameObject.Find("music").audio.volume, 0.73f, 0.75f);
 		Assert.False(GameSettings.flag_show_dialogues);
 		Assert.False(GameSettings.FlagHQ);
 		Assert.Equal(0.25f, PlayerPrefs.GetFloat("BrightnessValue"), 2);

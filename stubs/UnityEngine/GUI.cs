@@ -158,6 +158,7 @@ namespace UnityEngine
 			matrix = Matrix4x4.identity;
 			color = backgroundColor = contentColor = Color.white;
 			enabled = true;
+			changed = false;
 			depth = 0;
 			current_skin = null;
 			current_owner = mb.GetType().Name;
