@@ -124,13 +124,10 @@ public static partial class Scenes
 
 	// ---- cursor and HUD ----
 
+	/// <summary>"customCursor": the menu's cursor, with its pictures.</summary>
 	static void GameCursor()
 	{
-		GameObject cursor = new GameObject("customCursor");
-		MouseCursor mc = cursor.AddComponent<MouseCursor>();
-		mc.normalCursor = new Texture2D(32, 32) { name = "cursor" };
-		mc.cursor_width = 32;
-		mc.cursor_height = 32;
+		SplashCursor();
 	}
 
 	/// <summary>The score (six digits, GameLoop) and the frame counter.</summary>

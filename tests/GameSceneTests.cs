@@ -226,6 +226,12 @@ public class GameSceneTests : HeroLevelTest
 		Settle();
 		GText score = GameObject.Find("gfont_scores").GetComponent<GText>();
 		Assert.Equal("001200", score.gword);
+		// The cursor's picture is drawn at the mouse.
+		Command("mouse 500 300");
+		GuiRecord cursor = GUI.drawn.Last();
+		Assert.Equal("<cursor_normal>", cursor.text);
+		Assert.Equal(500f, cursor.rect.x, 0);
+		Assert.Equal(Screen.height - 300f, cursor.rect.y, 0);
 		Move(15, 19, 13, 18);
 		Frames(2);
 		Assert.Equal("001280", score.gword);
