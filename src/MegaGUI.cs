@@ -1026,6 +1026,7 @@ public partial class MegaGUI : MonoBehaviour
                 SetNewGameButton(false);   
             }
             UpdatePL(llenew);
+			RewriteCoins();
             int[] level_progress_disc = new int[InsertHighScore.level_count];
             // Only the first entry is set to 1. All other levels in the new progress array start
             // at 0.
@@ -1104,6 +1105,7 @@ public partial class MegaGUI : MonoBehaviour
                 {
                     gfh.RewriteText("Hello, " + current_player + "!");
                 }
+				RewriteCoins();
                 int llenew = InsertHighScore.GetLastLevelEasy();
                 if (llenew < 1)
                 {
@@ -1390,6 +1392,7 @@ public partial class MegaGUI : MonoBehaviour
             gfh.RewriteText("Hello, " + current_player + "!");
 
 			UpdatePL(InsertHighScore.GetLastLevelEasy());
+			RewriteCoins();
     	}
     	else
     	{
@@ -1838,6 +1841,7 @@ public partial class MegaGUI : MonoBehaviour
         main_menu_mode = true; 
         rewards_mode = false;
         artefacts_mode = false;
+		map_mode = false;
         maine_map_go.SetActiveRecursively(false);
         transform.position = original_camera_position;
         RemoveFairy();
@@ -2522,6 +2526,7 @@ public partial class MegaGUI : MonoBehaviour
 
     void SetMainMenuModeTrue()
     {
+		HideMenu(target_2);
         main_menu_mode = true;
         yesno_mode = false;
     }

@@ -177,6 +177,8 @@ public class MenuTests : GameTest
 	public void ProfilesAreAddedSelectedAndDeleted()
 	{
 		FirstPlayer("Anna");
+		PlayerPrefs.SetInt("PlayerCoins@Anna", 37);
+		GText coins = GameObject.Find("coins").GetComponent<GText>();
 		Click("change players");
 
 		// New: the name window; the name of a player who exists keeps OK disabled.
@@ -190,10 +192,13 @@ public class MenuTests : GameTest
 		Assert.Equal("Anna|Bob", PlayerPrefs.GetString("PlayersList"));
 		Assert.Equal("Bob", PlayerPrefs.GetString("Active"));
 		Assert.Equal("playerSlotSelected", GUI.drawn.Last(r => r.kind == "Button" && r.text == "Bob").style);
+		Assert.Equal("0", coins.gword);
 
-		// Select: a click on a slot makes that player the active one.
+		// Select: a click on a slot makes that player the active one, with her coins.
 		Press("Anna");
+		Frames(2);
 		Assert.Equal("Anna", PlayerPrefs.GetString("Active"));
+		Assert.Equal("37", coins.gword);
 		Assert.Equal("playerSlotSelected", GUI.drawn.Last(r => r.kind == "Button" && r.text == "Anna").style);
 
 		// Delete Anna: her cross, then Yes; the first player left becomes the active one.
@@ -206,6 +211,7 @@ public class MenuTests : GameTest
 		Assert.Equal("Bob", PlayerPrefs.GetString("Active"));
 		Assert.False(PlayerPrefs.HasKey("LevelProgress@Anna"));
 		Assert.Equal("Hello, Bob!", GameObject.Find("GFont_Hello").GetComponent<GText>().gword);
+		Assert.Equal("0", coins.gword);
 		Assert.False(GUI.drawn.Last(r => r.style == "buttonKrestik").enabled);
 	}
 
@@ -261,13 +267,15 @@ public class MenuTests : GameTest
 		// Cancel: what was moved goes back to what OK saved.
 		Click("options");
 		sliders = GUI.drawn.Where(r => r.kind == "Slider").ToArray();
-		ClickAt(sliders[0], 1f);
-		ClickAt(sliders[1], 1f);
+		ClickAt(sliders[0], 0.9f);
+		ClickAt(sliders[1], 0.9f);
+		ClickAt(sliders[2], 0.9f);
 		Press("ShowDialogues");
 		Press("Cancel");
 		Frames(60);
 		Assert.Equal(0.25f, RenderSettings.ambientLight.r, 2);
 		Assert.InRange(AudioListener.volume, 0.48f, 0.5f);
+		Assert.InRange(GameObject.Find("music").audio.volume, 0.73f, 0.75f);
 		Assert.False(GameSettings.flag_show_dialogues);
 		Assert.False(GameSettings.FlagHQ);
 		Assert.Equal(0.25f, PlayerPrefs.GetFloat("BrightnessValue"), 2);
@@ -327,6 +335,8 @@ public class MenuTests : GameTest
 		Command("key escape");
 		Assert.True(Field<bool>("main_menu_mode"));
 		Assert.False(menu.target.animation.IsPlaying("Take 002"));
+		Frames(90);
+		Assert.False(Drawn("Are you sure you want to leave the game?"));
 
 		Click("exit");
 		Press("Yes");
