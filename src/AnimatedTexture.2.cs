@@ -14,11 +14,13 @@ public partial class AnimatedTexture
 	/// Moves the clip on by fps cells a second and shows its cell of the sheet. Nothing moves while
 	/// paused, after the end, during the first paused_before_start seconds after Play, or during the
 	/// pause between two loops (paused_between_loop plus a random part up to
-	/// random_time_between_loop).
+	/// random_time_between_loop). Until Play or Start sets flipflop_state, the clip only shows its
+	/// cell: Start pauses a clip that doesn't play at once through here. (A ping-pong on its way
+	/// back has flipflop_state false too, and moves.)
 	/// </summary>
 	void SetSpriteAnimation()
 	{
-		if (!paused && !end)
+		if (!paused && !end && (flipflop_state || ping_pong))
 		{
 			bool in_pause = false;
 			

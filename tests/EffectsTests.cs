@@ -113,7 +113,7 @@ public class EffectsTests : GameTest
 	[Fact]
 	public void SpriteSheetsPlayLoopPingPongReverseWaitAndFollowTheirControls()
 	{
-		AnimatedTexture loop = null, once = null, pingpong = null, reverse = null, delayed = null, leader = null, follower = null;
+		AnimatedTexture loop = null, once = null, pingpong = null, reverse = null, waiting = null, delayed = null, leader = null, follower = null;
 		AnimationControl control = null;
 		AnimatedTextureBrush brush = null;
 		AnimatedTextureWatcher watcher = null;
@@ -128,6 +128,9 @@ public class EffectsTests : GameTest
 			reverse = Sheet("reverse");
 			reverse.reverse = true;
 			reverse.play_automatically = false;
+			waiting = Sheet("waiting");
+			waiting.loop = true;
+			waiting.play_automatically = false;
 			delayed = Sheet("delayed");
 			delayed.paused_before_start = 0.5f;
 			control = Sheet("control").gameObject.AddComponent<AnimationControl>();
@@ -159,6 +162,10 @@ public class EffectsTests : GameTest
 		Assert.Equal(leader.GetIndex(), follower.GetIndex());
 		Assert.Equal(0, delayed.GetIndex());
 		Assert.True(loop.renderer.enabled);
+		// A clip that doesn't play at once waits on its first cell.
+		Assert.Equal(0, waiting.GetIndex());
+		Assert.Equal(0, reverse.GetIndex());
+		Assert.False(waiting.IsFinished() || reverse.IsFinished());
 
 		Frames(12);
 		Assert.Equal(1, loop.GetIndex());
