@@ -766,12 +766,10 @@ public class EffectsTests : GameTest
 		Assert.True(offsets[239].y < offsets[180].y);
 		Assert.True(offsets.Max(o => o.x) < 0.5f && offsets[20].x > offsets[10].x && offsets[40].x < offsets[20].x);
 		// The blinker flips its object a delay after each delay: on at 2 s (it was), off at 3 s,
-		// and off it stays until switched on.
+		// and its toggle queued before still switches it on again.
 		Assert.True(shown[170]);
 		Assert.False(shown[190]);
-		Assert.False(shown[239]);
-		blinker.SetRenderer(true);
-		Assert.True(blinker.gameObject.active);
+		FramesUntil(() => blinker.gameObject.active, 120, "the blinker on again");
 		blinker.SendMessage("TweakOnOff", false);
 		Assert.False(blinker.enabled);
 	}

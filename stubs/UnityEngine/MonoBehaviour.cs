@@ -143,7 +143,6 @@ namespace UnityEngine
 				if (ReferenceEquals(co.owner.gameObject, go))
 					co.done = true;
 			running.RemoveAll(c => c.done);
-			invokes.RemoveAll(i => ReferenceEquals(i.owner.gameObject, go));
 		}
 
 		/// <summary>Runs the coroutine up to its next yield and notes what it waits for.</summary>
@@ -249,8 +248,7 @@ namespace UnityEngine
 					item.time += item.repeat;
 				else
 					invokes.Remove(item);
-				if (item.owner.gameObject.active)
-					Messages.Invoke(item.owner, item.method_name, null, false);
+				Messages.Invoke(item.owner, item.method_name, null, false);
 			}
 		}
 	}
