@@ -13,13 +13,7 @@ public static partial class Scenes
 		camera.transform.position = new Vector3(0f, 0f, -10f);
 		camera.AddComponent<Camera>();
 
-		// The buttons' sounds play on the sound object.
-		if (ResLoader.GetResource(ResLoader.ResourceType.SOUND, 0) == null)
-			Resources.Register("_sound_objects/sound_object_0", Engine.MakePrefab("sound_object_0", go =>
-			{
-				go.AddComponent<AudioSource>();
-				go.AddComponent<DestroySoundObject>();
-			}));
+		// The buttons' sounds play on the sound object (registered for every scene).
 		new GameObject("Music").AddComponent<SoundControl>();
 
 		GameObject screens = new GameObject("DownloadController");

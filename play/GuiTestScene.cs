@@ -1,6 +1,6 @@
 // The scene _GuiTest, as its scene file would lay it out: the GUI test pieces and the script tests.
 // LoadScene (on an object of another scene) loads it additively and wakes its two cameras through
-// the WakeUpManager on GlobalGo.
+// the WakeUpManager on GlobalGO.
 using UnityEngine;
 
 public static partial class Scenes
@@ -19,7 +19,7 @@ public static partial class Scenes
 		camera2.AddComponent<Camera>().depth = 1f;
 		camera2.active = false;
 
-		GameObject global = new GameObject("GlobalGo");
+		GameObject global = new GameObject("GlobalGO");
 		WakeUpManager wake = global.AddComponent<WakeUpManager>();
 		wake.cam1 = camera1.camera;
 		wake.cam2 = camera2.camera;

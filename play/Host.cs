@@ -29,6 +29,8 @@ public static partial class Host
 		// The project's Script Execution Order: Level.Update runs after the blocks', so a block that
 		// raises NeedDelete (and sends its mana and hidden bonus) is taken off the board in the same frame.
 		Engine.execution_order[typeof(Level)] = 100;
+		// Resources don't depend on the scene: the object a sound plays on is there for every scene.
+		GamePrefabs.SoundObjects();
 		foreach (MethodInfo m in typeof(Scenes).GetMethods(BindingFlags.Public | BindingFlags.Static))
 			foreach (SceneAttribute scene in m.GetCustomAttributes(typeof(SceneAttribute), false))
 				Engine.RegisterScene(scene.name, (Action)Delegate.CreateDelegate(typeof(Action), m));

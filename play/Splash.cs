@@ -24,7 +24,6 @@ public static partial class Scenes
 	{
 		SplashMusic();
 		GameGlobal();
-		GamePrefabs.SoundObjects();
 
 		GameObject black_camera = new GameObject("Camera");
 		black_camera.AddComponent<Camera>().depth = -1f;

@@ -17,7 +17,7 @@ public class LoadScene : MonoBehaviour
 	{
 		if(Application.loadedLevelName == "_GuiTest")
 		{
-			GameObject _temp_go = GameObject.Find("GlobalGo");
+			GameObject _temp_go = GameObject.Find("GlobalGO");
 			_temp_go.SendMessage("WakeUpFriends", SendMessageOptions.DontRequireReceiver);
 		}
 	}

@@ -818,6 +818,7 @@ public class EffectsTests : GameTest
 		MouseOn(readout.gameObject);
 		Frames(30);
 		Assert.True(readout.alphaH > 0.2f);
+		Assert.Contains("[sound] button_menu_active", log.ToString());
 		Command("click Cube");
 		Assert.Contains("cube pressed", log.ToString());
 		Assert.Contains("Blabla!", log.ToString());

@@ -68,11 +68,6 @@ public class TextAndSoundTests : GameTest
 			}
 		Engine.data_path = temp_dir;
 		ResLoader.UnloadAll();
-		Resources.Register("_sound_objects/sound_object_0", Engine.MakePrefab("sound_object_0", go =>
-		{
-			go.AddComponent<AudioSource>();
-			go.AddComponent<DestroySoundObject>();
-		}));
 	}
 
 	static AudioSource[] Playing(string group)
