@@ -20,6 +20,21 @@ public static partial class Scenes
 			GamePrefabs.Set(m, "speed_min", 500f);
 			GamePrefabs.Set(m, "speed_max", 700f);
 			GamePrefabs.Set(m, "destroy_time", 1f);
+			// The bomb spell's main meteorite brings a shower of rain when it lands, unless one is
+			// falling already (StartEmitter).
+			if (main)
+				GamePrefabs.Set(m, "rain_effect", Engine.MakePrefab("rain", rain =>
+				{
+					GameObject drops = GamePrefabs.Quad(rain, "drops");
+					drops.AddComponent<ParticleEmitter>().emit = false;
+					drops.AddComponent<ParticleAnimator>();
+					StartEmitter start = drops.AddComponent<StartEmitter>();
+					GamePrefabs.Set(start, "is_rain", true);
+					GamePrefabs.Set(start, "destroy_parent", true);
+					GamePrefabs.Set(start, "start_emit_time", 0.5f);
+					GamePrefabs.Set(start, "finish_emit_time", 5f);
+					GamePrefabs.Set(start, "destroy_parent_time", 8f);
+				}));
 		});
 	}
 

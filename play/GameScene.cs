@@ -93,9 +93,13 @@ public static partial class Scenes
 		foreach (string who in new string[] { "hare_postman", "nexus", "hare", "goblin_mag", "wood", "goblin", "hero", "fairy", "scarecrow" })
 			GamePrefabs.Set(dialogue, "icon_character_" + who, new Texture2D(192, 192) { name = "icon_" + who });
 		dialogue.mini_bubble_template = Engine.MakePrefab("mini_bubble", bubble => GamePrefabs.Quad(bubble, "bubble"));
+		// The bubbles' pictures: 0 a note's, 1 the count of the gifts a character asks for.
+		dialogue.background_pictures = new Texture2D[] { new Texture2D(128, 128) { name = "bubble_0" }, new Texture2D(128, 128) { name = "bubble_1" } };
 		GamePausedWindow pause = go.AddComponent<GamePausedWindow>();
 		go.AddComponent<CheckResolutions>();
 		go.AddComponent<TopDownCameraCharacterFollow>().enabled = false;
+		// Carries the selected magic's effect under the mouse (GameLoop.CreateSelectedMagicEffect).
+		go.AddComponent<DragObjectWithMouse>().used_camera = cam;
 
 		// The board's plane at height 0: a click on it that hits no block is a click on a cell.
 		GameObject background = new GameObject("Background");
@@ -296,6 +300,8 @@ public static partial class Scenes
 				// MusicControl tells the sources apart by these words in their clips' names.
 				a.clip = AudioClip.Create(name.Substring("music_for_".Length) + "_" + part, 60f);
 				a.loop = true;
+				// The fairy's voice waits for MusicControl.PlayVoice.
+				a.playOnAwake = part != "voice";
 			}
 		});
 	}

@@ -140,6 +140,20 @@ public class BoardTests : GameTest
 		StartLevel(1);
 		Block ice = At(3, 8);
 		Assert.True(ice.double_frozen);
+		// Under the mouse the bomb's look casts its shadow, smaller for the mouse so near.
+		Block bomb = At(3, 3);
+		Vector3 p = CellPoint(3, 3);
+		Command("mouse " + p.x + " " + p.y);
+		FramesUntil(() => bomb.GetComponentInChildren<ChangeShadow>() != null, 120, "its look under the mouse");
+		Frames(1);
+		ChangeShadow shadow = bomb.GetComponentInChildren<ChangeShadow>();
+		Assert.Equal("bomb_shadow_push", shadow.renderer.sharedMaterial.name);
+		Assert.True(shadow.transform.localScale.x < 0.6f);
+		// The chest glows red.
+		p = CellPoint(2, 9);
+		Command("mouse " + p.x + " " + p.y);
+		Frames(30);
+		Assert.True(At(2, 9).transform.Find("body").renderer.material.GetColor("_Emission").r > 0.8f);
 		// Green to (4, 8): green, double-frozen green, green.
 		Move(5, 10, 4, 8);
 		// The chest beside the cleared green (2, 8) breaks; the metal block beside the ice only sparks.

@@ -43,9 +43,18 @@ public class GameSceneTests : HeroLevelTest
 		Assert.NotNull(GameObject.Find("skybox_1(Clone)"));
 		Assert.True(RenderSettings.fog);
 		Assert.Equal(0.8f, GameObject.Find("maine_base_direct_light").light.intensity, 3);
+		// The fairy's voice waits until the music control lets it in.
+		Frames(1);
+		Assert.False(GameObject.Find("voice").audio.isPlaying);
 		Settle();
 		Assert.Contains("[sound] town_music (loop) on music", log.ToString());
 		Assert.Contains("[sound] hero_appear", log.ToString());
+		// Flower 2's brush shows one cell of its sheet of 4 by 4.
+		Assert.Equal(new Vector2(0.25f, 0.25f), GameObject.Find("flower_2(Clone)").renderer.material.mainTextureScale);
+		// Two seconds after the landing the still blocks and their dust are merged by colour.
+		Frames(70);
+		Assert.True(GameObject.Find("BlockParent_1").GetComponent<MeshFilter>().mesh.vertexCount > 0);
+		Assert.True(GameObject.Find("DustParent_1").GetComponent<MeshFilter>().mesh.vertexCount > 0);
 
 		// Restarting the level builds it anew.
 		level.BeginLevel(1, 1);
@@ -91,16 +100,23 @@ public class GameSceneTests : HeroLevelTest
 		Hover(17, 24);
 		Assert.Equal(17, Level.way.column);
 		Assert.True(Level.way.CheckPath());
+		// The cell lights up green, as the way leads there.
+		Frames(30);
+		Color lit = Object.FindObjectsOfType(typeof(ChangeBackgroundEmission)).Cast<ChangeBackgroundEmission>().Single(c => c.mouse_over).renderer.material.color;
+		Assert.True(lit.g > 0.9f && lit.r < 0.1f);
 
 		// A right click lets the block go.
 		Command("rclick " + CellPoint(17, 24).x + " " + CellPoint(17, 24).y);
 		Assert.Null(level.selected_object);
 
-		// A click on a cell moves it there along the way.
+		// Once its look of letting go has played, a click on a cell moves it there along the way.
+		Frames(30);
 		ClickCell(15, 19);
 		Hover(17, 24);
 		ClickCell(17, 24);
 		Assert.Equal(red, red.GetComponent<Block>().moving_object);
+		// On the long straight the moving look takes its acceleration material.
+		FramesUntil(() => red.GetComponentInChildren<ChangeMaterial>() != null && red.GetComponentInChildren<ChangeMaterial>().renderer.material.name.Contains("acceleration"), 60, "the acceleration");
 		Still();
 		Assert.Equal(red, level.FindBlock(17, 24, 1).gameObject);
 		Assert.Equal("-", Type(15, 19));

@@ -26,6 +26,7 @@ public abstract class HeroLevelTest : GameTest
 			PlayerPrefs.SetString("LevelProgress@Anna", progress);
 		// Nothing left over from a game played before in this process.
 		Level.ai_take_hero_life = false;
+		Level.rain_started = false;
 		Level.magic_mode = false;
 		Level.reset_magic_mode = false;
 		GameLoop.num_mana_button = -1;
