@@ -113,7 +113,7 @@ public class EffectsTests : GameTest
 	[Fact]
 	public void SpriteSheetsPlayLoopPingPongReverseWaitAndFollowTheirControls()
 	{
-		AnimatedTexture loop = null, once = null, pingpong = null, reverse = null, delayed = null, leader = null, follower = null;
+		AnimatedTexture loop = null, once = null, pingpong = null, reverse = null, waiting = null, delayed = null, leader = null, follower = null;
 		AnimationControl control = null;
 		AnimatedTextureBrush brush = null;
 		AnimatedTextureWatcher watcher = null;
@@ -128,6 +128,9 @@ public class EffectsTests : GameTest
 			reverse = Sheet("reverse");
 			reverse.reverse = true;
 			reverse.play_automatically = false;
+			waiting = Sheet("waiting");
+			waiting.loop = true;
+			waiting.play_automatically = false;
 			delayed = Sheet("delayed");
 			delayed.paused_before_start = 0.5f;
 			control = Sheet("control").gameObject.AddComponent<AnimationControl>();
@@ -159,6 +162,10 @@ public class EffectsTests : GameTest
 		Assert.Equal(leader.GetIndex(), follower.GetIndex());
 		Assert.Equal(0, delayed.GetIndex());
 		Assert.True(loop.renderer.enabled);
+		// A clip that doesn't play at once waits on its first cell.
+		Assert.Equal(0, waiting.GetIndex());
+		Assert.Equal(0, reverse.GetIndex());
+		Assert.False(waiting.IsFinished() || reverse.IsFinished());
 
 		Frames(12);
 		Assert.Equal(1, loop.GetIndex());
@@ -759,12 +766,10 @@ public class EffectsTests : GameTest
 		Assert.True(offsets[239].y < offsets[180].y);
 		Assert.True(offsets.Max(o => o.x) < 0.5f && offsets[20].x > offsets[10].x && offsets[40].x < offsets[20].x);
 		// The blinker flips its object a delay after each delay: on at 2 s (it was), off at 3 s,
-		// and off it stays until switched on.
+		// and its toggle queued before still switches it on again.
 		Assert.True(shown[170]);
 		Assert.False(shown[190]);
-		Assert.False(shown[239]);
-		blinker.SetRenderer(true);
-		Assert.True(blinker.gameObject.active);
+		FramesUntil(() => blinker.gameObject.active, 120, "the blinker on again");
 		blinker.SendMessage("TweakOnOff", false);
 		Assert.False(blinker.enabled);
 	}
@@ -813,6 +818,7 @@ public class EffectsTests : GameTest
 		MouseOn(readout.gameObject);
 		Frames(30);
 		Assert.True(readout.alphaH > 0.2f);
+		Assert.Contains("[sound] button_menu_active", log.ToString());
 		Command("click Cube");
 		Assert.Contains("cube pressed", log.ToString());
 		Assert.Contains("Blabla!", log.ToString());
