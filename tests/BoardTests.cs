@@ -81,35 +81,35 @@ public class BoardTests : GameTest
 	public void BombBlastsASquareDynamiteACrossAndARocketThreeBlocks()
 	{
 		StartLevel(1);
-		// Red to (4, 3): red, bomb, red explode, and the bomb takes the square around it, the
-		// metal block (3, 4) too.
-		Move(5, 1, 4, 3);
-		foreach (int column in new int[] { 2, 3, 4 })
-			foreach (int row in new int[] { 2, 3, 4 })
+		// Red to (8, 7): red, bomb, red explode, and the bomb takes the square around it, the
+		// metal block (7, 8) too.
+		Move(9, 5, 8, 7);
+		foreach (int column in new int[] { 6, 7, 8 })
+			foreach (int row in new int[] { 6, 7, 8 })
 				Assert.Equal("-", Type(column, row));
 		Assert.Contains("[sound] bomb_explode", log.ToString());
 		Assert.Contains("[sound] metal_block_destroy", log.ToString());
-		Assert.Equal("5", Type(2, 5));
+		Assert.Equal("5", Type(6, 9));
 
-		// Red to (9, 3): the dynamite takes two cells each way in a cross, not the corners.
-		Move(10, 1, 9, 3);
-		foreach (int column in new int[] { 6, 7, 8, 9, 10 })
-			Assert.Equal("-", Type(column, 3));
-		foreach (int row in new int[] { 1, 2, 4, 5 })
-			Assert.Equal("-", Type(8, row));
-		Assert.Equal("3", Type(9, 4));
+		// Red to (13, 7): the dynamite takes two cells each way in a cross, not the corners.
+		Move(14, 5, 13, 7);
+		foreach (int column in new int[] { 10, 11, 12, 13, 14 })
+			Assert.Equal("-", Type(column, 7));
+		foreach (int row in new int[] { 5, 6, 8, 9 })
+			Assert.Equal("-", Type(12, row));
+		Assert.Equal("3", Type(13, 8));
 		Assert.Contains("[sound] dynamite_explode", log.ToString());
 
-		// Red to (8, 6): red, rocket, red explode, and the rocket's three rockets each fly to a
+		// Red to (12, 10): red, rocket, red explode, and the rocket's three rockets each fly to a
 		// block somewhere on the board and break it.
-		ClickCell(10, 6);
-		ClickCell(8, 6);
+		ClickCell(14, 10);
+		ClickCell(12, 10);
 		FramesUntil(() => Object.FindObjectsOfType(typeof(Rocket)).Length == 3, 300, "three rockets");
 		GameObject[] targets = Object.FindObjectsOfType(typeof(Rocket)).Cast<Rocket>().Select(r => r.target).ToArray();
 		Assert.All(targets, t => Assert.True(t.GetComponent<Block>().rocket_select_for_destroy));
 		Still();
 		Assert.All(targets, t => Assert.True(t == null));
-		Assert.Equal("-", Type(7, 6));
+		Assert.Equal("-", Type(11, 10));
 		Assert.Contains("[sound] rocket_explode", log.ToString());
 	}
 
@@ -117,18 +117,18 @@ public class BoardTests : GameTest
 	public void LightningStrikesEveryBlockOfItsChainsColourAndRainbowJoinsAnyChain()
 	{
 		StartLevel(1);
-		// Yellow to (9, 8): yellow, lightning, yellow explode, and the lightning runs on to the
+		// Yellow to (13, 12): yellow, lightning, yellow explode, and the lightning runs on to the
 		// other yellows of the board.
-		Move(10, 9, 9, 8);
+		Move(14, 13, 13, 12);
 		Assert.Contains("[sound] chain_explode", log.ToString());
 		Assert.DoesNotContain(level.blocks_array, b => b.block_type == 3);
 
-		// Blue to (9, 10): the rainbow stands in for a blue; the other blues stay.
-		Move(10, 10, 9, 10);
+		// Blue to (13, 14): the rainbow stands in for a blue; the other blues stay.
+		Move(14, 14, 13, 14);
 		Assert.Contains("[sound] rainbow_explode", log.ToString());
-		Assert.Equal("-", Type(8, 10));
-		Assert.Equal("-", Type(7, 10));
-		Assert.Equal("2", Type(4, 2));
+		Assert.Equal("-", Type(12, 14));
+		Assert.Equal("-", Type(11, 14));
+		Assert.Equal("2", Type(8, 6));
 		// The ways drawn for the two moves have faded out and gone.
 		Frames(60);
 		Assert.DoesNotContain(Object.FindObjectsOfType(typeof(FadeScale)).Cast<FadeScale>(), f => f.transform.parent.name.StartsWith("way_"));
@@ -138,25 +138,25 @@ public class BoardTests : GameTest
 	public void ChestsOpenBesideAnExplosionMetalOnlySparksIceBreaksALayerAndTheUpperBlockDrops()
 	{
 		StartLevel(1);
-		Block ice = At(3, 8);
+		Block ice = At(7, 12);
 		Assert.True(ice.double_frozen);
-		// Green to (4, 8): green, double-frozen green, green.
-		Move(5, 10, 4, 8);
-		// The chest beside the cleared green (2, 8) breaks; the metal block beside the ice only sparks.
-		Assert.Equal("-", Type(2, 9));
+		// Green to (8, 12): green, double-frozen green, green.
+		Move(9, 14, 8, 12);
+		// The chest beside the cleared green (6, 12) breaks; the metal block beside the ice only sparks.
+		Assert.Equal("-", Type(6, 13));
 		Assert.Contains("[sound] wood_block_destroy", log.ToString());
-		Assert.Equal("17", Type(3, 7));
+		Assert.Equal("17", Type(7, 11));
 		Assert.Contains("[sound] metal_block_sparks", log.ToString());
 		Assert.DoesNotContain("[sound] metal_block_destroy", log.ToString());
 		// The ice loses one of its two layers and the block stays.
-		Assert.Same(ice, At(3, 8));
+		Assert.Same(ice, At(7, 12));
 		Assert.False(ice.double_frozen);
 		Assert.True(ice.frozen);
 		Assert.Contains("[sound] frozen_destroy", log.ToString());
 		// The purple block above the cleared green drops onto the first layer.
-		Assert.Equal("5", Type(2, 8));
+		Assert.Equal("5", Type(6, 12));
 		Assert.Empty(level.second_blocks_array);
-		Assert.Equal(0f, At(2, 8).transform.position.y);
+		Assert.Equal(0f, At(6, 12).transform.position.y);
 	}
 
 	[Fact]
@@ -165,9 +165,9 @@ public class BoardTests : GameTest
 		StartLevel(1);
 		MagicButton bomb = GameLoop.GetMagicButtonScript("game bomb");
 		Assert.Equal(0, bomb.ManaCount);
-		// Purple to (4, 5): three purples, a coin hidden under (2, 5).
-		Move(5, 6, 4, 5);
-		Assert.Equal(63, At(2, 5).object_type);
+		// Purple to (8, 9): three purples, a coin hidden under (6, 9).
+		Move(9, 10, 8, 9);
+		Assert.Equal(63, At(6, 9).object_type);
 		Assert.Single(level.blocks_array, b => b.object_type == 63);
 		Assert.Contains("[sound] hidden_coin_appear", log.ToString());
 		FramesUntil(() => bomb.ManaCount == 3, 300, "three mana on the bomb button");
@@ -179,12 +179,16 @@ public class BoardTests : GameTest
 	public void WithNoMoveLeftTheFairyOffersARestart()
 	{
 		StartLevel(2);
-		// A move is left: nothing is said.
+		// Red to the board's corner (4, 11): a move is left, nothing is said (the check reads the
+		// cells around each red).
+		Move(6, 6, 4, 11);
 		Command("seconds 6");
 		Assert.Equal(DialogueState.isNotStarted, Level.dialogue_script.CheckStartedDialogue());
-		// Red to (4, 2) uses it; five seconds later the fairy says there is none.
-		Move(5, 5, 4, 2);
-		Assert.Equal("-", Type(2, 2));
+		Assert.DoesNotContain("[exception]", log.ToString());
+		// Back, and red to (8, 6) uses the last move; five seconds later the fairy says there is none.
+		Move(4, 11, 6, 6);
+		Move(9, 9, 8, 6);
+		Assert.Equal("-", Type(6, 6));
 		Command("seconds 6");
 		Assert.NotEqual(DialogueState.isNotStarted, Level.dialogue_script.CheckStartedDialogue());
 		Assert.Contains(GUI.drawn, r => r.text != null && r.text.Contains("no moves left"));

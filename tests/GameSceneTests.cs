@@ -32,7 +32,7 @@ public class GameSceneTests : HeroLevelTest
 		StartGame(1, 0);
 		Assert.Equal(1, level.pack_num);
 		Assert.Equal(1, level.level_num);
-		Assert.Equal(32, BaseObj.level_size_x);
+		Assert.Equal(31, BaseObj.level_size_x);
 		Assert.Equal(217, level.back_tiles.Count);
 		Assert.Equal(17, Level.hero_script.column);
 		Assert.Equal(11, Level.hero_script.row);
@@ -175,17 +175,17 @@ public class GameSceneTests : HeroLevelTest
 		LifeIndicator hero_life = Level.hero_script.GetComponentInChildren<LifeIndicator>();
 		Assert.Equal(100f, hero_life.LifePercent);
 
-		// Blue to (2, 4) makes three blues; their mana flies to the gift button (blue, 2).
+		// Blue to (7, 9) makes three blues; their mana flies to the gift button (blue, 2).
 		MagicButton gift = GameLoop.GetMagicButtonScript("game gift");
-		Move(6, 1, 2, 4);
+		Move(11, 6, 7, 9);
 		FramesUntil(() => gift.ManaCount > 0, 300, "mana on the gift button");
 
-		// Then Nexus moves: his stone (5, 1) joins the two at (2, 3), (3, 3), and the three fly at
+		// Then Nexus moves: his stone (10, 6) joins the two at (7, 8), (8, 8), and the three fly at
 		// the hero, who has no life left: the fight is lost.
 		Assert.True(level.ai_next_turn);
 		FramesUntil(() => Level.hero_script.curr_life <= 0f, 900, "the hero struck");
 		Assert.Equal(0f, hero_life.LifePercent);
-		Assert.Equal("-", Type(5, 1));
+		Assert.Equal("-", Type(10, 6));
 		Assert.True(level.restart);
 		Assert.NotEqual(DialogueState.isNotStarted, Level.dialogue_script.CheckStartedDialogue());
 	}
@@ -196,7 +196,7 @@ public class GameSceneTests : HeroLevelTest
 		StartGame(2, 0);
 		Settle();
 		Character nexus = level.FindCharacter(250);
-		Move(5, 1, 4, 3);
+		Move(10, 6, 9, 8);
 		FramesUntil(() => nexus.IsLifeZero(), 600, "Nexus struck");
 		Assert.Equal(0f, nexus.GetComponentInChildren<LifeIndicator>().LifePercent);
 		FramesUntil(() => Level.dialogue_script.CheckStartedDialogue() != DialogueState.isNotStarted, 300, "the fight's dialogue");

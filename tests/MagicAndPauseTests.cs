@@ -160,6 +160,15 @@ public class MagicAndPauseTests : HeroLevelTest
 		Frames(10);
 		Assert.NotEqual(camera, Camera.main.transform.position);
 		FramesUntil(() => Camera.main.transform.position == camera, 600, "the shake's end");
+
+		// On 3-1 the blocks stand by the board's edge: the shake reads four cells beyond them.
+		StartGame(3, 0, all_levels);
+		Settle();
+		Command("type madab");
+		Command("click game earthquake");
+		Assert.True(Said("magic_apply_earthquake"));
+		Still();
+		Assert.DoesNotContain("[exception]", log.ToString());
 	}
 
 	[Fact]
@@ -224,11 +233,11 @@ public class MagicAndPauseTests : HeroLevelTest
 		// 7-1: the exit is walled in and no three of a colour can meet.
 		StartGame(7, 0);
 		Settle();
-		Move(2, 2, 2, 3);
+		Move(6, 6, 6, 7);
 		FramesUntil(() => Level.dialogue_script.CheckStartedDialogue() != DialogueState.isNotStarted, 900, "the fairy's question");
 		Assert.True(Drawn("OK"));
 		Command("press OK");
-		FramesUntil(() => BlockAt(2, 2) != null && BlockAt(2, 3) == null, 900, "the level again");
+		FramesUntil(() => BlockAt(6, 6) != null && BlockAt(6, 7) == null, 900, "the level again");
 	}
 
 	[Fact]
@@ -236,11 +245,12 @@ public class MagicAndPauseTests : HeroLevelTest
 	{
 		StartGame(2, 0);
 		Settle();
-		Move(6, 1, 2, 4);
+		// A stone to the board's corner (12, 12): Nexus reads the cells around it, then strikes.
+		Move(10, 6, 12, 12);
 		FramesUntil(() => hero.curr_life <= 0f, 900, "the hero struck");
 		FramesUntil(() => level.restart, 300, "the restart");
 		Level.dialogue_script.CloseDialogue();
-		FramesUntil(() => hero.curr_life == hero.max_life && BlockAt(5, 1) != null, 900, "the fight again");
+		FramesUntil(() => hero.curr_life == hero.max_life && BlockAt(10, 6) != null, 900, "the fight again");
 	}
 
 	[Fact]
