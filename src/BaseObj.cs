@@ -206,6 +206,7 @@ public class BaseObj : MonoBehaviourEx {
             case DOOR:
             case DOOR_CLOSED_WITH_KEY_1:
             case DOOR_CLOSED_WITH_GEMS:
+            case DOOR_CLOSED_WITH_MAP:
 
             case ITEM_KEY_1:
             case ITEM_KEY_2:
