@@ -400,14 +400,18 @@ public class MagicAndPauseTests : HeroLevelTest
 		StartGame(1, 0);
 		Settle();
 		FramesUntil(() => Level.dialogue_script.CheckStartedDialogue() == 2, 600, "the fairy's lesson");
+		Frames(2);
+		Assert.True(Drawn("The blocks stand in Emmy's way. Let me show you how to move them."));
 		Assert.True(Level.disable_mouse_reaction);
 		// The hero can't be taken, nor the block before the fairy has said her first phrase.
 		ClickCell(17, 11);
 		Assert.Null(level.selected_object);
 		FramesUntil(() => BlockAt(15, 13).block_for_tutorial, 600, "the block shown");
+		Assert.True(Drawn("Click the red block that the arrow points at."));
 		ClickCell(15, 13);
 		Assert.Equal(BlockAt(15, 13).gameObject, level.selected_object);
 		Frames(2);
+		Assert.True(Drawn("Now click the glowing tile. Three blocks of one colour in a row will burst!"));
 		Assert.True(level.FindBackTile(19, 14).tile_for_tutorial);
 		Hover(19, 14);
 		ClickCell(19, 14);
@@ -416,9 +420,12 @@ public class MagicAndPauseTests : HeroLevelTest
 		// The four reds burst; the exit is shown, and then the hero may go.
 		Assert.Null(BlockAt(19, 15));
 		Assert.True(BlockAt(22, 14).block_for_tutorial);
+		Assert.True(Drawn("Well done, the way is clear! Now click Emmy."));
 		Assert.True(Level.disable_mouse_reaction);
 		ClickCell(17, 11);
 		Assert.Equal(hero.gameObject, level.selected_object);
+		Frames(2);
+		Assert.True(Drawn("Click the exit door, and Emmy will walk there."));
 		Hover(22, 14);
 		ClickCell(22, 14);
 		FramesUntil(() => !Level.disable_mouse_reaction, 900, "the lesson's end");
