@@ -379,18 +379,27 @@ public class MagicAndPauseTests : HeroLevelTest
 		StartGame(1, 6);
 		Assert.Equal(7, level.level_num);
 		Settle();
-		// The player comes with some mana in the gift's bottle.
-		Button("game gift").ManaCount = 12;
+		// Five blues drop beside five others as the level begins and burst: their mana fills the
+		// gift's bottle for the lesson.
 		FramesUntil(() => Level.dialogue_script.CheckStartedDialogue() == 1, 600, "the fairy's lesson");
-		Assert.True(Level.tutorial_gift);
+		Assert.Equal(10, Button("game gift").ManaCount);
 		Assert.True(Level.disable_mouse_reaction);
 		Assert.NotNull(GameObject.Find("arrow_hor(Clone)"));
+		// The lesson waits for the gift to be used.
+		Command("seconds 8");
+		Assert.True(Level.tutorial_gift);
+		Assert.True(Drawn("Your gift button is full of magic now. Click it and see what falls!"));
 		Command("click game gift");
-		Assert.Equal(2, Button("game gift").ManaCount);
-		// The tutorial's gift falls on its own cell.
+		Assert.Equal(0, Button("game gift").ManaCount);
+		// The tutorial's gift, a dynamite, falls on its own cell.
 		Assert.True(BlockAt(29, 23).is_gift);
 		Assert.Equal(13, BlockAt(29, 23).block_type);
+		Frames(2);
+		Assert.True(Drawn("A dynamite! Line it up with two blocks of one colour and it blasts the metal away."));
 		FramesUntil(() => !Level.disable_mouse_reaction && !Level.tutorial_gift, 900, "the lesson's end");
+		// With two reds it blasts the metal beside the exit.
+		Move(22, 20, 27, 23);
+		Assert.Null(BlockAt(29, 21));
 	}
 
 	/// <summary>A new player's first level: the fairy shows the block to move, then leads the hero to the exit.</summary>
