@@ -168,6 +168,15 @@ public class MagicAndPauseTests : HeroLevelTest
 		Frames(10);
 		Assert.NotEqual(camera, Camera.main.transform.position);
 		FramesUntil(() => Camera.main.transform.position == camera, 600, "the shake's end");
+
+		// On 3-1 the blocks stand by the board's edge: the shake reads four cells beyond them.
+		StartGame(3, 0, all_levels);
+		Settle();
+		Command("type madab");
+		Command("click game earthquake");
+		Assert.True(Said("magic_apply_earthquake"));
+		Still();
+		Assert.DoesNotContain("[exception]", log.ToString());
 	}
 
 	[Fact]
@@ -232,11 +241,11 @@ public class MagicAndPauseTests : HeroLevelTest
 		// 7-1: the exit is walled in and no three of a colour can meet.
 		StartGame(7, 0);
 		Settle();
-		Move(2, 2, 2, 3);
+		Move(6, 6, 6, 7);
 		FramesUntil(() => Level.dialogue_script.CheckStartedDialogue() != DialogueState.isNotStarted, 900, "the fairy's question");
 		Assert.True(Drawn("OK"));
 		Command("press OK");
-		FramesUntil(() => BlockAt(2, 2) != null && BlockAt(2, 3) == null, 900, "the level again");
+		FramesUntil(() => BlockAt(6, 6) != null && BlockAt(6, 7) == null, 900, "the level again");
 	}
 
 	[Fact]
@@ -244,11 +253,12 @@ public class MagicAndPauseTests : HeroLevelTest
 	{
 		StartGame(2, 0);
 		Settle();
-		Move(6, 1, 2, 4);
+		// A stone to the board's corner (12, 12): Nexus reads the cells around it, then strikes.
+		Move(10, 6, 12, 12);
 		FramesUntil(() => hero.curr_life <= 0f, 900, "the hero struck");
 		FramesUntil(() => level.restart, 300, "the restart");
 		Level.dialogue_script.CloseDialogue();
-		FramesUntil(() => hero.curr_life == hero.max_life && BlockAt(5, 1) != null, 900, "the fight again");
+		FramesUntil(() => hero.curr_life == hero.max_life && BlockAt(10, 6) != null, 900, "the fight again");
 	}
 
 	[Fact]
@@ -382,18 +392,27 @@ public class MagicAndPauseTests : HeroLevelTest
 		StartGame(1, 6);
 		Assert.Equal(7, level.level_num);
 		Settle();
-		// The player comes with some mana in the gift's bottle.
-		Button("game gift").ManaCount = 12;
+		// Five blues drop beside five others as the level begins and burst: their mana fills the
+		// gift's bottle for the lesson.
 		FramesUntil(() => Level.dialogue_script.CheckStartedDialogue() == 1, 600, "the fairy's lesson");
-		Assert.True(Level.tutorial_gift);
+		Assert.Equal(10, Button("game gift").ManaCount);
 		Assert.True(Level.disable_mouse_reaction);
 		Assert.NotNull(GameObject.Find("arrow_hor(Clone)"));
+		// The lesson waits for the gift to be used.
+		Command("seconds 8");
+		Assert.True(Level.tutorial_gift);
+		Assert.True(Drawn("Your gift button is full of magic now. Click it and see what falls!"));
 		Command("click game gift");
-		Assert.Equal(2, Button("game gift").ManaCount);
-		// The tutorial's gift falls on its own cell.
+		Assert.Equal(0, Button("game gift").ManaCount);
+		// The tutorial's gift, a dynamite, falls on its own cell.
 		Assert.True(BlockAt(29, 23).is_gift);
 		Assert.Equal(13, BlockAt(29, 23).block_type);
+		Frames(2);
+		Assert.True(Drawn("A dynamite! Line it up with two blocks of one colour and it blasts the metal away."));
 		FramesUntil(() => !Level.disable_mouse_reaction && !Level.tutorial_gift, 900, "the lesson's end");
+		// With two reds it blasts the metal beside the exit.
+		Move(22, 20, 27, 23);
+		Assert.Null(BlockAt(29, 21));
 	}
 
 	/// <summary>A new player's first level: the fairy shows the block to move, then leads the hero to the exit.</summary>
@@ -403,14 +422,18 @@ public class MagicAndPauseTests : HeroLevelTest
 		StartGame(1, 0);
 		Settle();
 		FramesUntil(() => Level.dialogue_script.CheckStartedDialogue() == 2, 600, "the fairy's lesson");
+		Frames(2);
+		Assert.True(Drawn("The blocks stand in Emmy's way. Let me show you how to move them."));
 		Assert.True(Level.disable_mouse_reaction);
 		// The hero can't be taken, nor the block before the fairy has said her first phrase.
 		ClickCell(17, 11);
 		Assert.Null(level.selected_object);
 		FramesUntil(() => BlockAt(15, 13).block_for_tutorial, 600, "the block shown");
+		Assert.True(Drawn("Click the red block that the arrow points at."));
 		ClickCell(15, 13);
 		Assert.Equal(BlockAt(15, 13).gameObject, level.selected_object);
 		Frames(2);
+		Assert.True(Drawn("Now click the glowing tile. Three blocks of one colour in a row will burst!"));
 		Assert.True(level.FindBackTile(19, 14).tile_for_tutorial);
 		Hover(19, 14);
 		ClickCell(19, 14);
@@ -419,9 +442,12 @@ public class MagicAndPauseTests : HeroLevelTest
 		// The four reds burst; the exit is shown, and then the hero may go.
 		Assert.Null(BlockAt(19, 15));
 		Assert.True(BlockAt(22, 14).block_for_tutorial);
+		Assert.True(Drawn("Well done, the way is clear! Now click Emmy."));
 		Assert.True(Level.disable_mouse_reaction);
 		ClickCell(17, 11);
 		Assert.Equal(hero.gameObject, level.selected_object);
+		Frames(2);
+		Assert.True(Drawn("Click the exit door, and Emmy will walk there."));
 		Hover(22, 14);
 		ClickCell(22, 14);
 		FramesUntil(() => !Level.disable_mouse_reaction, 900, "the lesson's end");
