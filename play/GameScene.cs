@@ -1,6 +1,6 @@
 // The scene _Game_scene, as its scene file would lay it out: the level on "Game", the camera over
 // the board with its background plane and mouse light, the sound and text holders, the lights,
-// the cursor, the score and the 3D buttons. One method a part, so that later work can add to it.
+// the cursor, the score and the 3D buttons, one method a part.
 using UnityEngine;
 
 public static partial class Scenes

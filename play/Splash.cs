@@ -70,9 +70,6 @@ public static partial class Scenes
 		BuildSplashMapAndRooms(camera);
 	}
 
-	/// <summary>The map, the artefacts room and the rewards room (play/SplashMap.cs), when that part exists.</summary>
-	static partial void BuildSplashMapAndRooms(GameObject menu_camera);
-
 	/// <summary>"Music": the named sounds (Assets/Resources/_sounds/sounds.xml) and the menu's music.</summary>
 	static void SplashMusic()
 	{

@@ -7,7 +7,8 @@ public static partial class Scenes
 {
 	static readonly Vector3 map_camera_offset = new Vector3(0.5f, 0f, -1241f);
 
-	static partial void BuildSplashMapAndRooms(GameObject menu_camera)
+	/// <summary>The map, the artefacts room and the rewards room, as part of _Splash (Scenes.Splash).</summary>
+	static void BuildSplashMapAndRooms(GameObject menu_camera)
 	{
 		MegaGUI menu = menu_camera.GetComponent<MegaGUI>();
 		Vector3 camera_position = menu_camera.transform.position;

@@ -11,6 +11,49 @@ public partial class Hero : BaseObj
 	public int character_for_fairy_type;
 
 	/// <summary>
+	/// Finds the level, stands on the cell where the level put the hero (girl_pos, which Update puts
+	/// on the transform), keeps its animations and their base rates, lets the fairy in and begins
+	/// with the entry through the door (ENTER). The fairy's tips dialog waits pause_before_start_tips
+	/// of game time.
+	/// </summary>
+	void Start()
+	{
+		//find level
+		GameObject game = GameObject.Find("Game");
+		level = (Level)game.GetComponent(typeof(Level));
+
+		girl_pos = transform.position;
+
+		// Base rates for SetStaticAnimSpeed, in the same order as animated_texture.
+		anim_controls = GetComponentsInChildren(typeof(AnimationControl));
+		animated_texture = GetComponentsInChildren(typeof(AnimatedTexture));
+		anim_fps = new int[animated_texture.Length];
+		for (int i = 0; i < animated_texture.Length; i++)
+		{
+			anim_fps[i] = ((AnimatedTexture)animated_texture[i]).fps;
+		}
+
+		if (fairy != null)
+		{
+			create_fairy = (GameObject)Instantiate(fairy, girl_pos, Quaternion.identity);
+		}
+
+		curr_time_for_tips_pause = pause_before_start_tips;
+		start_tips_dialog = true;
+
+		wait_time_for_see_under_curr = UnityEngine.Random.Range(wait_time_for_see_under_min, wait_time_for_see_under_max);
+
+		current_state = HeroAnimStates.ENTER;
+		next_state = HeroAnimStates.ENTER;
+
+		// A walk speeds up in the middle of a long segment as a moving block does (Block.cs:249-252).
+		rotate_acceleration = 1.6f;
+		distance_for_start_rotate = 40f;
+		distance_for_finish_rotate = 40f;
+		min_distance_for_rotate = 120f;
+	}
+
+	/// <summary>
 	/// Teleport by magic: the target cell is kept for TeleportHeroFinish, and TELEPORT_IN starts
 	/// after a short wait, while the hero turns to the cell.
 	/// </summary>
@@ -32,19 +75,13 @@ public partial class Hero : BaseObj
 	/// </summary>
 	public void MoveHero()
 	{
-		// First step of a walk: the cell the hero leaves is kept, the speed starts anew and the
-		// speed-up takes a moving block's numbers (Block.cs:249-252).
+		// First step of a walk: the cell the hero leaves is kept and the speed starts anew.
 		if (path_count == 0 && move_block_time == 0f)
 		{
 			last_column = column;
 			last_row = row;
 			last_path_count = -1;
 			move_speed = level.start_move_speed;
-
-			rotate_acceleration = 1.6f;
-			distance_for_start_rotate = 40f;
-			distance_for_finish_rotate = 40f;
-			min_distance_for_rotate = 120f;
 		}
 
 		// A way without a segment, to a character next to the hero (its cell is dropped from the
