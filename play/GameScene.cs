@@ -285,7 +285,7 @@ public static partial class Scenes
 	}
 
 	/// <summary>An area's music: the tune, the fairy's voice and the day and night ambience, found by clip name.</summary>
-	static GameObject MusicPrefab(string name)
+	public static GameObject MusicPrefab(string name)
 	{
 		return Engine.MakePrefab(name, go =>
 		{

@@ -3,78 +3,13 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The board's special blocks and rules on pack 3 (Assets/Resources/_levels/pack3-level1, -level2).</summary>
-public class BoardTests : GameTest
+public class BoardTests : HeroLevelTest
 {
-	Level level;
-
-	/// <summary>
-	/// Anna, who has played up to the given level of pack 3, starts the game as the menu's Play
-	/// does: the level after the last one done, from her progress.
-	/// </summary>
+	/// <summary>Anna, who has played up to the given level of pack 3, starts it.</summary>
 	void StartLevel(int level_in_pack)
 	{
-		MegaGUI.current_player = "Anna";
-		PlayerPrefs.SetString("PlayersList", "Anna");
-		PlayerPrefs.SetString("Active", "Anna");
-		int[] progress = new int[InsertHighScore.level_count];
-		int current = 20 + level_in_pack - 1;
-		for (int i = 0; i < current; i++)
-			progress[i] = 2;
-		progress[current] = 1;
-		InsertHighScore.SetLevelProgress(progress);
-		Level.ai_take_hero_life = false;
-		GameLoop.reset_level = false;
-		GameLoop.need_set_fade_pause = false;
-		MegaGUI.UpdatePL(InsertHighScore.GetLastLevelEasy());
-		Load("_Game_scene");
-		level = GameObject.Find("Game").GetComponent<Level>();
-		FramesUntil(() => !level.CheckFlyingBlock() && !Level.disable_mouse_reaction, 600, "the blocks land");
-		Frames(60);
-	}
-
-	static Vector3 CellPoint(int column, int row)
-	{
-		return Camera.main.WorldToScreenPoint(new Vector3(BaseObj.CalcPosX(column), 0f, BaseObj.CalcPosY(row)));
-	}
-
-	void ClickCell(int column, int row)
-	{
-		Vector3 p = CellPoint(column, row);
-		Command("mouse " + p.x + " " + p.y);
-		Frames(3);
-		Command("click " + p.x + " " + p.y);
-	}
-
-	/// <summary>The block on the first layer of the cell, or null.</summary>
-	Block At(int column, int row)
-	{
-		return level.FindBlock(column, row, 1);
-	}
-
-	string Type(int column, int row)
-	{
-		Block b = At(column, row);
-		return b == null ? "-" : b.block_type.ToString();
-	}
-
-	/// <summary>Waits until no block moves, waits to explode, fades or falls.</summary>
-	void Still()
-	{
-		FramesUntil(() => level.moving_object == null && !level.blocks_array.Concat(level.second_blocks_array)
-			.Any(b => b.moving_object != null || b.for_explode || b.NeedDelete || b.Falling)
-			&& Object.FindObjectsOfType(typeof(Rocket)).Length == 0 && Object.FindObjectsOfType(typeof(ChainMoveEffect)).Length == 0,
-			900, "the board is still");
-		Frames(10);
-	}
-
-	/// <summary>Selects the block at (from) and sends it to the empty cell (to), as a player clicks.</summary>
-	void Move(int from_column, int from_row, int to_column, int to_row)
-	{
-		Block block = At(from_column, from_row);
-		ClickCell(from_column, from_row);
-		ClickCell(to_column, to_row);
-		Assert.NotNull(block.moving_object);
-		Still();
+		StartGame(3, level_in_pack - 1, string.Join("|", Enumerable.Repeat("2", 20 + level_in_pack - 1).ToArray()) + "|1");
+		Settle();
 	}
 
 	[Fact]
@@ -138,10 +73,10 @@ public class BoardTests : GameTest
 	public void ChestsOpenBesideAnExplosionMetalOnlySparksIceBreaksALayerAndTheUpperBlockDrops()
 	{
 		StartLevel(1);
-		Block ice = At(7, 12);
+		Block ice = BlockAt(7, 12);
 		Assert.True(ice.double_frozen);
 		// Under the mouse the bomb's look casts its shadow, smaller for the mouse so near.
-		Block bomb = At(7, 7);
+		Block bomb = BlockAt(7, 7);
 		Vector3 p = CellPoint(7, 7);
 		Command("mouse " + p.x + " " + p.y);
 		FramesUntil(() => bomb.GetComponentInChildren<ChangeShadow>() != null, 120, "its look under the mouse");
@@ -153,7 +88,7 @@ public class BoardTests : GameTest
 		p = CellPoint(6, 13);
 		Command("mouse " + p.x + " " + p.y);
 		Frames(30);
-		Assert.True(At(6, 13).transform.Find("body").renderer.material.GetColor("_Emission").r > 0.8f);
+		Assert.True(BlockAt(6, 13).transform.Find("body").renderer.material.GetColor("_Emission").r > 0.8f);
 		// Green to (8, 12): green, double-frozen green, green.
 		Move(9, 14, 8, 12);
 		// The chest beside the cleared green (6, 12) breaks; the metal block beside the ice only sparks.
@@ -163,14 +98,14 @@ public class BoardTests : GameTest
 		Assert.Contains("[sound] metal_block_sparks", log.ToString());
 		Assert.DoesNotContain("[sound] metal_block_destroy", log.ToString());
 		// The ice loses one of its two layers and the block stays.
-		Assert.Same(ice, At(7, 12));
+		Assert.Same(ice, BlockAt(7, 12));
 		Assert.False(ice.double_frozen);
 		Assert.True(ice.frozen);
 		Assert.Contains("[sound] frozen_destroy", log.ToString());
 		// The purple block above the cleared green drops onto the first layer.
 		Assert.Equal("5", Type(6, 12));
 		Assert.Empty(level.second_blocks_array);
-		Assert.Equal(0f, At(6, 12).transform.position.y);
+		Assert.Equal(0f, BlockAt(6, 12).transform.position.y);
 	}
 
 	[Fact]
@@ -181,7 +116,7 @@ public class BoardTests : GameTest
 		Assert.Equal(0, bomb.ManaCount);
 		// Purple to (8, 9): three purples, a coin hidden under (6, 9).
 		Move(9, 10, 8, 9);
-		Assert.Equal(63, At(6, 9).object_type);
+		Assert.Equal(63, BlockAt(6, 9).object_type);
 		Assert.Single(level.blocks_array, b => b.object_type == 63);
 		Assert.Contains("[sound] hidden_coin_appear", log.ToString());
 		FramesUntil(() => bomb.ManaCount == 3, 300, "three mana on the bomb button");
@@ -206,5 +141,8 @@ public class BoardTests : GameTest
 		Command("seconds 6");
 		Assert.NotEqual(DialogueState.isNotStarted, Level.dialogue_script.CheckStartedDialogue());
 		Assert.Contains(GUI.drawn, r => r.text != null && r.text.Contains("no moves left"));
+		// Its OK starts the level again.
+		Command("press OK");
+		FramesUntil(() => BlockAt(6, 6) != null && BlockAt(9, 9) != null, 900, "the level again");
 	}
 }

@@ -8,13 +8,6 @@ using Xunit;
 /// <summary>The effect components as the prefabs and scenes carry them, and the GUI test and download scenes.</summary>
 public class EffectsTests : GameTest
 {
-	/// <summary>Builds the objects as a scene file would: they wake after the builder returns.</summary>
-	void Build(Action build)
-	{
-		Engine.RegisterScene("_fx_test", build);
-		Load("_fx_test");
-	}
-
 	/// <summary>A quad whose material has the colours given, as the prefabs' pictures have.</summary>
 	static GameObject Quad(string name, params string[] colours)
 	{
@@ -88,11 +81,6 @@ public class EffectsTests : GameTest
 		return c.renderer.material.GetColor("_Emission");
 	}
 
-	static void SetField(Component c, string field, object value)
-	{
-		c.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).SetValue(c, value);
-	}
-
 	static int Vertices(Component c)
 	{
 		return c.GetComponent<MeshFilter>().sharedMesh.vertexCount;
@@ -103,11 +91,6 @@ public class EffectsTests : GameTest
 		ParticleEmitter e = new GameObject(name).AddComponent<ParticleEmitter>();
 		e.emit = emit;
 		return e;
-	}
-
-	static GuiRecord Drawn(string text)
-	{
-		return GUI.drawn.LastOrDefault(r => r.text == text);
 	}
 
 	[Fact]
@@ -795,18 +778,18 @@ public class EffectsTests : GameTest
 
 		// The drop-down lists the resolutions and switches to the one picked.
 		Command("press >>");
-		Assert.NotNull(Drawn("1280x720"));
+		Assert.True(Drawn("1280x720"));
 		Command("press 1280x720");
 		Assert.Equal(1280, Screen.width);
 		Frames(1);
-		Assert.NotNull(Drawn("1280x720"));
-		Assert.Null(Drawn("800x600"));
+		Assert.True(Drawn("1280x720"));
+		Assert.False(Drawn("800x600"));
 
 		// The progress bar grows while Increase is held, and Reset empties it.
 		Command("press Increase");
-		Assert.NotNull(Drawn("Working 1%"));
+		Assert.True(Drawn("Working 1%"));
 		Command("press Reset");
-		Assert.NotNull(Drawn("Working 0%"));
+		Assert.True(Drawn("Working 0%"));
 
 		// The round button is drawn with its own style, made inactive by CircleGUITest.
 		GuiRecord round = GUI.drawn.First(r => r.rect == new Rect(200f, 20f, 64f, 64f));
@@ -871,6 +854,7 @@ public class EffectsTests : GameTest
 			// F2 in the game: a screenshot beside the game and one on the desktop, a sound, a message.
 			Command("key F2");
 			Assert.Equal(2, Directory.GetFiles(temp_dir, "screenshot*.png", SearchOption.AllDirectories).Length);
+			Assert.Single(Directory.GetFiles(Path.Combine(temp_dir, "Desktop"), "screenshot*.png"));
 			Assert.Contains("[sound] screenshot", log.ToString());
 			Assert.Equal("Screenshot!", GameObject.Find("message").GetComponent<GText>().gword);
 		}

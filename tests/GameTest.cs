@@ -43,6 +43,18 @@ public abstract class GameTest : IDisposable
 		Engine.LoadScene(scene);
 	}
 
+	/// <summary>Builds the objects as a scene file would: they wake after the builder returns.</summary>
+	protected void Build(Action build)
+	{
+		Engine.RegisterScene("_fx_test", build);
+		Load("_fx_test");
+	}
+
+	protected static void SetField(Component c, string field, object value)
+	{
+		c.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).SetValue(c, value);
+	}
+
 	protected void Frames(int n)
 	{
 		Engine.Frames(n);
@@ -69,5 +81,11 @@ public abstract class GameTest : IDisposable
 	protected void Command(string line)
 	{
 		new Commands(log).Run(line);
+	}
+
+	/// <summary>Whether the GUI drew the text last frame.</summary>
+	protected static bool Drawn(string text)
+	{
+		return GUI.drawn.Any(r => r.text == text);
 	}
 }

@@ -69,20 +69,25 @@ public abstract class HeroLevelTest : GameTest
 		Command("click " + p.x + " " + p.y);
 	}
 
-	/// <summary>Waits until nothing moves on the board.</summary>
+	/// <summary>Waits until no block moves, waits to explode, fades or falls.</summary>
 	protected void Still()
 	{
-		FramesUntil(() => level.moving_object == null && !level.blocks_array.Any(b => b.moving_object != null || b.for_explode || b.NeedDelete), 600, "the board is still");
+		FramesUntil(() => level.moving_object == null && !level.blocks_array.Concat(level.second_blocks_array)
+			.Any(b => b.moving_object != null || b.for_explode || b.NeedDelete || b.Falling)
+			&& Object.FindObjectsOfType(typeof(Rocket)).Length == 0 && Object.FindObjectsOfType(typeof(ChainMoveEffect)).Length == 0,
+			900, "the board is still");
 	}
 
 	/// <summary>Selects the block at (from) and sends it to the empty cell (to), as a player clicks.</summary>
 	protected void Move(int from_column, int from_row, int to_column, int to_row)
 	{
+		Block block = BlockAt(from_column, from_row);
 		ClickCell(from_column, from_row);
 		Hover(to_column, to_row);
 		ClickCell(to_column, to_row);
+		Assert.NotNull(block.moving_object);
 		Still();
-		Frames(5);
+		Frames(10);
 	}
 
 	/// <summary>The player clicks the hero (unless it is selected), then the cell; the hero walks there.</summary>
@@ -101,18 +106,20 @@ public abstract class HeroLevelTest : GameTest
 		Frames(30);
 	}
 
+	/// <summary>The block on the first layer of the cell, or null.</summary>
 	protected Block BlockAt(int column, int row)
 	{
 		return level.FindBlock(column, row, 1);
 	}
 
+	protected string Type(int column, int row)
+	{
+		Block b = BlockAt(column, row);
+		return b == null ? "-" : b.block_type.ToString();
+	}
+
 	protected bool Said(string sound)
 	{
 		return log.ToString().Contains("[sound] " + sound + " ");
-	}
-
-	protected bool Drawn(string text)
-	{
-		return GUI.drawn.Any(r => r.text == text);
 	}
 }

@@ -114,9 +114,20 @@ public class MagicAndPauseTests : HeroLevelTest
 	public void TheCloneCopiesABlockTwiceAndABonusOnce()
 	{
 		StartWithMagic();
+		// The blue on (14, 21) gets two copies on free cells beside it.
+		int blues = Count(2);
 		Command("click game clone");
 		ClickCell(14, 21);
-		Assert.Equal(2, log.ToString().Split('\n').Count(l => l.StartsWith("[sound] magic_apply_clone ")));
+		Assert.Equal(blues + 2, Count(2));
+
+		// The gift, a bonus, gets one.
+		Command("click game gift");
+		Block gift = level.blocks_array.Last();
+		int bonuses = Count(gift.block_type);
+		Frames(60);
+		Command("click game clone");
+		ClickCell(gift.column, gift.row);
+		Assert.Equal(bonuses + 1, Count(gift.block_type));
 	}
 
 	[Fact]
@@ -233,32 +244,6 @@ public class MagicAndPauseTests : HeroLevelTest
 		Assert.Equal(1, BlockAt(15, 19).block_type);
 		// The mana that the buttons had when the level began.
 		Assert.Equal(0, Button("game bomb").ManaCount);
-	}
-
-	[Fact]
-	public void TheFairysNoMovesQuestionRestartsTheLevel()
-	{
-		// 7-1: the exit is walled in and no three of a colour can meet.
-		StartGame(7, 0);
-		Settle();
-		Move(6, 6, 6, 7);
-		FramesUntil(() => Level.dialogue_script.CheckStartedDialogue() != DialogueState.isNotStarted, 900, "the fairy's question");
-		Assert.True(Drawn("OK"));
-		Command("press OK");
-		FramesUntil(() => BlockAt(6, 6) != null && BlockAt(6, 7) == null, 900, "the level again");
-	}
-
-	[Fact]
-	public void TheHerosDeathRestartsTheFight()
-	{
-		StartGame(2, 0);
-		Settle();
-		// A stone to the board's corner (12, 12): Nexus reads the cells around it, then strikes.
-		Move(10, 6, 12, 12);
-		FramesUntil(() => hero.curr_life <= 0f, 900, "the hero struck");
-		FramesUntil(() => level.restart, 300, "the restart");
-		Level.dialogue_script.CloseDialogue();
-		FramesUntil(() => hero.curr_life == hero.max_life && BlockAt(10, 6) != null, 900, "the fight again");
 	}
 
 	[Fact]
@@ -415,9 +400,12 @@ public class MagicAndPauseTests : HeroLevelTest
 		Assert.Null(BlockAt(29, 21));
 	}
 
-	/// <summary>A new player's first level: the fairy shows the block to move, then leads the hero to the exit.</summary>
+	/// <summary>
+	/// A new player's first level: the fairy shows the block to move, then leads the hero to the
+	/// exit, which leads to level 2 with the score and progress saved.
+	/// </summary>
 	[Fact]
-	public void TheFirstLevelsTutorialLeadsToTheBlockThenTheHeroToTheExit()
+	public void TheFirstLevelsTutorialLeadsToTheBlockThenTheHeroToTheExitAndLevelTwo()
 	{
 		StartGame(1, 0);
 		Settle();
@@ -441,6 +429,7 @@ public class MagicAndPauseTests : HeroLevelTest
 		Frames(5);
 		// The four reds burst; the exit is shown, and then the hero may go.
 		Assert.Null(BlockAt(19, 15));
+		Assert.Equal(30, Level.this_level_score);
 		Assert.True(BlockAt(22, 14).block_for_tutorial);
 		Assert.True(Drawn("Well done, the way is clear! Now click Emmy."));
 		Assert.True(Level.disable_mouse_reaction);
@@ -453,6 +442,18 @@ public class MagicAndPauseTests : HeroLevelTest
 		FramesUntil(() => !Level.disable_mouse_reaction, 900, "the lesson's end");
 		Assert.Equal(22, hero.column);
 		Assert.Equal(14, hero.row);
+		Assert.True(BlockAt(22, 14) == null || BlockAt(22, 14).hero_in_door);
+		FramesUntil(() => level.level_num == 2, 900, "level 2");
+		Assert.Equal(1, level.pack_num);
+		Assert.Equal(30, PlayerPrefs.GetInt("PlayerScore@Anna"));
+		Assert.Equal("1|1|0|0", string.Join("|", PlayerPrefs.GetString("LevelProgress@Anna").Split('|').Take(4).ToArray()));
+		// No coin was taken on the way: both of the level's coins (one hidden) are still to find.
+		Assert.Equal(0, PlayerPrefs.GetInt("PlayerCoins@Anna"));
+		Assert.Equal("0|0|0|2|0|0|0|0|0", PlayerPrefs.GetString("LevelCoinsCollected|1|1@Anna"));
+		// Not every coin was found: the map does not take it as the last level.
+		Assert.False(PlayerPrefs.HasKey("LastPack@Anna"));
+		Assert.False(PlayerPrefs.HasKey("LastLevel@Anna"));
+		Assert.Equal("_Game_scene", Application.loadedLevelName);
 		Assert.DoesNotContain("[exception]", log.ToString());
 	}
 

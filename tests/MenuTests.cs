@@ -53,11 +53,6 @@ public class MenuTests : GameTest
 		Command(string.Format(CultureInfo.InvariantCulture, "click {0} {1}", r.rect.x + r.rect.width * along, Screen.height - (r.rect.y + r.rect.height / 2f)));
 	}
 
-	bool Drawn(string text)
-	{
-		return GUI.drawn.Any(r => r.text == text);
-	}
-
 	GuiRecord Window(string style)
 	{
 		return GUI.drawn.LastOrDefault(r => (r.kind == "Window" || r.kind == "Box") && r.style == style);

@@ -8,13 +8,6 @@ using Xunit;
 /// <summary>Bitmap-font text, game texts, dialogues, sounds and music.</summary>
 public class TextAndSoundTests : GameTest
 {
-	/// <summary>Builds the objects as a scene file would: they wake after the builder returns.</summary>
-	void Build(Action build)
-	{
-		Engine.RegisterScene("_fx_test", build);
-		Load("_fx_test");
-	}
-
 	/// <summary>A GFont XML with glyphs from the space to 'z', each 8 x 16 pixels, side by side on a 1024 x 64 sheet.</summary>
 	static TextAsset FontXml()
 	{
@@ -76,28 +69,6 @@ public class TextAndSoundTests : GameTest
 			.Where(a => a.clip != null && a.clip.name.StartsWith(group)).ToArray();
 	}
 
-	/// <summary>A music prefab: one child a source, each clip named for its part.</summary>
-	static GameObject MusicPrefab(string name)
-	{
-		return Engine.MakePrefab(name, go =>
-		{
-			foreach (string part in new string[] { "music", "voice", "ambience", "night" })
-			{
-				GameObject child = new GameObject(part);
-				child.transform.parent = go.transform;
-				AudioSource source = child.AddComponent<AudioSource>();
-				source.clip = AudioClip.Create(name + "_" + part, 10f);
-				source.playOnAwake = false;
-				source.loop = true;
-			}
-		});
-	}
-
-	static void SetField(Component c, string field, object value)
-	{
-		c.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).SetValue(c, value);
-	}
-
 	/// <summary>The GameText XML: the buttons' texts and the phrases (20 lines a dialogue) given.</summary>
 	static TextAsset GameTextXml(params string[] phrases)
 	{
@@ -150,11 +121,6 @@ public class TextAndSoundTests : GameTest
 		string[] all = Enumerable.Repeat("", 40).ToArray();
 		lines.CopyTo(all, 0);
 		return all;
-	}
-
-	static GuiRecord Drawn(string text)
-	{
-		return GUI.drawn.LastOrDefault(r => r.text == text);
 	}
 
 	[Fact]
@@ -236,29 +202,29 @@ public class TextAndSoundTests : GameTest
 		Assert.True(dialogues.StartDialogue(1, 1, 1));
 		Assert.True(Level.paused);
 		Frames(1);
-		Assert.NotNull(Drawn("Hello Kate!"));
-		Assert.NotNull(Drawn("<fairy>"));
+		Assert.True(Drawn("Hello Kate!"));
+		Assert.True(Drawn("<fairy>"));
 		Command("press Next");
-		Assert.NotNull(Drawn("Bye Kate."));
-		Assert.NotNull(Drawn("<hero>"));
-		Assert.Null(Drawn("Next"));
+		Assert.True(Drawn("Bye Kate."));
+		Assert.True(Drawn("<hero>"));
+		Assert.False(Drawn("Next"));
 		Command("press OK");
 		Assert.False(Level.paused);
-		FramesUntil(() => Drawn("Bye Kate.") == null, 120, "the dialogue fades out");
+		FramesUntil(() => !Drawn("Bye Kate."), 120, "the dialogue fades out");
 		Assert.Equal(0, dialogues.CheckStartedDialogue());
 
 		// A fairy dialogue does not pause; its bubble's button goes on to the end.
 		Assert.True(dialogues.StartFairyDialogue(1, 1, 1, 3, true, new Vector2(500f, 400f)));
 		Assert.False(Level.paused);
 		Frames(1);
-		Assert.NotNull(Drawn("Hello Kate!"));
+		Assert.True(Drawn("Hello Kate!"));
 		Command("press Next");
 		Command("press Next");
 		FramesUntil(() => dialogues.CheckStartedDialogue() == 0, 120, "the fairy dialogue closes");
 
 		// A hint (of the medium size, with a block picture) fades in and out again.
 		dialogues.ShowHint(Vector3.zero, "Push it", 2f, 0, 1);
-		FramesUntil(() => Drawn("Push it") != null && Drawn("Push it").color.a >= 1f, 120, "the hint shows");
+		FramesUntil(() => GUI.drawn.Any(r => r.text == "Push it" && r.color.a >= 1f), 120, "the hint shows");
 		dialogues.HideHint(2f);
 		FramesUntil(() => !dialogues.Show_hint_, 120, "the hint goes");
 
@@ -344,7 +310,7 @@ public class TextAndSoundTests : GameTest
 	{
 		PlayerPrefs.SetFloat("MusicVolume", 80f);
 		PlayerPrefs.SetFloat("SoundVolume", 60f);
-		GameObject forest = MusicPrefab("forest"), town = MusicPrefab("town");
+		GameObject forest = Scenes.MusicPrefab("music_for_forest"), town = Scenes.MusicPrefab("music_for_town");
 		MusicControl music = null;
 		Build(() =>
 		{
