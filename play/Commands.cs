@@ -255,7 +255,7 @@ public class Commands
 		if (type == typeof(Mesh))
 			return Mesh.Quad();
 		if (type == typeof(AudioClip))
-			return AudioClip.Create(name, 1f);
+			return GamePrefabs.BlankClip(name, 1f);
 		throw new ArgumentException("no object named " + name);
 	}
 

@@ -295,7 +295,7 @@ public static partial class Scenes
 				source.transform.parent = go.transform;
 				AudioSource a = source.AddComponent<AudioSource>();
 				// MusicControl tells the sources apart by these words in their clips' names.
-				a.clip = AudioClip.Create(name.Substring("music_for_".Length) + "_" + part, 60f);
+				a.clip = GamePrefabs.BlankClip(name.Substring("music_for_".Length) + "_" + part, 60f);
 				a.loop = true;
 				// The fairy's voice waits for MusicControl.PlayVoice.
 				a.playOnAwake = part != "voice";

@@ -44,7 +44,7 @@ public static partial class Scenes
 		intro.AddComponent<IntroLogic>();
 
 		GameObject music = new GameObject("IntroMusic");
-		music.AddComponent<AudioSource>().clip = AudioClip.Create("intro_music", clip_length);
+		music.AddComponent<AudioSource>().clip = GamePrefabs.BlankClip("intro_music", clip_length);
 		music.AddComponent<IntroMusic>();
 	}
 }

@@ -49,10 +49,10 @@ public static partial class Scenes
 		music.AddComponent<AudioListener>();
 		music.AddComponent<SoundControl>();
 		AudioSource intro = music.AddComponent<AudioSource>();
-		intro.clip = AudioClip.Create("intro_music", 60f);
+		intro.clip = GamePrefabs.BlankClip("intro_music", 60f);
 		intro.playOnAwake = false;
 		AudioSource menu = music.AddComponent<AudioSource>();
-		menu.clip = AudioClip.Create("menu_music", 90f);
+		menu.clip = GamePrefabs.BlankClip("menu_music", 90f);
 		menu.playOnAwake = false;
 		menu.loop = true;
 		music.AddComponent<RoomMusic>();

@@ -85,7 +85,7 @@ public static partial class Scenes
 			GameObject track = new GameObject("music");
 			track.transform.parent = go.transform;
 			AudioSource source = track.AddComponent<AudioSource>();
-			source.clip = AudioClip.Create("menu_music", 60f);
+			source.clip = GamePrefabs.BlankClip("menu_music", 60f);
 			source.loop = true;
 		}));
 	}

@@ -62,7 +62,7 @@ public class BoardTests : GameTest
 	{
 		FramesUntil(() => level.moving_object == null && !level.blocks_array.Concat(level.second_blocks_array)
 			.Any(b => b.moving_object != null || b.for_explode || b.NeedDelete || b.Falling)
-			&& Object.FindObjectsOfType(typeof(Rocket)).Length == 0 && Object.FindObjectsOfType(typeof(ChainMoveEffect)).Length == 0,
+			&& !Engine.SceneObjects().Any(o => o.GetComponent<Rocket>() != null || o.GetComponent<ChainMoveEffect>() != null),
 			900, "the board is still");
 		Frames(10);
 	}
@@ -104,8 +104,8 @@ public class BoardTests : GameTest
 		// block somewhere on the board and break it.
 		ClickCell(14, 10);
 		ClickCell(12, 10);
-		FramesUntil(() => Object.FindObjectsOfType(typeof(Rocket)).Length == 3, 300, "three rockets");
-		GameObject[] targets = Object.FindObjectsOfType(typeof(Rocket)).Cast<Rocket>().Select(r => r.target).ToArray();
+		FramesUntil(() => Engine.SceneObjects().Count(o => o.GetComponent<Rocket>() != null) == 3, 300, "three rockets");
+		GameObject[] targets = Engine.SceneObjects().Select(o => o.GetComponent<Rocket>()).Where(r => r != null).Select(r => r.target).ToArray();
 		Assert.All(targets, t => Assert.True(t.GetComponent<Block>().rocket_select_for_destroy));
 		Still();
 		Assert.All(targets, t => Assert.True(t == null));
@@ -131,7 +131,7 @@ public class BoardTests : GameTest
 		Assert.Equal("2", Type(8, 6));
 		// The ways drawn for the two moves have faded out and gone.
 		Frames(60);
-		Assert.DoesNotContain(Object.FindObjectsOfType(typeof(FadeScale)).Cast<FadeScale>(), f => f.transform.parent.name.StartsWith("way_"));
+		Assert.DoesNotContain(Engine.SceneObjects().Select(o => o.GetComponent<FadeScale>()).Where(f => f != null), f => f.transform.parent.name.StartsWith("way_"));
 	}
 
 	[Fact]

@@ -215,7 +215,7 @@ public class EffectsTests : GameTest
 		});
 		Frames(60);
 		// Played backwards from its end.
-		Assert.True(back.IsPlaying("Take 001"));
+		Assert.True(back.isPlaying);
 		Assert.Equal(1f, back["Take 001"].time, 1);
 		Assert.Equal(WrapMode.Loop, loop.wrapMode);
 		Assert.Equal(2f, fast["walk"].speed);
@@ -223,10 +223,10 @@ public class EffectsTests : GameTest
 
 		// Key A starts "start", and queues it again behind itself.
 		Command("key A");
-		Assert.True(starter.IsPlaying("start"));
+		Assert.True(starter.isPlaying);
 		Command("key A");
 		Frames(120);
-		Assert.True(starter.IsPlaying("start"));
+		Assert.True(starter.isPlaying);
 		Frames(120);
 		Assert.False(starter.isPlaying);
 	}
@@ -316,7 +316,7 @@ public class EffectsTests : GameTest
 		FramesUntil(() => star.IsMinimum(), 120, "the star goes");
 
 		// The white fader goes opaque again on FadeOn.
-		white.SendMessage("FadeOn");
+		white.gameObject.SendMessage("FadeOn");
 		Frames(60);
 		Assert.True(Overlay("tx_for_fade").color.a > 0.9f);
 		FadeShadow.ShadowEnable = FadeShadowDoor.ShadowEnable = false;
@@ -342,7 +342,7 @@ public class EffectsTests : GameTest
 			fc.maximum = Color.white;
 			fs.transform.localScale = Vector3.one * 1.1f;
 			// They start clear, where their fades start.
-			foreach (Renderer r in UnityEngine.Object.FindObjectsOfType(typeof(Renderer)))
+			foreach (Renderer r in Engine.SceneObjects().Select(o => o.renderer).Where(r => r != null))
 				r.sharedMaterial.color = new Color(1f, 1f, 1f, 0f);
 		});
 		Frames(1);
@@ -698,7 +698,7 @@ public class EffectsTests : GameTest
 			late = new GameObject("late").AddComponent<AudioSource>();
 			late.gameObject.AddComponent<DestroySoundObject>();
 			looped = new GameObject("looped").AddComponent<AudioSource>();
-			looped.clip = AudioClip.Create("loop", 0.2f);
+			looped.clip = GamePrefabs.BlankClip("loop", 0.2f);
 			looped.loop = true;
 			looped.gameObject.AddComponent<DestroySoundObject>();
 		});
@@ -706,7 +706,7 @@ public class EffectsTests : GameTest
 			UnityEngine.Object.Instantiate(spark);
 		Frames(2);
 		// The clip comes after Start; its length counts from then.
-		late.clip = AudioClip.Create("late", 0.5f);
+		late.clip = GamePrefabs.BlankClip("late", 0.5f);
 		late.Play();
 		GameObject[] sparks = Engine.SceneObjects().Where(o => o.name == "spark(Clone)").ToArray();
 		Assert.Equal(2, sparks.Length);
@@ -813,7 +813,7 @@ public class EffectsTests : GameTest
 		Assert.False(round.enabled);
 
 		// The 3D button's readout follows its pictures; the cube answers a click; the script tests log.
-		DebugUIControl3D readout = UnityEngine.Object.FindObjectOfType<DebugUIControl3D>();
+		DebugUIControl3D readout = GameObject.Find("button3d/collider").GetComponent<DebugUIControl3D>();
 		Assert.Equal(0f, readout.alphaH);
 		MouseOn(readout.gameObject);
 		Frames(30);

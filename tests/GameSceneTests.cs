@@ -103,7 +103,7 @@ public class GameSceneTests : HeroLevelTest
 		Assert.True(Level.way.CheckPath());
 		// The cell lights up green, as the way leads there.
 		Frames(30);
-		Color lit = Object.FindObjectsOfType(typeof(ChangeBackgroundEmission)).Cast<ChangeBackgroundEmission>().Single(c => c.mouse_over).renderer.material.color;
+		Color lit = Engine.SceneObjects().Select(o => o.GetComponent<ChangeBackgroundEmission>()).Single(c => c != null && c.mouse_over).renderer.material.color;
 		Assert.True(lit.g > 0.9f && lit.r < 0.1f);
 
 		// A right click lets the block go.
@@ -156,7 +156,7 @@ public class GameSceneTests : HeroLevelTest
 	/// <summary>The blocks born but not yet in play, by their cell.</summary>
 	string[] Marks()
 	{
-		return Object.FindObjectsOfType(typeof(Block)).Cast<Block>().Where(b => b.newborn)
+		return Engine.SceneObjects().Select(o => o.GetComponent<Block>()).Where(b => b != null && b.newborn)
 			.Select(b => BaseObj.CalcColumn(b.transform.position.x) + "," + BaseObj.CalcRow(b.transform.position.z)).OrderBy(x => x).ToArray();
 	}
 

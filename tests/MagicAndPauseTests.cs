@@ -52,7 +52,7 @@ public class MagicAndPauseTests : HeroLevelTest
 		Assert.True(level.can_use_magic);
 		Assert.Contains(level.back_tiles, t => t.column == 15 && t.row == 22 && t.for_explode);
 		Frames(30);
-		Assert.Contains(Object.FindObjectsOfType(typeof(ChangeBackgroundEmission)).Cast<ChangeBackgroundEmission>(), c => c.renderer.material.color.b < 0.1f && c.renderer.material.color.g > 0.4f && c.renderer.material.color.g < 0.6f);
+		Assert.Contains(Engine.SceneObjects().Select(o => o.GetComponent<ChangeBackgroundEmission>()).Where(c => c != null), c => c.renderer.material.color.b < 0.1f && c.renderer.material.color.g > 0.4f && c.renderer.material.color.g < 0.6f);
 		Vector3 magic = GameObject.Find("selected_magic(Clone)").transform.position;
 		Hover(15, 21);
 		Assert.Equal(30f, (GameObject.Find("selected_magic(Clone)").transform.position - magic).magnitude, 0);
@@ -60,7 +60,7 @@ public class MagicAndPauseTests : HeroLevelTest
 		Assert.False(Level.magic_mode);
 		FramesUntil(() => BlockAt(14, 21) == null && BlockAt(14, 22) == null, 600, "the meteorite's blast");
 		// The landing brings the rain.
-		Assert.NotNull(Object.FindObjectOfType(typeof(StartEmitter)));
+		Assert.Contains(Engine.SceneObjects(), o => o.GetComponent<StartEmitter>() != null);
 		Assert.Equal(20, Button("game bomb").ManaCount);
 	}
 

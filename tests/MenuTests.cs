@@ -334,7 +334,7 @@ public class MenuTests : GameTest
 		Click("exit");
 		Command("key escape");
 		Assert.True(Field<bool>("main_menu_mode"));
-		Assert.False(menu.target.animation.IsPlaying("Take 002"));
+		Assert.False(menu.target.animation.isPlaying);
 		Frames(90);
 		Assert.False(Drawn("Are you sure you want to leave the game?"));
 
@@ -399,7 +399,7 @@ public class MenuTests : GameTest
 		Assert.False(showFPS.need_test);
 		Assert.Equal(1, PlayerPrefs.GetInt("HQ"));
 		Assert.True(GameSettings.FlagHQ);
-		Assert.StartsWith(" fps: 6", GameObject.Find("fps").guiText.text);
+		Assert.StartsWith(" fps: 6", GameObject.Find("fps").GetComponent<GUIText>().text);
 	}
 
 	[Fact]

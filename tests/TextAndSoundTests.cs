@@ -86,7 +86,7 @@ public class TextAndSoundTests : GameTest
 				GameObject child = new GameObject(part);
 				child.transform.parent = go.transform;
 				AudioSource source = child.AddComponent<AudioSource>();
-				source.clip = AudioClip.Create(name + "_" + part, 10f);
+				source.clip = GamePrefabs.BlankClip(name + "_" + part, 10f);
 				source.playOnAwake = false;
 				source.loop = true;
 			}
@@ -177,31 +177,31 @@ public class TextAndSoundTests : GameTest
 		Frames(1);
 
 		// The glyph at 'A' - 32, scaled by the font size, its quad cropped to the glyph's rect.
-		Transform a = plain.transform.GetChild(0);
+		Transform a = plain.go_letters[0].transform;
 		Assert.Equal(new Vector3(8f * 2.5f, 16f * 2.5f, 1f), a.localScale);
 		Mesh mesh = a.GetComponent<MeshFilter>().mesh;
 		Assert.Equal(('A' - 32) * 8f / 1024f, mesh.uv[0].x, 4);
 		Assert.Equal((('A' - 32) * 8f + 8f) / 1024f, mesh.uv[2].x, 4);
 		// The letters go along -x, each by its glyph width.
 		Assert.Equal(-(0f + 1f * 0.4f * 2.5f), a.position.x, 3);
-		Assert.Equal(-(8f * 0.4f * 2.5f + 1f * 0.4f * 2.5f), plain.transform.GetChild(1).position.x, 3);
+		Assert.Equal(-(8f * 0.4f * 2.5f + 1f * 0.4f * 2.5f), plain.go_letters[1].transform.position.x, 3);
 
 		// Combined: one mesh of two quads, the letters gone, the text moved left by half its width.
-		Assert.Equal(8, combined.GetComponent<MeshFilter>().mesh.vertexCount);
+		Assert.Equal(8, combined.GetComponent<MeshFilter>().mesh.vertices.Length);
 		Frames(1);
-		Assert.Equal(0, combined.transform.childCount);
+		Assert.DoesNotContain(combined.go_letters, l => l != null);
 		Assert.True(combined.transform.position.x < 100f);
 
 		plain.RewriteText("CDE");
 		combined.RewriteText("CDE");
 		Frames(1);
-		Assert.Equal(3, plain.transform.childCount);
-		Assert.Equal(('C' - 32) * 8f / 1024f, plain.transform.GetChild(0).GetComponent<MeshFilter>().mesh.uv[0].x, 4);
-		Assert.Equal(12, combined.GetComponent<MeshFilter>().mesh.vertexCount);
-		Assert.Equal(0, combined.transform.childCount);
+		Assert.Equal(3, plain.transform.Cast<Transform>().Count());
+		Assert.Equal(('C' - 32) * 8f / 1024f, plain.go_letters[0].GetComponent<MeshFilter>().mesh.uv[0].x, 4);
+		Assert.Equal(12, combined.GetComponent<MeshFilter>().mesh.vertices.Length);
+		Assert.DoesNotContain(combined.go_letters, l => l != null);
 
 		// The flying letters start off their place and come to it.
-		LetterFly fly = flying.transform.GetChild(0).GetComponent<LetterFly>();
+		LetterFly fly = flying.go_letters[0].GetComponent<LetterFly>();
 		Assert.True(Vector3.Distance(fly.transform.position, fly.target_pos) > 200f);
 		Frames(120);
 		Assert.True(Vector3.Distance(fly.transform.position, fly.target_pos) < 1f);

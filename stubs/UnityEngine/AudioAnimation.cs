@@ -11,8 +11,7 @@ namespace UnityEngine
 	public sealed partial class AudioClip : Object
 	{
 		public float length { get; set; }
-		public int frequency { get; set; }
-		public int samples { get { return (int)(length * frequency); } }
+		internal int frequency { get; set; }
 
 		public AudioClip() { frequency = 44100; }
 
@@ -44,11 +43,6 @@ namespace UnityEngine
 			catch (IOException) { }
 			return clip;
 		}
-
-		public static AudioClip Create(string name, float length)
-		{
-			return new AudioClip { name = name, length = length };
-		}
 	}
 
 	public partial class AudioSource : Behaviour
@@ -57,11 +51,9 @@ namespace UnityEngine
 		public float volume = 1f;
 		public float pitch = 1f;
 		public bool loop;
-		public bool mute;
 		public bool playOnAwake = true;
 		public bool ignoreListenerVolume;
 		public float rolloffFactor = 1f;
-		public float minDistance = 1f, maxDistance = 500f;
 		bool playing, paused;
 		float play_time;
 		bool awake_checked;
@@ -90,16 +82,6 @@ namespace UnityEngine
 			paused = false;
 			Engine.Report("[sound] " + clip.name + (loop ? " (loop)" : "") + " on " + gameObject.name);
 		}
-
-		public void Play(ulong delay) { Play(); }
-
-		public void PlayOneShot(AudioClip one_shot)
-		{
-			if (one_shot != null)
-				Engine.Report("[sound] " + one_shot.name + " on " + gameObject.name);
-		}
-
-		public void PlayOneShot(AudioClip one_shot, float volume_scale) { PlayOneShot(one_shot); }
 
 		public void Pause()
 		{
@@ -146,7 +128,6 @@ namespace UnityEngine
 	public partial class AnimationClip : Object
 	{
 		public float length { get; set; }
-		public WrapMode wrapMode { get; set; }
 
 		public AnimationClip() { name = ""; length = 1f; }
 	}
@@ -155,28 +136,19 @@ namespace UnityEngine
 	{
 		internal Animation owner;
 		internal bool playing;
-		public string name { get; internal set; }
-		public AnimationClip clip { get; internal set; }
+		internal string name { get; set; }
+		internal AnimationClip clip { get; set; }
 		public float time { get; set; }
 		public float speed { get; set; }
-		public float weight { get; set; }
-		public bool enabled { get { return playing; } set { playing = value; } }
 		public WrapMode wrapMode { get; set; }
-		public int layer { get; set; }
 		public float length { get { return clip.length; } }
-
-		public float normalizedTime
-		{
-			get { return length == 0f ? 0f : time / length; }
-			set { time = value * length; }
-		}
 	}
 
 	public partial class Animation : Behaviour, IEnumerable
 	{
 		List<AnimationState> states = new List<AnimationState>();
 		List<string> queue = new List<string>();
-		public AnimationClip clip;
+		internal AnimationClip clip;
 		public bool playAutomatically = true;
 		public WrapMode wrapMode;
 		bool auto_checked;
@@ -186,29 +158,19 @@ namespace UnityEngine
 			get { return states.FirstOrDefault(s => s.name == name); }
 		}
 
-		public int GetClipCount() { return states.Count; }
-
 		public void AddClip(AnimationClip c, string name)
 		{
 			states.RemoveAll(s => s.name == name);
-			states.Add(new AnimationState { owner = this, name = name, clip = c, speed = 1f, weight = 1f, wrapMode = c.wrapMode });
+			states.Add(new AnimationState { owner = this, name = name, clip = c, speed = 1f });
 			if (clip == null)
 				clip = c;
 		}
-
-		public void RemoveClip(string name) { states.RemoveAll(s => s.name == name); }
 
 		public IEnumerator GetEnumerator() { return states.ToArray().GetEnumerator(); }
 
 		public bool isPlaying { get { return states.Any(s => s.playing); } }
 
-		public bool IsPlaying(string name)
-		{
-			AnimationState s = this[name];
-			return s != null && s.playing;
-		}
-
-		public bool Play()
+		internal bool Play()
 		{
 			return clip != null && Play(states.First(s => s.clip == clip).name);
 		}
@@ -231,8 +193,6 @@ namespace UnityEngine
 			return true;
 		}
 
-		public bool Play(string name, PlayMode mode) { return Play(name); }
-
 		public bool Play(string name, AnimationPlayMode mode)
 		{
 			if (mode == AnimationPlayMode.Queue && isPlaying)
@@ -245,15 +205,10 @@ namespace UnityEngine
 
 		public AnimationState PlayQueued(string name)
 		{
-			return PlayQueued(name, QueueMode.CompleteOthers);
-		}
-
-		public AnimationState PlayQueued(string name, QueueMode mode)
-		{
 			AnimationState s = this[name];
 			if (s == null)
 				return null;
-			if (!isPlaying || mode == QueueMode.PlayNow)
+			if (!isPlaying)
 				Play(name);
 			else
 				queue.Add(name);
@@ -261,37 +216,6 @@ namespace UnityEngine
 		}
 
 		public void CrossFade(string name) { Play(name); }
-		public void CrossFade(string name, float fade_length) { Play(name); }
-		public void Blend(string name) { Play(name); }
-
-		public void Stop()
-		{
-			foreach (AnimationState s in states)
-			{
-				s.playing = false;
-				s.time = 0f;
-			}
-			queue.Clear();
-		}
-
-		public void Stop(string name)
-		{
-			AnimationState s = this[name];
-			if (s != null)
-			{
-				s.playing = false;
-				s.time = 0f;
-			}
-		}
-
-		public void Rewind(string name)
-		{
-			AnimationState s = this[name];
-			if (s != null)
-				s.time = 0f;
-		}
-
-		public void Sample() { }
 
 		internal override void Tick(float dt)
 		{
@@ -345,7 +269,7 @@ namespace UnityEngine
 			states = new List<AnimationState>();
 			queue = new List<string>();
 			foreach (AnimationState s in source.states)
-				states.Add(new AnimationState { owner = this, name = s.name, clip = s.clip, speed = s.speed, weight = s.weight, wrapMode = s.wrapMode });
+				states.Add(new AnimationState { owner = this, name = s.name, clip = s.clip, speed = s.speed, wrapMode = s.wrapMode });
 		}
 	}
 }

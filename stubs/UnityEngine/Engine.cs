@@ -31,7 +31,7 @@ namespace UnityEngine
 		/// <summary>The folder that Application.dataPath names and Resources reads from.</summary>
 		public static string data_path = Path.GetFullPath("Assets");
 
-		public static void Report(string line)
+		internal static void Report(string line)
 		{
 			Output.WriteLine(line);
 		}
@@ -40,11 +40,6 @@ namespace UnityEngine
 		public static void RegisterScene(string name, Action build)
 		{
 			scene_builders[name] = build;
-		}
-
-		public static bool HasScene(string name)
-		{
-			return scene_builders.ContainsKey(name);
 		}
 
 		/// <summary>Forgets every object, timer and input: a fresh player for each test.</summary>
@@ -285,7 +280,7 @@ namespace UnityEngine
 			if (!additive)
 			{
 				foreach (GameObject go in scene.ToArray())
-					if (!go.dont_destroy_on_load && go.transform.parent == null)
+					if (go.transform.parent == null)
 						DestroyNow(go);
 				pending_destroy.RemoveAll(p => p.Key.destroyed);
 			}

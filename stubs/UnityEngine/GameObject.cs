@@ -15,8 +15,6 @@ namespace UnityEngine
 		public string tag = "Untagged";
 		public int layer;
 
-		public GameObject() : this("New Game Object") { }
-
 		public GameObject(string name)
 		{
 			this.name = name;
@@ -27,14 +25,7 @@ namespace UnityEngine
 			Engine.Register(this);
 		}
 
-		public GameObject(string name, params Type[] types) : this(name)
-		{
-			foreach (Type t in types)
-				AddComponent(t);
-		}
-
 		public Transform transform { get { return own_transform; } }
-		public GameObject gameObject { get { return this; } }
 
 		public bool active
 		{
@@ -48,11 +39,7 @@ namespace UnityEngine
 			}
 		}
 
-		public bool activeSelf { get { return is_active; } }
-
 		internal bool active_raw { set { is_active = value; } }
-
-		public void SetActive(bool value) { active = value; }
 
 		public void SetActiveRecursively(bool state)
 		{
@@ -60,15 +47,6 @@ namespace UnityEngine
 				child.gameObject.SetActiveRecursively(state);
 			active = state;
 		}
-
-		internal void MarkDontDestroy()
-		{
-			dont_destroy_on_load = true;
-			foreach (Transform child in transform.children)
-				child.gameObject.MarkDontDestroy();
-		}
-
-		public bool CompareTag(string t) { return tag == t; }
 
 		public Component AddComponent(Type type)
 		{
@@ -121,11 +99,6 @@ namespace UnityEngine
 			return components.Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray();
 		}
 
-		public T[] GetComponents<T>() where T : Component
-		{
-			return components.OfType<T>().Where(c => !c.destroyed).ToArray();
-		}
-
 		public Component GetComponentInChildren(Type type)
 		{
 			if (is_active)
@@ -150,13 +123,8 @@ namespace UnityEngine
 
 		public Component[] GetComponentsInChildren(Type type)
 		{
-			return GetComponentsInChildren(type, false);
-		}
-
-		public Component[] GetComponentsInChildren(Type type, bool include_inactive)
-		{
 			List<Component> found = new List<Component>();
-			CollectInChildren(type, include_inactive, found);
+			CollectInChildren(type, found);
 			// As Unity's, the array is of the asked type, so that a caller may cast it to that type's array.
 			if (!typeof(Component).IsAssignableFrom(type))
 				return found.ToArray();
@@ -165,12 +133,12 @@ namespace UnityEngine
 			return typed;
 		}
 
-		void CollectInChildren(Type type, bool include_inactive, List<Component> found)
+		void CollectInChildren(Type type, List<Component> found)
 		{
-			if (is_active || include_inactive)
+			if (is_active)
 				found.AddRange(GetComponents(type));
 			foreach (Transform child in transform.children)
-				child.gameObject.CollectInChildren(type, include_inactive, found);
+				child.gameObject.CollectInChildren(type, found);
 		}
 
 		public T[] GetComponentsInChildren<T>() where T : Component
@@ -178,19 +146,14 @@ namespace UnityEngine
 			return GetComponentsInChildren(typeof(T)).Cast<T>().ToArray();
 		}
 
-		public T[] GetComponentsInChildren<T>(bool include_inactive) where T : Component
-		{
-			return GetComponentsInChildren(typeof(T), include_inactive).Cast<T>().ToArray();
-		}
-
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-		public Animation animation { get { return GetComponent<Animation>(); } }
+		internal Animation animation { get { return GetComponent<Animation>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
 		public Light light { get { return GetComponent<Light>(); } }
 		public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
-		public GUIText guiText { get { return GetComponent<GUIText>(); } }
+		internal GUIText guiText { get { return GetComponent<GUIText>(); } }
 
 		public void SendMessage(string method_name) { SendMessage(method_name, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string method_name, object value) { SendMessage(method_name, value, SendMessageOptions.RequireReceiver); }
@@ -203,23 +166,10 @@ namespace UnityEngine
 				Debug.LogError("SendMessage " + method_name + " has no receiver on " + name);
 		}
 
-		public void SendMessageUpwards(string method_name) { SendMessageUpwards(method_name, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string method_name, object value) { SendMessageUpwards(method_name, value, SendMessageOptions.RequireReceiver); }
-
-		public void SendMessageUpwards(string method_name, object value, SendMessageOptions options)
-		{
-			bool received = false;
-			for (Transform t = transform; t != null; t = t.parent)
-				received |= Messages.Send(t.gameObject, method_name, value, value != null);
-			if (!received && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessageUpwards " + method_name + " has no receiver on " + name);
-		}
-
 		public void BroadcastMessage(string method_name) { BroadcastMessage(method_name, null, SendMessageOptions.RequireReceiver); }
 		public void BroadcastMessage(string method_name, object value) { BroadcastMessage(method_name, value, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string method_name, SendMessageOptions options) { BroadcastMessage(method_name, null, options); }
 
-		public void BroadcastMessage(string method_name, object value, SendMessageOptions options)
+		internal void BroadcastMessage(string method_name, object value, SendMessageOptions options)
 		{
 			bool received = Broadcast(method_name, value);
 			if (!received && options == SendMessageOptions.RequireReceiver)
@@ -286,7 +236,6 @@ namespace UnityEngine
 		}
 
 		public Transform transform { get { return game_object == null ? null : game_object.transform; } }
-		public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
 
 		public bool active
 		{
@@ -299,33 +248,18 @@ namespace UnityEngine
 		public Animation animation { get { return gameObject.animation; } }
 		public Camera camera { get { return gameObject.camera; } }
 		public Collider collider { get { return gameObject.collider; } }
-		public Light light { get { return gameObject.light; } }
 		public ParticleEmitter particleEmitter { get { return gameObject.particleEmitter; } }
 		public GUIText guiText { get { return gameObject.guiText; } }
 
 		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
-		public Component GetComponent(string type_name) { return gameObject.GetComponent(type_name); }
 		public T GetComponent<T>() where T : Component { return gameObject.GetComponent<T>(); }
 		public Component[] GetComponents(Type type) { return gameObject.GetComponents(type); }
-		public T[] GetComponents<T>() where T : Component { return gameObject.GetComponents<T>(); }
 		public Component GetComponentInChildren(Type type) { return gameObject.GetComponentInChildren(type); }
 		public T GetComponentInChildren<T>() where T : Component { return gameObject.GetComponentInChildren<T>(); }
 		public Component[] GetComponentsInChildren(Type type) { return gameObject.GetComponentsInChildren(type); }
-		public Component[] GetComponentsInChildren(Type type, bool include_inactive) { return gameObject.GetComponentsInChildren(type, include_inactive); }
 		public T[] GetComponentsInChildren<T>() where T : Component { return gameObject.GetComponentsInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>(bool include_inactive) where T : Component { return gameObject.GetComponentsInChildren<T>(include_inactive); }
 
-		public bool CompareTag(string t) { return gameObject.tag == t; }
-
-		public void SendMessage(string method_name) { gameObject.SendMessage(method_name); }
 		public void SendMessage(string method_name, object value) { gameObject.SendMessage(method_name, value); }
-		public void SendMessage(string method_name, SendMessageOptions options) { gameObject.SendMessage(method_name, options); }
-		public void SendMessage(string method_name, object value, SendMessageOptions options) { gameObject.SendMessage(method_name, value, options); }
-		public void SendMessageUpwards(string method_name) { gameObject.SendMessageUpwards(method_name); }
-		public void SendMessageUpwards(string method_name, object value) { gameObject.SendMessageUpwards(method_name, value); }
-		public void BroadcastMessage(string method_name) { gameObject.BroadcastMessage(method_name); }
-		public void BroadcastMessage(string method_name, object value) { gameObject.BroadcastMessage(method_name, value); }
-		public void BroadcastMessage(string method_name, object value, SendMessageOptions options) { gameObject.BroadcastMessage(method_name, value, options); }
 
 		/// <summary>Called by the engine when the component is added (before Awake).</summary>
 		internal virtual void OnAttach() { }

@@ -25,7 +25,7 @@ namespace UnityEngine
 			return StartCoroutine(method_name, null);
 		}
 
-		public Coroutine StartCoroutine(string method_name, object value)
+		internal Coroutine StartCoroutine(string method_name, object value)
 		{
 			object result = Messages.Invoke(this, method_name, value, value != null);
 			IEnumerator routine = result as IEnumerator;
@@ -35,11 +35,6 @@ namespace UnityEngine
 				return null;
 			}
 			return Scheduler.Start(this, routine, method_name);
-		}
-
-		public Coroutine StartCoroutine_Auto(IEnumerator routine)
-		{
-			return StartCoroutine(routine);
 		}
 
 		public void StopCoroutine(string method_name)
@@ -54,38 +49,16 @@ namespace UnityEngine
 
 		public void Invoke(string method_name, float time)
 		{
-			Scheduler.AddInvoke(this, method_name, time, -1f);
-		}
-
-		public void InvokeRepeating(string method_name, float time, float repeat_rate)
-		{
-			Scheduler.AddInvoke(this, method_name, time, repeat_rate);
-		}
-
-		public void CancelInvoke()
-		{
-			Scheduler.CancelInvoke(this, null);
+			Scheduler.AddInvoke(this, method_name, time);
 		}
 
 		public void CancelInvoke(string method_name)
 		{
 			Scheduler.CancelInvoke(this, method_name);
 		}
-
-		public bool IsInvoking(string method_name)
-		{
-			return Scheduler.IsInvoking(this, method_name);
-		}
-
-		public bool IsInvoking()
-		{
-			return Scheduler.IsInvoking(this, null);
-		}
-
-		public bool useGUILayout = true;
 	}
 
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal MonoBehaviour owner;
 		internal IEnumerator routine;
@@ -107,7 +80,6 @@ namespace UnityEngine
 			public MonoBehaviour owner;
 			public string method_name;
 			public float time;
-			public float repeat;
 		}
 
 		internal static void Reset()
@@ -203,8 +175,6 @@ namespace UnityEngine
 					continue;
 				if (co.waiting_for != null && !co.waiting_for.done)
 					continue;
-				if (y is WWW && !((WWW)y).isDone)
-					continue;
 				Step(co);
 			}
 			running.RemoveAll(c => c.done);
@@ -218,19 +188,14 @@ namespace UnityEngine
 			running.RemoveAll(c => c.done);
 		}
 
-		internal static void AddInvoke(MonoBehaviour owner, string method_name, float time, float repeat)
+		internal static void AddInvoke(MonoBehaviour owner, string method_name, float time)
 		{
-			invokes.Add(new InvokeItem { owner = owner, method_name = method_name, time = Time.time + time, repeat = repeat });
+			invokes.Add(new InvokeItem { owner = owner, method_name = method_name, time = Time.time + time });
 		}
 
 		internal static void CancelInvoke(MonoBehaviour owner, string method_name)
 		{
 			invokes.RemoveAll(i => i.owner == (object)owner && (method_name == null || i.method_name == method_name));
-		}
-
-		internal static bool IsInvoking(MonoBehaviour owner, string method_name)
-		{
-			return invokes.Exists(i => i.owner == (object)owner && (method_name == null || i.method_name == method_name));
 		}
 
 		internal static void RunInvokes()
@@ -244,10 +209,7 @@ namespace UnityEngine
 					invokes.Remove(item);
 					continue;
 				}
-				if (item.repeat > 0f)
-					item.time += item.repeat;
-				else
-					invokes.Remove(item);
+				invokes.Remove(item);
 				Messages.Invoke(item.owner, item.method_name, null, false);
 			}
 		}

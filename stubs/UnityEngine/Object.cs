@@ -2,7 +2,6 @@
 // attributes and enums that the game's scripts name.
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using System.Reflection;
 
 namespace UnityEngine
@@ -10,7 +9,6 @@ namespace UnityEngine
 	public partial class Object
 	{
 		internal bool destroyed;
-		internal bool dont_destroy_on_load;
 		string object_name;
 
 		public string name
@@ -30,7 +28,7 @@ namespace UnityEngine
 			}
 		}
 
-		public static bool IsNullOrDestroyed(Object o)
+		internal static bool IsNullOrDestroyed(Object o)
 		{
 			return ReferenceEquals(o, null) || o.destroyed;
 		}
@@ -87,26 +85,10 @@ namespace UnityEngine
 			Destroy(obj, 0f);
 		}
 
-		public static void DestroyObject(Object obj, float t)
-		{
-			Destroy(obj, t);
-		}
-
 		public static void DestroyImmediate(Object obj)
 		{
 			if (!IsNullOrDestroyed(obj))
 				Engine.DestroyNow(obj);
-		}
-
-		public static void DontDestroyOnLoad(Object target)
-		{
-			GameObject go = target as GameObject;
-			if (target is Component)
-				go = ((Component)target).gameObject;
-			if (go != null)
-				go.transform.root.gameObject.MarkDontDestroy();
-			else if (target != null)
-				target.dont_destroy_on_load = true;
 		}
 
 		public static Object Instantiate(Object original)
@@ -117,33 +99,6 @@ namespace UnityEngine
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
 			return Cloner.Clone(original, position, rotation);
-		}
-
-		public static Object FindObjectOfType(Type type)
-		{
-			Object[] all = FindObjectsOfType(type);
-			return all.Length > 0 ? all[0] : null;
-		}
-
-		public static Object[] FindObjectsOfType(Type type)
-		{
-			List<Object> found = new List<Object>();
-			foreach (GameObject go in Engine.SceneObjects())
-			{
-				if (!go.active)
-					continue;
-				if (type.IsAssignableFrom(typeof(GameObject)))
-					found.Add(go);
-				foreach (Component c in go.components)
-					if (type.IsInstanceOfType(c))
-						found.Add(c);
-			}
-			return found.ToArray();
-		}
-
-		public static T FindObjectOfType<T>() where T : Object
-		{
-			return (T)FindObjectOfType(typeof(T));
 		}
 
 		/// <summary>Hook for a clone to copy what plain field copying can't.</summary>
@@ -172,12 +127,6 @@ namespace UnityEngine
 		public AddComponentMenu(string menu_name) { }
 	}
 
-	[AttributeUsage(AttributeTargets.Class)]
-	public class RequireComponent : Attribute
-	{
-		public RequireComponent(Type type) { }
-	}
-
 	public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
 
 	public enum RuntimePlatform
@@ -189,12 +138,6 @@ namespace UnityEngine
 	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
 
 	public enum AnimationPlayMode { Stop = 0, Queue = 1, Mix = 2 }
-
-	public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
-
-	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
-
-	public enum Space { World = 0, Self = 1 }
 
 	public enum KeyCode
 	{
@@ -215,17 +158,15 @@ namespace UnityEngine
 		Mouse0 = 323, Mouse1 = 324, Mouse2 = 325
 	}
 
-	public class YieldInstruction { }
-
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
+	public sealed class WaitForFixedUpdate { }
 
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
+	public sealed class WaitForEndOfFrame { }
 
 	public class TrackedReference
 	{
