@@ -453,7 +453,7 @@ public class EffectsTests : GameTest
 		// A block moving along x, sped up, takes its acceleration material; frozen ice plays its own once.
 		for (int i = 0; i < 3; i++)
 		{
-			block.transform.position += Vector3.right;
+			block.transform.position += new Vector3(1f, 0f, 0f);
 			Frames(1);
 		}
 		Assert.Equal(1, block.Direction);
@@ -641,7 +641,7 @@ public class EffectsTests : GameTest
 		GameSettings.FlagHQ = false;
 		for (int i = 0; i < 30; i++)
 		{
-			GameObject.Find("hero").transform.position += Vector3.right * 5f;
+			GameObject.Find("hero").transform.position += new Vector3(5f, 0f, 0f);
 			Frames(1);
 		}
 		Assert.Single(Engine.SceneObjects().Where(o => o.name.StartsWith("hero")));
@@ -667,7 +667,7 @@ public class EffectsTests : GameTest
 		GameObject moving = GameObject.Find("hero");
 		for (int i = 0; i < 10; i++)
 		{
-			moving.transform.position += Vector3.right * 5f;
+			moving.transform.position += new Vector3(5f, 0f, 0f);
 			Frames(1);
 		}
 		// A copy every other step of 5 (the squared steps add up past 6 squared), left behind,
@@ -809,7 +809,7 @@ public class EffectsTests : GameTest
 		Assert.NotNull(Drawn("Working 0%"));
 
 		// The round button is drawn with its own style, made inactive by CircleGUITest.
-		GuiRecord round = GUI.drawn.First(r => r.rect == new Rect(200f, 20f, 64f, 64f));
+		GuiRecord round = GUI.drawn.First(r => r.rect.Equals(new Rect(200f, 20f, 64f, 64f)));
 		Assert.False(round.enabled);
 
 		// The 3D button's readout follows its pictures; the cube answers a click; the script tests log.

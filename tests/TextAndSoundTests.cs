@@ -275,7 +275,7 @@ public class TextAndSoundTests : GameTest
 
 		// A mini bubble under a character, with its text combined a second later, then gone.
 		GameObject hare = new GameObject("hare");
-		dialogues.CreateMiniBubble(hare.transform, Vector3.up, null, 0, 0, Vector3.one, Vector3.zero, Vector3.zero, "Hi");
+		dialogues.CreateMiniBubble(hare.transform, new Vector3(0f, 1f, 0f), null, 0, 0, Vector3.one, Vector3.zero, Vector3.zero, "Hi");
 		Transform bubble = hare.transform.Find("bubble(Clone)");
 		Assert.Equal("bubble_0", bubble.renderer.material.mainTexture.name);
 		Frames(70);

@@ -25,15 +25,14 @@ namespace UnityEngine
 		}
 	}
 
-	public enum EventType { MouseDown = 0, MouseUp = 1, MouseMove = 2, MouseDrag = 3, KeyDown = 4, KeyUp = 5, ScrollWheel = 6, Repaint = 7, Layout = 8, Used = 12 }
+	internal enum EventType { MouseDown = 0, MouseUp = 1, MouseMove = 2, MouseDrag = 3, KeyDown = 4, KeyUp = 5, ScrollWheel = 6, Repaint = 7, Layout = 8, Used = 12 }
 
-	public sealed partial class Event
+	internal sealed partial class Event
 	{
 		public EventType type;
 		public Vector2 mousePosition;
 		public int button;
 		public KeyCode keyCode;
-		public char character;
 		internal string text;
 
 		public static Event current { get; internal set; }
@@ -72,13 +71,10 @@ namespace UnityEngine
 		}
 
 		public static Color color = Color.white;
-		public static Color backgroundColor = Color.white;
-		public static Color contentColor = Color.white;
 		public static bool enabled = true;
 		public static bool changed;
 		public static int depth;
-		public static Matrix4x4 matrix = Matrix4x4.identity;
-		public static string tooltip = "";
+		internal static Matrix4x4 matrix = Matrix4x4.identity;
 
 		internal static void Reset()
 		{
@@ -156,7 +152,7 @@ namespace UnityEngine
 		{
 			Event.current = e;
 			matrix = Matrix4x4.identity;
-			color = backgroundColor = contentColor = Color.white;
+			color = Color.white;
 			enabled = true;
 			changed = false;
 			depth = 0;
@@ -219,19 +215,12 @@ namespace UnityEngine
 		public static void Label(Rect r, string text, GUIStyle style) { Record("Label", r, text, style); }
 		public static void Label(Rect r, Texture image) { Record("Label", r, TextureText(image), skin.label); }
 		public static void Label(Rect r, Texture image, GUIStyle style) { Record("Label", r, TextureText(image), style); }
-		public static void Label(Rect r, GUIContent content) { Record("Label", r, ContentText(content), skin.label); }
 		public static void Label(Rect r, GUIContent content, GUIStyle style) { Record("Label", r, ContentText(content), style); }
 
-		public static void Box(Rect r, string text) { Record("Box", r, text, skin.box); }
 		public static void Box(Rect r, string text, GUIStyle style) { Record("Box", r, text, style); }
 		public static void Box(Rect r, Texture image) { Record("Box", r, TextureText(image), skin.box); }
-		public static void Box(Rect r, Texture image, GUIStyle style) { Record("Box", r, TextureText(image), style); }
-		public static void Box(Rect r, GUIContent content) { Record("Box", r, ContentText(content), skin.box); }
-		public static void Box(Rect r, GUIContent content, GUIStyle style) { Record("Box", r, ContentText(content), style); }
 
 		public static void DrawTexture(Rect r, Texture image) { Record("Texture", r, TextureText(image), null); }
-		public static void DrawTexture(Rect r, Texture image, ScaleMode mode) { Record("Texture", r, TextureText(image), null); }
-		public static void DrawTexture(Rect r, Texture image, ScaleMode mode, bool alpha_blend) { Record("Texture", r, TextureText(image), null); }
 
 		// ---- controls that answer input ----
 
@@ -262,8 +251,6 @@ namespace UnityEngine
 		public static bool Button(Rect r, string text) { return Button(r, text, skin.button); }
 		public static bool Button(Rect r, GUIContent content) { return Button(r, ContentText(content), skin.button); }
 		public static bool Button(Rect r, GUIContent content, GUIStyle style) { return Button(r, ContentText(content), style); }
-		public static bool Button(Rect r, Texture image) { return Button(r, TextureText(image), skin.button); }
-		public static bool Button(Rect r, Texture image, GUIStyle style) { return Button(r, TextureText(image), style); }
 
 		public static bool Button(Rect r, string text, GUIStyle style)
 		{
@@ -271,34 +258,24 @@ namespace UnityEngine
 			return Clicked(r);
 		}
 
-		public static bool RepeatButton(Rect r, string text) { return RepeatButton(r, text, skin.button); }
-
-		public static bool RepeatButton(Rect r, string text, GUIStyle style)
+		internal static bool RepeatButton(Rect r, string text, GUIStyle style)
 		{
 			Record("RepeatButton", r, text, style);
 			return PressedNow(r);
 		}
 
 		public static bool Toggle(Rect r, bool value, string text) { return Toggle(r, value, text, skin.toggle); }
-		public static bool Toggle(Rect r, bool value, GUIContent content) { return Toggle(r, value, ContentText(content), skin.toggle); }
 
-		public static bool Toggle(Rect r, bool value, string text, GUIStyle style)
+		internal static bool Toggle(Rect r, bool value, string text, GUIStyle style)
 		{
 			Record(value ? "Toggle(on)" : "Toggle(off)", r, text, style);
 			return Clicked(r) ? !value : value;
 		}
 
-		public static bool Toggle(Rect r, bool value, GUIContent content, GUIStyle style) { return Toggle(r, value, ContentText(content), style); }
-
+		/// <summary>A press inside the slider moves the value to the point pressed.</summary>
 		public static float HorizontalSlider(Rect r, float value, float left, float right)
 		{
-			return HorizontalSlider(r, value, left, right, skin.horizontalSlider, skin.horizontalSliderThumb);
-		}
-
-		/// <summary>A press inside the slider moves the value to the point pressed.</summary>
-		public static float HorizontalSlider(Rect r, float value, float left, float right, GUIStyle slider, GUIStyle thumb)
-		{
-			Record("Slider", r, value.ToString("0.###", System.Globalization.CultureInfo.InvariantCulture), slider);
+			Record("Slider", r, value.ToString("0.###", System.Globalization.CultureInfo.InvariantCulture), skin.horizontalSlider);
 			Event e = Event.current;
 			if (e != null && enabled && e.type == EventType.MouseDown && e.button == 0 && Inside(r, e.mousePosition))
 			{
@@ -311,18 +288,8 @@ namespace UnityEngine
 			return value;
 		}
 
-		public static float VerticalSlider(Rect r, float value, float top, float bottom)
-		{
-			Record("Slider", r, value.ToString("0.###", System.Globalization.CultureInfo.InvariantCulture), skin.verticalSlider);
-			return value;
-		}
-
-		public static string TextField(Rect r, string text) { return TextField(r, text, -1, skin.textField); }
-		public static string TextField(Rect r, string text, int max_length) { return TextField(r, text, max_length, skin.textField); }
-		public static string TextField(Rect r, string text, GUIStyle style) { return TextField(r, text, -1, style); }
-
 		/// <summary>The focused field (clicked, named by FocusControl, or else the first drawn) takes the typed text; Backspace removes a letter.</summary>
-		public static string TextField(Rect r, string text, int max_length, GUIStyle style)
+		internal static string TextField(Rect r, string text, int max_length, GUIStyle style)
 		{
 			text = text ?? "";
 			string key = next_control_name ?? (current_owner + "#textfield" + text_field_counter);
@@ -367,19 +334,10 @@ namespace UnityEngine
 			keyboard_focus = name;
 		}
 
-		public static string GetNameOfFocusedControl() { return keyboard_focus ?? ""; }
-
 		public static void FocusWindow(int id) { }
 		public static void BringWindowToFront(int id) { }
-		public static void DragWindow() { }
-		public static void DragWindow(Rect r) { }
 
-		public static Rect Window(int id, Rect r, WindowFunction func, string text)
-		{
-			return Window(id, r, func, text, skin.window);
-		}
-
-		public static Rect Window(int id, Rect r, WindowFunction func, string text, GUIStyle style)
+		internal static Rect Window(int id, Rect r, WindowFunction func, string text, GUIStyle style)
 		{
 			Record("Window", r, text, style);
 			GUILayout.BeginWindowArea(r, style);
@@ -406,62 +364,35 @@ namespace UnityEngine
 		public static void EndGroup() { matrix = GUILayout.PopMatrix(); }
 	}
 
-	public enum ScaleMode { StretchToFill = 0, ScaleAndCrop = 1, ScaleToFit = 2 }
-
 	public sealed partial class GUIUtility
 	{
-		public static int hotControl { get; set; }
-		public static int keyboardControl { get; set; }
-
 		public static void ScaleAroundPivot(Vector2 scale, Vector2 pivot)
 		{
 			GUI.matrix = Matrix4x4.TRS(new Vector3(pivot.x, pivot.y, 0f), Quaternion.identity, new Vector3(scale.x, scale.y, 1f))
 				* Matrix4x4.TRS(new Vector3(-pivot.x, -pivot.y, 0f), Quaternion.identity, Vector3.one) * GUI.matrix;
 		}
 
-		public static void RotateAroundPivot(float angle, Vector2 pivot) { }
-
-		public static Vector2 GUIToScreenPoint(Vector2 p)
-		{
-			Vector3 s = GUI.matrix.MultiplyPoint3x4(new Vector3(p.x, p.y, 0f));
-			return new Vector2(s.x, s.y);
-		}
-
-		public static Vector2 ScreenToGUIPoint(Vector2 p)
-		{
-			Vector3 g = GUI.matrix.inverse.MultiplyPoint3x4(new Vector3(p.x, p.y, 0f));
-			return new Vector2(g.x, g.y);
-		}
 	}
 
 	public partial class GUIContent
 	{
-		public string text = "";
-		public Texture image;
-		public string tooltip = "";
+		internal string text = "";
+		internal Texture image;
 
-		public GUIContent() { }
 		public GUIContent(string text) { this.text = text; }
 		public GUIContent(Texture image) { this.image = image; }
 		public GUIContent(string text, Texture image) { this.text = text; this.image = image; }
-		public GUIContent(string text, string tooltip) { this.text = text; this.tooltip = tooltip; }
-		public GUIContent(GUIContent src) { text = src.text; image = src.image; tooltip = src.tooltip; }
-
-		public static GUIContent none { get { return new GUIContent(""); } }
 	}
 
 	public partial class RectOffset
 	{
 		public int left, right, top, bottom;
 
-		public RectOffset() { }
-		public RectOffset(int left, int right, int top, int bottom) { this.left = left; this.right = right; this.top = top; this.bottom = bottom; }
+		internal RectOffset() { }
+		internal RectOffset(int left, int right, int top, int bottom) { this.left = left; this.right = right; this.top = top; this.bottom = bottom; }
 
-		public int horizontal { get { return left + right; } }
-		public int vertical { get { return top + bottom; } }
-
-		public Rect Add(Rect r) { return new Rect(r.x - left, r.y - top, r.width + horizontal, r.height + vertical); }
-		public Rect Remove(Rect r) { return new Rect(r.x + left, r.y + top, r.width - horizontal, r.height - vertical); }
+		internal int horizontal { get { return left + right; } }
+		internal int vertical { get { return top + bottom; } }
 	}
 
 	public partial class GUIStyleState
@@ -470,43 +401,34 @@ namespace UnityEngine
 		public Texture2D background;
 	}
 
-	public enum TextAnchor { UpperLeft = 0, UpperCenter = 1, UpperRight = 2, MiddleLeft = 3, MiddleCenter = 4, MiddleRight = 5, LowerLeft = 6, LowerCenter = 7, LowerRight = 8 }
-	public enum FontStyle { Normal = 0, Bold = 1, Italic = 2, BoldAndItalic = 3 }
-
 	public partial class GUIStyle
 	{
 		public string name = "";
-		public GUIStyleState normal = new GUIStyleState(), hover = new GUIStyleState(), active = new GUIStyleState(), focused = new GUIStyleState();
-		public GUIStyleState onNormal = new GUIStyleState(), onHover = new GUIStyleState(), onActive = new GUIStyleState(), onFocused = new GUIStyleState();
+		public GUIStyleState normal = new GUIStyleState(), hover = new GUIStyleState(), active = new GUIStyleState();
+		public GUIStyleState onNormal = new GUIStyleState(), onHover = new GUIStyleState(), onActive = new GUIStyleState();
 		public RectOffset border = new RectOffset(), margin = new RectOffset(4, 4, 4, 4), padding = new RectOffset(2, 2, 2, 2), overflow = new RectOffset();
-		public Font font;
-		public int fontSize;
-		public FontStyle fontStyle;
-		public TextAnchor alignment;
+		internal int fontSize;
 		public bool wordWrap;
-		public bool richText;
-		public float fixedWidth, fixedHeight;
-		public bool stretchWidth = true, stretchHeight;
-		public Vector2 contentOffset;
-		public float lineHeight { get { return fontSize > 0 ? fontSize * 1.2f : 16f; } }
+		internal float fixedWidth, fixedHeight;
+		internal bool stretchWidth = true;
+		internal float lineHeight { get { return fontSize > 0 ? fontSize * 1.2f : 16f; } }
 
 		public GUIStyle() { }
 
 		public GUIStyle(GUIStyle other)
 		{
 			name = other.name;
-			normal = Copy(other.normal); hover = Copy(other.hover); active = Copy(other.active); focused = Copy(other.focused);
-			onNormal = Copy(other.onNormal); onHover = Copy(other.onHover); onActive = Copy(other.onActive); onFocused = Copy(other.onFocused);
+			normal = Copy(other.normal); hover = Copy(other.hover); active = Copy(other.active);
+			onNormal = Copy(other.onNormal); onHover = Copy(other.onHover); onActive = Copy(other.onActive);
 			border = Copy(other.border); margin = Copy(other.margin); padding = Copy(other.padding); overflow = Copy(other.overflow);
-			font = other.font; fontSize = other.fontSize; fontStyle = other.fontStyle; alignment = other.alignment;
-			wordWrap = other.wordWrap; richText = other.richText; fixedWidth = other.fixedWidth; fixedHeight = other.fixedHeight;
-			stretchWidth = other.stretchWidth; stretchHeight = other.stretchHeight; contentOffset = other.contentOffset;
+			fontSize = other.fontSize; wordWrap = other.wordWrap; fixedWidth = other.fixedWidth; fixedHeight = other.fixedHeight;
+			stretchWidth = other.stretchWidth;
 		}
 
 		static GUIStyleState Copy(GUIStyleState s) { return new GUIStyleState { textColor = s.textColor, background = s.background }; }
 		static RectOffset Copy(RectOffset o) { return new RectOffset(o.left, o.right, o.top, o.bottom); }
 
-		public static GUIStyle none { get { return new GUIStyle { name = "none" }; } }
+		internal static GUIStyle none { get { return new GUIStyle { name = "none" }; } }
 
 		public static implicit operator GUIStyle(string style_name)
 		{
@@ -527,44 +449,27 @@ namespace UnityEngine
 			return new Vector2(w, h);
 		}
 
-		public float CalcHeight(GUIContent content, float width)
-		{
-			Vector2 size = CalcSize(content);
-			if (!wordWrap || width <= 0f || size.x <= width)
-				return size.y;
-			return Mathf.Ceil(size.x / width) * lineHeight + padding.vertical;
-		}
-
 		public override string ToString() { return name; }
 	}
 
 	public sealed partial class GUISkin : ScriptableObject
 	{
-		public Font font;
-		public GUIStyle box = new GUIStyle { name = "box" };
-		public GUIStyle label = new GUIStyle { name = "label" };
-		public GUIStyle textField = new GUIStyle { name = "textfield" };
-		public GUIStyle textArea = new GUIStyle { name = "textarea" };
-		public GUIStyle button = new GUIStyle { name = "button" };
-		public GUIStyle toggle = new GUIStyle { name = "toggle" };
-		public GUIStyle window = new GUIStyle { name = "window" };
-		public GUIStyle horizontalSlider = new GUIStyle { name = "horizontalslider" };
-		public GUIStyle horizontalSliderThumb = new GUIStyle { name = "horizontalsliderthumb" };
-		public GUIStyle verticalSlider = new GUIStyle { name = "verticalslider" };
-		public GUIStyle verticalSliderThumb = new GUIStyle { name = "verticalsliderthumb" };
-		public GUIStyle horizontalScrollbar = new GUIStyle { name = "horizontalscrollbar" };
-		public GUIStyle verticalScrollbar = new GUIStyle { name = "verticalscrollbar" };
-		public GUIStyle scrollView = new GUIStyle { name = "scrollview" };
+		internal GUIStyle box = new GUIStyle { name = "box" };
+		internal GUIStyle label = new GUIStyle { name = "label" };
+		internal GUIStyle textField = new GUIStyle { name = "textfield" };
+		internal GUIStyle button = new GUIStyle { name = "button" };
+		internal GUIStyle toggle = new GUIStyle { name = "toggle" };
+		internal GUIStyle window = new GUIStyle { name = "window" };
+		internal GUIStyle horizontalSlider = new GUIStyle { name = "horizontalslider" };
 		public GUIStyle[] customStyles = new GUIStyle[0];
 		static HashSet<string> reported = new HashSet<string>();
 
 		IEnumerable<GUIStyle> All()
 		{
-			return new GUIStyle[] { box, label, textField, textArea, button, toggle, window, horizontalSlider, horizontalSliderThumb,
-				verticalSlider, verticalSliderThumb, horizontalScrollbar, verticalScrollbar, scrollView }.Concat(customStyles);
+			return new GUIStyle[] { box, label, textField, button, toggle, window, horizontalSlider }.Concat(customStyles);
 		}
 
-		public GUIStyle FindStyle(string style_name)
+		internal GUIStyle FindStyle(string style_name)
 		{
 			foreach (GUIStyle s in All())
 				if (s != null && string.Equals(s.name, style_name, StringComparison.OrdinalIgnoreCase))

@@ -17,9 +17,6 @@ namespace UnityEngine
 		internal static Rect last_rect;
 
 		public static Rect GetLastRect() { return last_rect; }
-
-		public static Rect GetRect(float width, float height) { return GUILayout.Place(width, height, null, null); }
-		public static Rect GetRect(float width, float height, params GUILayoutOption[] options) { return GUILayout.Place(width, height, null, options); }
 	}
 
 	public sealed partial class GUILayout
@@ -143,16 +140,6 @@ namespace UnityEngine
 		public static GUILayoutOption Height(float h) { return new GUILayoutOption("height", h); }
 		public static GUILayoutOption MinWidth(float w) { return new GUILayoutOption("minwidth", w); }
 		public static GUILayoutOption MinHeight(float h) { return new GUILayoutOption("minheight", h); }
-		public static GUILayoutOption MaxWidth(float w) { return new GUILayoutOption("maxwidth", w); }
-		public static GUILayoutOption MaxHeight(float h) { return new GUILayoutOption("maxheight", h); }
-		public static GUILayoutOption ExpandWidth(bool e) { return new GUILayoutOption("expandwidth", e ? 1f : 0f); }
-		public static GUILayoutOption ExpandHeight(bool e) { return new GUILayoutOption("expandheight", e ? 1f : 0f); }
-
-		public static void Space(float pixels)
-		{
-			Top.cursor += pixels;
-		}
-
 		/// <summary>Takes no room: a single-pass layout can't know what is left over.</summary>
 		public static void FlexibleSpace() { }
 
@@ -160,11 +147,9 @@ namespace UnityEngine
 		public static void BeginHorizontal(GUIStyle style, params GUILayoutOption[] options) { BeginGroup(true, options); }
 		public static void EndHorizontal() { EndGroup(); }
 		public static void BeginVertical(params GUILayoutOption[] options) { BeginGroup(false, options); }
-		public static void BeginVertical(GUIStyle style, params GUILayoutOption[] options) { BeginGroup(false, options); }
 		public static void EndVertical() { EndGroup(); }
 
 		public static void BeginArea(Rect r) { BeginArea(r, "", GUIStyle.none); }
-		public static void BeginArea(Rect r, string text) { BeginArea(r, text, GUIStyle.none); }
 
 		public static void BeginArea(Rect r, string text, GUIStyle style)
 		{
@@ -211,19 +196,14 @@ namespace UnityEngine
 			GUI.Label(PlaceContent(new GUIContent(text), style, options), text, style);
 		}
 
-		public static void Label(Texture image, GUIStyle style, params GUILayoutOption[] options)
+		internal static void Label(Texture image, GUIStyle style, params GUILayoutOption[] options)
 		{
 			GUI.Label(PlaceContent(new GUIContent(image), style, options), image, style);
 		}
 
-		public static void Label(GUIContent content, GUIStyle style, params GUILayoutOption[] options)
-		{
-			GUI.Label(PlaceContent(content, style, options), content, style);
-		}
-
 		public static void Box(string text, params GUILayoutOption[] options) { Box(text, GUI.skin.box, options); }
 
-		public static void Box(string text, GUIStyle style, params GUILayoutOption[] options)
+		internal static void Box(string text, GUIStyle style, params GUILayoutOption[] options)
 		{
 			GUI.Box(PlaceContent(new GUIContent(text), style, options), text, style);
 		}
@@ -235,19 +215,12 @@ namespace UnityEngine
 			return GUI.Button(PlaceContent(new GUIContent(text), style, options), text, style);
 		}
 
-		public static bool Button(Texture image, GUIStyle style, params GUILayoutOption[] options)
-		{
-			return GUI.Button(PlaceContent(new GUIContent(image), style, options), image, style);
-		}
-
 		public static bool RepeatButton(string text, params GUILayoutOption[] options) { return RepeatButton(text, GUI.skin.button, options); }
 
-		public static bool RepeatButton(string text, GUIStyle style, params GUILayoutOption[] options)
+		internal static bool RepeatButton(string text, GUIStyle style, params GUILayoutOption[] options)
 		{
 			return GUI.RepeatButton(PlaceContent(new GUIContent(text), style, options), text, style);
 		}
-
-		public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return Toggle(value, text, GUI.skin.toggle, options); }
 
 		public static bool Toggle(bool value, string text, GUIStyle style, params GUILayoutOption[] options)
 		{
@@ -256,18 +229,11 @@ namespace UnityEngine
 		}
 
 		public static string TextField(string text, params GUILayoutOption[] options) { return TextField(text, -1, GUI.skin.textField, options); }
-		public static string TextField(string text, int max_length, params GUILayoutOption[] options) { return TextField(text, max_length, GUI.skin.textField, options); }
-		public static string TextField(string text, GUIStyle style, params GUILayoutOption[] options) { return TextField(text, -1, style, options); }
 
-		public static string TextField(string text, int max_length, GUIStyle style, params GUILayoutOption[] options)
+		internal static string TextField(string text, int max_length, GUIStyle style, params GUILayoutOption[] options)
 		{
 			Vector2 size = style.CalcSize(new GUIContent(text ?? ""));
 			return GUI.TextField(Place(Math.Max(size.x, 100f), size.y, style, options), text, max_length, style);
-		}
-
-		public static float HorizontalSlider(float value, float left, float right, params GUILayoutOption[] options)
-		{
-			return GUI.HorizontalSlider(Place(100f, 16f, GUI.skin.horizontalSlider, options), value, left, right);
 		}
 	}
 }

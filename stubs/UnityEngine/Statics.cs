@@ -195,7 +195,7 @@ namespace UnityEngine
 		public static bool lockCursor { get; set; }
 
 		/// <summary>The desktop that the stand-in's window sits on.</summary>
-		public static Resolution currentResolution { get { return new Resolution { width = 1920, height = 1080, refreshRate = 60 }; } }
+		public static Resolution currentResolution { get { return new Resolution { width = 1920, height = 1080 }; } }
 
 		public static Resolution[] resolutions
 		{
@@ -204,7 +204,7 @@ namespace UnityEngine
 				int[,] sizes = { { 800, 600 }, { 1024, 768 }, { 1280, 720 }, { 1280, 1024 }, { 1366, 768 }, { 1600, 900 }, { 1920, 1080 } };
 				Resolution[] r = new Resolution[sizes.GetLength(0)];
 				for (int i = 0; i < r.Length; i++)
-					r[i] = new Resolution { width = sizes[i, 0], height = sizes[i, 1], refreshRate = 60 };
+					r[i] = new Resolution { width = sizes[i, 0], height = sizes[i, 1] };
 				return r;
 			}
 		}
