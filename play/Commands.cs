@@ -253,7 +253,7 @@ public class Commands
 		if (type == typeof(Material))
 			return new Material((Shader)null) { name = name, color = Color.white };
 		if (type == typeof(Mesh))
-			return Mesh.Quad();
+			return GamePrefabs.QuadMesh();
 		if (type == typeof(AudioClip))
 			return GamePrefabs.BlankClip(name, 1f);
 		throw new ArgumentException("no object named " + name);

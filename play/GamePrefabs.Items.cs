@@ -51,7 +51,7 @@ public static partial class GamePrefabs
 		for (int i = 1; i <= 17; i++)
 		{
 			GameObject tile = (GameObject)Resources.Load("_tiles/tile_" + i);
-			tile.AddComponent<MeshFilter>().sharedMesh = Mesh.Quad();
+			tile.AddComponent<MeshFilter>().sharedMesh = QuadMesh();
 			tile.AddComponent<MeshRenderer>().sharedMaterial = Mat("tile_" + i);
 		}
 

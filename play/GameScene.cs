@@ -48,7 +48,7 @@ public static partial class Scenes
 		fonts.font_texture3 = (Texture2D)Resources.Load("_fonts/font_3_texture");
 		fonts.gfont_letter = Engine.MakePrefab("gfont_letter", go =>
 		{
-			go.AddComponent<MeshFilter>().sharedMesh = Mesh.Quad();
+			go.AddComponent<MeshFilter>().sharedMesh = GamePrefabs.QuadMesh();
 			go.AddComponent<MeshRenderer>().sharedMaterial = GamePrefabs.Mat("letter");
 			go.AddComponent<GCharUV>();
 			go.AddComponent<LetterFly>();

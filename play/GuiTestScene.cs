@@ -80,7 +80,7 @@ public static class FxArt
 		if (parent != null)
 			go.transform.parent = parent.transform;
 		go.transform.localPosition = Vector3.zero;
-		go.AddComponent<MeshFilter>().sharedMesh = Mesh.Quad();
+		go.AddComponent<MeshFilter>().sharedMesh = GamePrefabs.QuadMesh();
 		go.AddComponent<MeshRenderer>().sharedMaterial = Mat(name);
 		return go;
 	}

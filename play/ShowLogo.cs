@@ -39,7 +39,7 @@ public static partial class Scenes
 		GameObject go = new GameObject(name);
 		go.transform.position = position;
 		go.transform.localScale = new Vector3(16f, 12f, 1f);
-		go.AddComponent<MeshFilter>().sharedMesh = Mesh.Quad();
+		go.AddComponent<MeshFilter>().sharedMesh = GamePrefabs.QuadMesh();
 		go.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null) { name = material };
 		return go;
 	}

@@ -112,7 +112,7 @@ public static partial class Scenes
 		go.transform.parent = parent;
 		go.transform.localPosition = local_position;
 		go.transform.localScale = scale;
-		go.AddComponent<MeshFilter>().sharedMesh = Mesh.Quad();
+		go.AddComponent<MeshFilter>().sharedMesh = GamePrefabs.QuadMesh();
 		go.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null) { name = material };
 		return go;
 	}
@@ -207,7 +207,7 @@ public static partial class Scenes
 		// The loading screen comes up behind the black fade when a game starts.
 		SplashSet(menu, "loading_screen", Engine.MakePrefab("loading_screen", go =>
 		{
-			go.AddComponent<MeshFilter>().sharedMesh = Mesh.Quad();
+			go.AddComponent<MeshFilter>().sharedMesh = GamePrefabs.QuadMesh();
 			go.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null) { name = "loading_screen" };
 		}));
 		SplashSet(menu, "black_screen_speed_appear", 2f);

@@ -95,7 +95,7 @@ public class EffectsTests : GameTest
 
 	static int Vertices(Component c)
 	{
-		return c.GetComponent<MeshFilter>().sharedMesh.vertexCount;
+		return c.GetComponent<MeshFilter>().sharedMesh.vertices.Length;
 	}
 
 	static ParticleEmitter Emitter(string name, bool emit)
@@ -734,7 +734,7 @@ public class EffectsTests : GameTest
 		Build(() =>
 		{
 			GameObject cam = Camera();
-			cam.camera.targetTexture = new RenderTexture(128, 128, 24);
+			cam.camera.targetTexture = new RenderTexture();
 			blur = cam.AddComponent<GaussianBlur>();
 			blur.tex = new Texture2D(2, 2);
 			rays = Quad("rays").AddComponent<SunRayEffect>();
@@ -757,7 +757,7 @@ public class EffectsTests : GameTest
 			shown.Add(blinker.gameObject.active);
 		}
 		// The blur every tenth frame: the camera's picture into tex at 128 x 128.
-		Assert.Equal(24, blur.camera.render_count);
+		Assert.Equal(24, log.ToString().Split('\n').Count(l => l.StartsWith("[log] ")));
 		Assert.Equal(128, blur.tex.width);
 		// The rays wait at their start, fly in, fly out after the delay, and scroll all along.
 		Assert.Equal(1f, offsets[25].y);

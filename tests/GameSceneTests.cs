@@ -51,11 +51,11 @@ public class GameSceneTests : HeroLevelTest
 		Assert.Contains("[sound] town_music (loop) on music", log.ToString());
 		Assert.Contains("[sound] hero_appear", log.ToString());
 		// Flower 2's brush shows one cell of its sheet of 4 by 4.
-		Assert.Equal(new Vector2(0.25f, 0.25f), GameObject.Find("flower_2(Clone)").renderer.material.mainTextureScale);
+		Assert.Equal(new Vector2(0f, 0.75f), GameObject.Find("flower_2(Clone)").renderer.material.mainTextureOffset);
 		// Two seconds after the landing the still blocks and their dust are merged by colour.
 		Frames(70);
-		Assert.True(GameObject.Find("BlockParent_1").GetComponent<MeshFilter>().mesh.vertexCount > 0);
-		Assert.True(GameObject.Find("DustParent_1").GetComponent<MeshFilter>().mesh.vertexCount > 0);
+		Assert.True(GameObject.Find("BlockParent_1").GetComponent<MeshFilter>().mesh.vertices.Length > 0);
+		Assert.True(GameObject.Find("DustParent_1").GetComponent<MeshFilter>().mesh.vertices.Length > 0);
 
 		// Restarting the level builds it anew.
 		level.BeginLevel(1, 1);

@@ -228,7 +228,7 @@ public class MenuTests : GameTest
 		Press("Anna");
 		Press("OK");
 		Frames(90);
-		PlayerPrefs.Save();
+		Command("quit");
 
 		Engine.Reset();
 		StartMenu();
@@ -311,7 +311,7 @@ public class MenuTests : GameTest
 
 		// A level's score, as GameLoop hands it in, shows at the next visit of the menu.
 		InsertHighScore.CheckHighScoreValidity(0, 2000);
-		PlayerPrefs.Save();
+		Command("quit");
 		Engine.Reset();
 		StartMenu();
 		Click("highscores");

@@ -34,7 +34,7 @@ public class TextAndSoundTests : GameTest
 		fonts.font_texture = fonts.font_texture2 = fonts.font_texture3 = new Texture2D(1024, 64);
 		fonts.gfont_letter = Engine.MakePrefab("letter", go =>
 		{
-			go.AddComponent<MeshFilter>().sharedMesh = Mesh.Quad();
+			go.AddComponent<MeshFilter>().sharedMesh = GamePrefabs.QuadMesh();
 			go.AddComponent<MeshRenderer>();
 			go.AddComponent<GCharUV>();
 			go.AddComponent<LetterFly>();
@@ -136,7 +136,7 @@ public class TextAndSoundTests : GameTest
 			dialogues.blocks = new Texture2D[] { new Texture2D(32, 32) { name = "block_0" } };
 			dialogues.mini_bubble_template = Engine.MakePrefab("bubble", go =>
 			{
-				go.AddComponent<MeshFilter>().sharedMesh = Mesh.Quad();
+				go.AddComponent<MeshFilter>().sharedMesh = GamePrefabs.QuadMesh();
 				go.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
 			});
 			dialogues.background_pictures = new Texture2D[] { new Texture2D(64, 64) { name = "bubble_0" } };
@@ -279,7 +279,7 @@ public class TextAndSoundTests : GameTest
 		Transform bubble = hare.transform.Find("bubble(Clone)");
 		Assert.Equal("bubble_0", bubble.renderer.material.mainTexture.name);
 		Frames(70);
-		Assert.Equal(8, bubble.Find("bubble_text(Clone)").GetComponent<MeshFilter>().mesh.vertexCount);
+		Assert.Equal(8, bubble.Find("bubble_text(Clone)").GetComponent<MeshFilter>().mesh.vertices.Length);
 		dialogues.DestroyBubble(hare.transform);
 		Frames(1);
 		Assert.Null(hare.transform.Find("bubble(Clone)"));

@@ -6,12 +6,12 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public partial struct Keyframe
+	internal partial struct Keyframe
 	{
-		public float time;
-		public float value;
+		internal float time;
+		internal float value;
 
-		public Keyframe(float time, float value)
+		internal Keyframe(float time, float value)
 		{
 			this.time = time;
 			this.value = value;
@@ -20,9 +20,9 @@ namespace UnityEngine
 
 	public partial class AnimationCurve
 	{
-		public Keyframe[] keys;
+		internal Keyframe[] keys;
 
-		public AnimationCurve(params Keyframe[] keys)
+		internal AnimationCurve(params Keyframe[] keys)
 		{
 			this.keys = keys ?? new Keyframe[0];
 		}
@@ -33,7 +33,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>The value at the time: straight lines between the keys, the end keys' values outside them.</summary>
-		public float Evaluate(float time)
+		internal float Evaluate(float time)
 		{
 			if (keys.Length == 0)
 				return 0f;

@@ -16,7 +16,6 @@ namespace UnityEngine
 		public string style;
 		public Color color;
 		public bool enabled;
-		public string owner;
 
 		public override string ToString()
 		{
@@ -40,7 +39,7 @@ namespace UnityEngine
 		public void Use() { type = EventType.Used; }
 	}
 
-	public sealed partial class GUI
+	public static partial class GUI
 	{
 		public delegate void WindowFunction(int id);
 
@@ -190,8 +189,7 @@ namespace UnityEngine
 				text = text ?? "",
 				style = style == null ? null : style.name,
 				color = color,
-				enabled = enabled,
-				owner = current_owner
+				enabled = enabled
 			});
 		}
 
@@ -364,7 +362,7 @@ namespace UnityEngine
 		public static void EndGroup() { matrix = GUILayout.PopMatrix(); }
 	}
 
-	public sealed partial class GUIUtility
+	public static partial class GUIUtility
 	{
 		public static void ScaleAroundPivot(Vector2 scale, Vector2 pivot)
 		{

@@ -12,14 +12,14 @@ namespace UnityEngine
 		internal GUILayoutOption(string kind, float value) { this.kind = kind; this.value = value; }
 	}
 
-	public sealed partial class GUILayoutUtility
+	public static partial class GUILayoutUtility
 	{
 		internal static Rect last_rect;
 
 		public static Rect GetLastRect() { return last_rect; }
 	}
 
-	public sealed partial class GUILayout
+	public static partial class GUILayout
 	{
 		class Group
 		{

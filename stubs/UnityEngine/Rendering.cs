@@ -10,16 +10,14 @@ namespace UnityEngine
 {
 	public partial class Camera : Behaviour
 	{
-		public float fieldOfView = 60f;
+		internal float fieldOfView = 60f;
 		public bool orthographic;
 		public float orthographicSize = 5f;
 		public float nearClipPlane = 0.3f;
 		public float farClipPlane = 1000f;
 		public float depth;
-		public Color backgroundColor = Color.black;
-		public int cullingMask = -1;
 		public RenderTexture targetTexture;
-		public Rect rect = new Rect(0f, 0f, 1f, 1f);
+		internal Rect rect = new Rect(0f, 0f, 1f, 1f);
 
 		public static Camera main
 		{
@@ -46,11 +44,10 @@ namespace UnityEngine
 
 		public int pixelWidth { get { return (int)pixelRect.width; } }
 		public int pixelHeight { get { return (int)pixelRect.height; } }
-		public float aspect { get { Rect r = pixelRect; return r.height == 0f ? 1f : r.width / r.height; } }
+		internal float aspect { get { Rect r = pixelRect; return r.height == 0f ? 1f : r.width / r.height; } }
 
-		/// <summary>Counts the renders asked for; nothing is drawn.</summary>
-		public int render_count;
-		public void Render() { render_count++; }
+		/// <summary>Nothing is drawn.</summary>
+		public void Render() { }
 
 		float HalfHeightAt(float depth)
 		{
@@ -67,7 +64,7 @@ namespace UnityEngine
 			return new Vector3(0.5f + local.x / (2f * hw), 0.5f + local.y / (2f * hh), local.z);
 		}
 
-		public Vector3 ViewportToWorldPoint(Vector3 v)
+		internal Vector3 ViewportToWorldPoint(Vector3 v)
 		{
 			float hh = HalfHeightAt(v.z);
 			float hw = hh * aspect;
@@ -103,7 +100,6 @@ namespace UnityEngine
 	{
 		public Color color = Color.white;
 		public float intensity = 1f;
-		public float range = 10f;
 	}
 
 	public partial class Renderer : Component
@@ -111,8 +107,6 @@ namespace UnityEngine
 		Material[] shared = new Material[0];
 		bool instanced;
 		public bool enabled = true;
-		public bool castShadows = true;
-		public bool receiveShadows = true;
 
 		public Material sharedMaterial
 		{
@@ -167,8 +161,6 @@ namespace UnityEngine
 			}
 		}
 
-		public bool isVisible { get { return enabled && gameObject.active; } }
-
 		internal override void AfterClone(Object original, Func<object, object> map)
 		{
 			instanced = false;
@@ -179,14 +171,9 @@ namespace UnityEngine
 
 	public partial class LineRenderer : Renderer
 	{
-		public Vector3[] positions = new Vector3[0];
-		public float start_width = 1f, end_width = 1f;
-		public bool useWorldSpace = true;
-
-		public void SetVertexCount(int count) { Array.Resize(ref positions, count); }
-		public void SetPosition(int index, Vector3 position) { positions[index] = position; }
-		public void SetWidth(float start, float end) { start_width = start; end_width = end; }
-		public void SetColors(Color start, Color end) { }
+		public void SetVertexCount(int count) { }
+		public void SetPosition(int index, Vector3 position) { }
+		public void SetWidth(float start, float end) { }
 	}
 
 	public partial class MeshFilter : Component
@@ -228,7 +215,6 @@ namespace UnityEngine
 	public partial struct CombineInstance
 	{
 		public Mesh mesh { get; set; }
-		public int subMeshIndex { get; set; }
 		public Matrix4x4 transform { get; set; }
 	}
 
@@ -236,9 +222,6 @@ namespace UnityEngine
 	{
 		Vector3[] mesh_vertices = new Vector3[0];
 		public Vector2[] uv = new Vector2[0];
-		public Vector2[] uv2 = new Vector2[0];
-		public Vector3[] normals = new Vector3[0];
-		public Color[] colors = new Color[0];
 		public int[] triangles = new int[0];
 		Bounds mesh_bounds;
 
@@ -250,44 +233,19 @@ namespace UnityEngine
 			set { mesh_vertices = (Vector3[])value.Clone(); RecalculateBounds(); }
 		}
 
-		public int vertexCount { get { return mesh_vertices.Length; } }
-		public Bounds bounds { get { return mesh_bounds; } set { mesh_bounds = value; } }
-
-		/// <summary>A unit quad in the XY plane: the placeholder mesh of the prefabs.</summary>
-		public static Mesh Quad()
-		{
-			Mesh m = new Mesh { name = "quad" };
-			m.vertices = new Vector3[] { new Vector3(-0.5f, -0.5f, 0f), new Vector3(0.5f, -0.5f, 0f), new Vector3(0.5f, 0.5f, 0f), new Vector3(-0.5f, 0.5f, 0f) };
-			m.uv = new Vector2[] { new Vector2(0f, 0f), new Vector2(1f, 0f), new Vector2(1f, 1f), new Vector2(0f, 1f) };
-			m.triangles = new int[] { 0, 2, 1, 0, 3, 2 };
-			return m;
-		}
+		internal Bounds bounds { get { return mesh_bounds; } }
 
 		internal Mesh Copy()
 		{
 			Mesh m = new Mesh { name = name };
 			m.mesh_vertices = (Vector3[])mesh_vertices.Clone();
 			m.uv = (Vector2[])uv.Clone();
-			m.uv2 = (Vector2[])uv2.Clone();
-			m.normals = (Vector3[])normals.Clone();
-			m.colors = (Color[])colors.Clone();
 			m.triangles = (int[])triangles.Clone();
 			m.mesh_bounds = mesh_bounds;
 			return m;
 		}
 
-		public void Clear()
-		{
-			mesh_vertices = new Vector3[0];
-			uv = new Vector2[0];
-			uv2 = new Vector2[0];
-			normals = new Vector3[0];
-			colors = new Color[0];
-			triangles = new int[0];
-			mesh_bounds = new Bounds();
-		}
-
-		public void RecalculateBounds()
+		internal void RecalculateBounds()
 		{
 			if (mesh_vertices.Length == 0)
 			{
@@ -299,13 +257,6 @@ namespace UnityEngine
 				b.Encapsulate(v);
 			mesh_bounds = b;
 		}
-
-		public void RecalculateNormals()
-		{
-			normals = Enumerable.Repeat(Vector3.back, mesh_vertices.Length).ToArray();
-		}
-
-		public void Optimize() { }
 
 		/// <summary>Appends every instance's vertices, moved by its matrix, with their UVs and triangles.</summary>
 		public void CombineMeshes(CombineInstance[] combine)
@@ -328,7 +279,6 @@ namespace UnityEngine
 			vertices = verts.ToArray();
 			uv = uvs.ToArray();
 			triangles = tris.ToArray();
-			RecalculateNormals();
 		}
 	}
 
@@ -343,7 +293,6 @@ namespace UnityEngine
 		Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
 		Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
 		Dictionary<string, Vector2> scales = new Dictionary<string, Vector2>();
-		Dictionary<string, float> floats = new Dictionary<string, float>();
 		public Shader shader;
 
 		public Material(Shader shader)
@@ -360,19 +309,12 @@ namespace UnityEngine
 			shader = source.shader;
 		}
 
-		public Material(string contents)
-		{
-			name = contents;
-			colors["_Color"] = Color.white;
-		}
-
 		public void CopyPropertiesFromMaterial(Material source)
 		{
 			colors = new Dictionary<string, Color>(source.colors);
 			textures = new Dictionary<string, Texture>(source.textures);
 			offsets = new Dictionary<string, Vector2>(source.offsets);
 			scales = new Dictionary<string, Vector2>(source.scales);
-			floats = new Dictionary<string, float>(source.floats);
 		}
 
 		internal override void AfterClone(Object original, Func<object, object> map)
@@ -383,9 +325,6 @@ namespace UnityEngine
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-		public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
-
-		public bool HasProperty(string name) { return colors.ContainsKey(name) || textures.ContainsKey(name) || floats.ContainsKey(name); }
 
 		public Color GetColor(string name)
 		{
@@ -395,23 +334,15 @@ namespace UnityEngine
 
 		public void SetColor(string name, Color c) { colors[name] = c; }
 
-		public Texture GetTexture(string name)
+		internal Texture GetTexture(string name)
 		{
 			Texture t;
 			return textures.TryGetValue(name, out t) ? t : null;
 		}
 
-		public void SetTexture(string name, Texture t) { textures[name] = t; }
+		internal void SetTexture(string name, Texture t) { textures[name] = t; }
 
-		public float GetFloat(string name)
-		{
-			float f;
-			return floats.TryGetValue(name, out f) ? f : 0f;
-		}
-
-		public void SetFloat(string name, float f) { floats[name] = f; }
-
-		public Vector2 GetTextureOffset(string name)
+		internal Vector2 GetTextureOffset(string name)
 		{
 			Vector2 v;
 			return offsets.TryGetValue(name, out v) ? v : Vector2.zero;
@@ -419,26 +350,14 @@ namespace UnityEngine
 
 		public void SetTextureOffset(string name, Vector2 offset) { offsets[name] = offset; }
 
-		public Vector2 GetTextureScale(string name)
-		{
-			Vector2 v;
-			return scales.TryGetValue(name, out v) ? v : Vector2.one;
-		}
-
 		public void SetTextureScale(string name, Vector2 scale) { scales[name] = scale; }
 	}
 
 	public partial class Texture : Object
 	{
-		public virtual int width { get; set; }
-		public virtual int height { get; set; }
-		public FilterMode filterMode { get; set; }
-		public TextureWrapMode wrapMode { get; set; }
+		public virtual int width { get; internal set; }
+		public virtual int height { get; internal set; }
 	}
-
-	public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
-	public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
-	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
 
 	public partial class Texture2D : Texture
 	{
@@ -450,8 +369,6 @@ namespace UnityEngine
 			this.height = height;
 			name = "";
 		}
-
-		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
 
 		Color[] Pixels
 		{
@@ -478,22 +395,7 @@ namespace UnityEngine
 				Pixels[y * width + x] = c;
 		}
 
-		public Color[] GetPixels() { return (Color[])Pixels.Clone(); }
-
-		public void SetPixels(Color[] colors)
-		{
-			if (colors.Length == width * height)
-				pixels = (Color[])colors.Clone();
-		}
-
 		public void Apply() { }
-
-		public void Resize(int w, int h)
-		{
-			width = w;
-			height = h;
-			pixels = null;
-		}
 
 		/// <summary>Reads the screen into the texture: nothing is drawn here, so the screen reads as black.</summary>
 		public void ReadPixels(Rect source, int dest_x, int dest_y)
@@ -592,21 +494,12 @@ namespace UnityEngine
 	public partial class RenderTexture : Texture
 	{
 		public static RenderTexture active { get; set; }
-
-		public RenderTexture(int width, int height, int depth)
-		{
-			this.width = width;
-			this.height = height;
-		}
 	}
 
 	public partial class Font : Object { }
 
 	public partial class Collider : Component
 	{
-		public bool enabled = true;
-		public bool isTrigger;
-
 		/// <summary>The collider's box in its own space.</summary>
 		internal virtual Bounds LocalBounds()
 		{
@@ -641,7 +534,7 @@ namespace UnityEngine
 
 	public partial class BoxCollider : Collider
 	{
-		public Vector3 center = Vector3.zero;
+		internal Vector3 center = Vector3.zero;
 		public Vector3 size = Vector3.one;
 
 		internal override Bounds LocalBounds() { return new Bounds(center, size); }
@@ -655,27 +548,15 @@ namespace UnityEngine
 		internal override Bounds LocalBounds() { return new Bounds(center, Vector3.one * radius * 2f); }
 	}
 
-	public partial class MeshCollider : Collider
-	{
-		public Mesh sharedMesh;
-
-		internal override Bounds LocalBounds()
-		{
-			return sharedMesh != null ? sharedMesh.bounds : base.LocalBounds();
-		}
-	}
-
 	/// <summary>Legacy particles: each emitted particle lives for a time between minEnergy and maxEnergy.</summary>
 	public partial class ParticleEmitter : Component
 	{
-		public bool enabled = true;
+		internal bool enabled = true;
 		public bool emit = true;
 		public float minSize = 0.1f, maxSize = 0.1f;
-		public float minEnergy = 3f, maxEnergy = 3f;
-		public float minEmission = 50f, maxEmission = 50f;
+		internal float minEnergy = 3f, maxEnergy = 3f;
+		internal float minEmission = 50f, maxEmission = 50f;
 		public bool useWorldSpace = true;
-		/// <summary>Every particle emitted since the start.</summary>
-		public int emitted_count;
 		List<float> lives = new List<float>();
 		float emission_carry;
 
@@ -683,14 +564,11 @@ namespace UnityEngine
 
 		public void Emit() { Emit(Mathf.RoundToInt(Random.Range(minEmission, maxEmission))); }
 
-		public void Emit(int count)
+		internal void Emit(int count)
 		{
 			for (int i = 0; i < count; i++)
 				lives.Add(Random.Range(minEnergy, maxEnergy));
-			emitted_count += count;
 		}
-
-		public void ClearParticles() { lives.Clear(); }
 
 		public void Simulate(float t) { Advance(t); }
 
@@ -742,20 +620,8 @@ namespace UnityEngine
 		}
 	}
 
-	public partial class ParticleRenderer : Renderer { }
-
-	public partial class GUIElement : Behaviour { }
-
-	public partial class GUIText : GUIElement
+	public partial class GUIText : Behaviour
 	{
 		public string text = "";
-		public Material material;
-		public Font font;
-	}
-
-	public partial class GUITexture : GUIElement
-	{
-		public Texture texture;
-		public Color color = Color.grey;
 	}
 }

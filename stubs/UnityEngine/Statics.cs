@@ -17,10 +17,6 @@ namespace UnityEngine
 		public static float time { get; private set; }
 		public static float deltaTime { get; private set; }
 		public static float smoothDeltaTime { get { return deltaTime; } }
-		public static float fixedDeltaTime { get { return 0.02f; } }
-		public static float realtimeSinceStartup { get; private set; }
-		public static float timeSinceLevelLoad { get { return time; } }
-		public static int frameCount { get; private set; }
 
 		public static float timeScale
 		{
@@ -32,8 +28,6 @@ namespace UnityEngine
 		{
 			time = 0f;
 			deltaTime = 0f;
-			realtimeSinceStartup = 0f;
-			frameCount = 0;
 			scale = 1f;
 		}
 
@@ -41,12 +35,10 @@ namespace UnityEngine
 		{
 			deltaTime = step * scale;
 			time += deltaTime;
-			realtimeSinceStartup += step;
-			frameCount++;
 		}
 	}
 
-	public sealed partial class Input
+	public static partial class Input
 	{
 		static HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
 		static Queue<Action> queued = new Queue<Action>();
@@ -147,19 +139,12 @@ namespace UnityEngine
 
 		public static bool GetKey(KeyCode key) { return held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
-		public static bool GetKey(string name) { return held.Contains(KeyFromName(name)); }
 		public static bool GetKeyDown(string name) { return down.Contains(KeyFromName(name)); }
 		public static bool GetKeyUp(string name) { return up.Contains(KeyFromName(name)); }
 
 		public static bool GetMouseButton(int button) { return button_held[button]; }
 		public static bool GetMouseButtonDown(int button) { return button_down[button]; }
 		public static bool GetMouseButtonUp(int button) { return button_up[button]; }
-
-		public static bool anyKeyDown { get { return down.Count > 0 || button_down.Any(b => b); } }
-		public static bool anyKey { get { return held.Count > 0 || button_held.Any(b => b); } }
-
-		public static float GetAxis(string name) { return 0f; }
 
 		/// <summary>Unity's key names: "a", "space", "escape", "return", "f2", "up", "[1]", "1"...</summary>
 		public static KeyCode KeyFromName(string name)
@@ -184,13 +169,13 @@ namespace UnityEngine
 		}
 	}
 
-	public sealed partial class Screen
+	public static partial class Screen
 	{
 		static int screen_width, screen_height;
 
 		public static int width { get { return screen_width; } }
 		public static int height { get { return screen_height; } }
-		public static bool fullScreen { get; set; }
+		public static bool fullScreen { get; private set; }
 		public static bool showCursor { get; set; }
 		public static bool lockCursor { get; set; }
 
@@ -237,18 +222,15 @@ namespace UnityEngine
 		}
 	}
 
-	public sealed partial class Application
+	public static partial class Application
 	{
 		internal static string loaded_level_name = "";
 
 		public static bool isEditor { get { return false; } }
 		public static bool isPlaying { get { return true; } }
-		public static bool isWebPlayer { get { return false; } }
 		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
 		public static string dataPath { get { return Engine.data_path.Replace('\\', '/').TrimEnd('/'); } }
 		public static string loadedLevelName { get { return loaded_level_name; } }
-		public static int targetFrameRate { get; set; }
-		public static bool runInBackground { get; set; }
 
 		public static void LoadLevel(string name) { Engine.RequestLoad(name, false); }
 		public static void LoadLevelAdditive(string name) { Engine.RequestLoad(name, true); }
@@ -282,7 +264,7 @@ namespace UnityEngine
 		}
 	}
 
-	public sealed partial class PlayerPrefs
+	public static partial class PlayerPrefs
 	{
 		static Dictionary<string, object> values;
 
@@ -301,7 +283,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>Forgets the values in memory; they are read again from the file.</summary>
-		public static void Reload() { values = null; }
+		internal static void Reload() { values = null; }
 
 		static void Load()
 		{
@@ -341,7 +323,7 @@ namespace UnityEngine
 			return sb.ToString();
 		}
 
-		public static void Save()
+		internal static void Save()
 		{
 			string dir = Path.GetDirectoryName(file_path);
 			if (!string.IsNullOrEmpty(dir))
@@ -358,28 +340,27 @@ namespace UnityEngine
 
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
 		public static void DeleteKey(string key) { Values.Remove(key); }
-		public static void DeleteAll() { Values.Clear(); }
 
 		public static void SetInt(string key, int value) { Values[key] = value; }
 		public static void SetFloat(string key, float value) { Values[key] = value; }
 		public static void SetString(string key, string value) { Values[key] = value ?? ""; }
 
 		public static int GetInt(string key) { return GetInt(key, 0); }
-		public static int GetInt(string key, int default_value)
+		internal static int GetInt(string key, int default_value)
 		{
 			object v;
 			return Values.TryGetValue(key, out v) && v is int ? (int)v : default_value;
 		}
 
 		public static float GetFloat(string key) { return GetFloat(key, 0f); }
-		public static float GetFloat(string key, float default_value)
+		internal static float GetFloat(string key, float default_value)
 		{
 			object v;
 			return Values.TryGetValue(key, out v) && v is float ? (float)v : default_value;
 		}
 
 		public static string GetString(string key) { return GetString(key, ""); }
-		public static string GetString(string key, string default_value)
+		internal static string GetString(string key, string default_value)
 		{
 			object v;
 			return Values.TryGetValue(key, out v) && v is string ? (string)v : default_value;
@@ -389,26 +370,19 @@ namespace UnityEngine
 		public static IEnumerable<KeyValuePair<string, object>> All() { return Values.OrderBy(p => p.Key, StringComparer.Ordinal).ToArray(); }
 	}
 
-	public sealed partial class Debug
+	public static partial class Debug
 	{
 		public static void Log(object message) { Engine.Report("[log] " + message); }
-		public static void Log(object message, Object context) { Log(message); }
-		public static void LogWarning(object message) { Engine.Report("[warning] " + message); }
 		public static void LogError(object message) { Engine.Report("[error] " + message); }
-		public static void LogException(Exception e) { Engine.Report("[exception] " + e); }
-		public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
-		public static void DrawRay(Vector3 a, Vector3 d, Color c) { }
-		public static void Break() { }
+		internal static void LogException(Exception e) { Engine.Report("[exception] " + e); }
 	}
 
-	public sealed partial class Resources
+	public static partial class Resources
 	{
 		static Dictionary<string, Object> registered = new Dictionary<string, Object>();
 
 		/// <summary>Host: the placeholder (prefab, material) that Load returns for this path.</summary>
 		public static void Register(string path, Object obj) { registered[path] = obj; }
-
-		public static void ClearRegistered() { registered.Clear(); }
 
 		public static Object Load(string path)
 		{
@@ -431,24 +405,16 @@ namespace UnityEngine
 					return AudioClip.FromFile(basePath + ext, name);
 			return null;
 		}
-
-		public static Object Load(string path, Type type)
-		{
-			Object o = Load(path);
-			return o != null && type.IsInstanceOfType(o) ? o : null;
-		}
-
-		public static void UnloadUnusedAssets() { }
 	}
 
-	public sealed partial class Physics
+	public static partial class Physics
 	{
 		public static RaycastHit[] RaycastAll(Ray ray)
 		{
 			return RaycastAll(ray, float.PositiveInfinity);
 		}
 
-		public static RaycastHit[] RaycastAll(Ray ray, float distance)
+		internal static RaycastHit[] RaycastAll(Ray ray, float distance)
 		{
 			List<RaycastHit> hits = new List<RaycastHit>();
 			foreach (GameObject go in Engine.SceneObjects())
@@ -459,41 +425,25 @@ namespace UnityEngine
 				{
 					Collider col = c as Collider;
 					RaycastHit hit;
-					if (col != null && col.enabled && !col.destroyed && col.Raycast(ray, out hit, distance))
+					if (col != null && !col.destroyed && col.Raycast(ray, out hit, distance))
 						hits.Add(hit);
 				}
 			}
 			return hits.OrderBy(h => h.distance).ToArray();
 		}
-
-		public static bool Raycast(Ray ray, out RaycastHit hit)
-		{
-			RaycastHit[] all = RaycastAll(ray);
-			hit = all.Length > 0 ? all[0] : new RaycastHit();
-			return all.Length > 0;
-		}
-
-		public static bool Raycast(Ray ray, out RaycastHit hit, float distance)
-		{
-			RaycastHit[] all = RaycastAll(ray, distance);
-			hit = all.Length > 0 ? all[0] : new RaycastHit();
-			return all.Length > 0;
-		}
 	}
 
-	public sealed partial class SystemInfo
+	public static partial class SystemInfo
 	{
 		public static string graphicsDeviceName { get { return "Stand-in renderer (nothing is drawn)"; } }
-		public static int graphicsMemorySize { get { return 512; } }
-		public static int systemMemorySize { get { return 4096; } }
 	}
 
-	public sealed partial class QualitySettings : Object
+	public static partial class QualitySettings
 	{
 		public static int maxQueuedFrames { get; set; }
 	}
 
-	public sealed partial class RenderSettings : Object
+	public static partial class RenderSettings
 	{
 		public static Color ambientLight { get; set; }
 		public static bool fog { get; set; }
@@ -513,13 +463,12 @@ namespace UnityEngine
 	{
 		byte[] data;
 
-		public TextAsset() { data = new byte[0]; }
-		public TextAsset(byte[] data) { this.data = data; }
+		internal TextAsset(byte[] data) { this.data = data; }
 		public TextAsset(string text) { data = Encoding.UTF8.GetBytes(text); }
 
 		public byte[] bytes { get { return data; } }
 
-		public string text
+		internal string text
 		{
 			get
 			{
@@ -532,44 +481,19 @@ namespace UnityEngine
 	}
 
 	/// <summary>Reads local files (file:// URLs) only: there is no network.</summary>
-	public partial class WWW : IDisposable
+	public partial class WWW
 	{
-		public string url { get; private set; }
-		public byte[] bytes { get; private set; }
-		public string error { get; private set; }
-		public bool isDone { get { return true; } }
-		public float progress { get { return 1f; } }
-
+		string error;
 		string local_path;
 
 		public WWW(string url)
 		{
-			this.url = url;
 			local_path = url.StartsWith("file://") ? url.Substring(7) : url;
-			if (File.Exists(local_path))
-				bytes = File.ReadAllBytes(local_path);
-			else
-			{
-				bytes = new byte[0];
+			if (!File.Exists(local_path))
 				error = "Couldn't open file " + local_path;
-			}
 		}
-
-		public string text { get { return Encoding.UTF8.GetString(bytes); } }
 
 		public AudioClip audioClip { get { return error == null ? AudioClip.FromFile(local_path, Path.GetFileNameWithoutExtension(local_path)) : null; } }
 		public AudioClip oggVorbis { get { return audioClip; } }
-
-		public Texture2D texture
-		{
-			get
-			{
-				Texture2D t = new Texture2D(2, 2);
-				t.LoadImage(bytes);
-				return t;
-			}
-		}
-
-		public void Dispose() { }
 	}
 }
