@@ -268,7 +268,7 @@ namespace UnityEngine
 			pending_additive = additive;
 		}
 
-		/// <summary>Loads a scene now: the objects not kept by DontDestroyOnLoad go, the builder makes the new ones.</summary>
+		/// <summary>Loads a scene now: the objects of the scene go, the builder makes the new ones.</summary>
 		public static void LoadScene(string name, bool additive = false)
 		{
 			Action build;

@@ -43,7 +43,6 @@ namespace UnityEngine
 		internal static Vector3 up { get { return new Vector3(0f, 1f, 0f); } }
 		internal static Vector3 right { get { return new Vector3(1f, 0f, 0f); } }
 		internal static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
-		internal static Vector3 back { get { return new Vector3(0f, 0f, -1f); } }
 
 		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
 		public float sqrMagnitude { get { return x * x + y * y + z * z; } }
@@ -363,9 +362,7 @@ namespace UnityEngine
 	{
 		public const float PI = (float)Math.PI;
 		public const float Deg2Rad = PI / 180f;
-		public const float Rad2Deg = 180f / PI;
-		public const float Infinity = float.PositiveInfinity;
-		public const float Epsilon = float.Epsilon;
+		internal const float Rad2Deg = 180f / PI;
 
 		public static float Sin(float f) { return (float)Math.Sin(f); }
 		public static float Cos(float f) { return (float)Math.Cos(f); }
