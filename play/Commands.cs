@@ -219,24 +219,14 @@ public class Commands
 		output.WriteLine(c == null ? "[console] no component " + component : "[console] added " + component + " to " + name);
 	}
 
-	/// <summary>Sets a number, text or bool field (or property) of a component, as the inspector would.</summary>
-	public static void SetField(Component c, string field, string value)
+	/// <summary>A text read as a value of the type: a number, text, bool, enum, vector, colour or object.</summary>
+	public static object Value(Type ft, string value)
 	{
-		Type t = c.GetType();
-		FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy);
-		PropertyInfo prop = f == null ? t.GetProperty(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) : null;
-		Type ft = f != null ? f.FieldType : prop != null ? prop.PropertyType : null;
-		if (ft == null)
-			throw new ArgumentException("no field " + field + " on " + t.Name);
 		// Vectors and colours as "x y z" and "r g b a".
 		float[] n = ft == typeof(Vector3) || ft == typeof(Color) ? value.Split(new char[] { ' ', ',', '(', ')' }, StringSplitOptions.RemoveEmptyEntries).Select(Number).ToArray() : null;
-		object v = ft.IsEnum ? Enum.Parse(ft, value, true)
+		return ft.IsEnum ? Enum.Parse(ft, value, true)
 			: ft == typeof(Vector3) ? new Vector3(n[0], n[1], n[2]) : ft == typeof(Color) ? (object)new Color(n[0], n[1], n[2], n.Length > 3 ? n[3] : 1f)
 			: typeof(UnityEngine.Object).IsAssignableFrom(ft) ? Reference(ft, value) : Convert.ChangeType(value, ft, CultureInfo.InvariantCulture);
-		if (f != null)
-			f.SetValue(c, v);
-		else
-			prop.SetValue(c, v, null);
 	}
 
 	/// <summary>
@@ -251,7 +241,7 @@ public class Commands
 		if (typeof(Texture).IsAssignableFrom(type))
 			return new Texture2D(64, 64) { name = name };
 		if (type == typeof(Material))
-			return new Material((Shader)null) { name = name, color = Color.white };
+			return GamePrefabs.Mat(name);
 		if (type == typeof(Mesh))
 			return GamePrefabs.QuadMesh();
 		if (type == typeof(AudioClip))
@@ -273,7 +263,7 @@ public class Commands
 			output.WriteLine("[console] no " + component + " on " + name);
 			return;
 		}
-		SetField(c, field, value);
+		GamePrefabs.Set(c, field, value);
 		output.WriteLine("[console] " + name + "." + component + "." + field + " = " + value);
 	}
 }

@@ -20,9 +20,9 @@ public static partial class Scenes
 		DownloadController dc = screens.AddComponent<DownloadController>();
 		dc.screens_1 = new Texture[] { new Texture2D(512, 384) { name = "screen_1a" }, new Texture2D(512, 384) { name = "screen_1b" }, new Texture2D(512, 384) { name = "screen_1c" } };
 		dc.screens_2 = new Texture[] { new Texture2D(512, 384) { name = "screen_2a" }, new Texture2D(512, 384) { name = "screen_2b" } };
-		GameObject plane_1 = FxArt.Quad("screen_plane_1", screens);
+		GameObject plane_1 = GamePrefabs.Quad(screens, "screen_plane_1");
 		plane_1.transform.position = new Vector3(-2f, 1f, 0f);
-		GameObject plane_2 = FxArt.Quad("screen_plane_2", screens);
+		GameObject plane_2 = GamePrefabs.Quad(screens, "screen_plane_2");
 		plane_2.transform.position = new Vector3(2f, 1f, 0f);
 		dc.screen_plane_1 = plane_1.renderer;
 		dc.screen_plane_2 = plane_2.renderer;

@@ -52,7 +52,7 @@ public static partial class Scenes
 		button.transform.Find("collider").gameObject.AddComponent<DebugUIControl3D>();
 
 		// The script tests.
-		GameObject cube = FxArt.Quad("Cube", null);
+		GameObject cube = GamePrefabs.Quad(null, "Cube");
 		cube.AddComponent<BoxCollider>();
 		cube.AddComponent<CubeTest>();
 		GameObject scripts = new GameObject("Scripts");
@@ -66,25 +66,6 @@ public static partial class Scenes
 /// <summary>Placeholder art and the 3D menu button of the GUI test and download scenes.</summary>
 public static class FxArt
 {
-	public static Material Mat(string name)
-	{
-		Material m = new Material((Shader)null) { name = name };
-		m.SetColor("_Color", Color.white);
-		return m;
-	}
-
-	/// <summary>A blank quad with its own material, under the parent when one is given.</summary>
-	public static GameObject Quad(string name, GameObject parent)
-	{
-		GameObject go = new GameObject(name);
-		if (parent != null)
-			go.transform.parent = parent.transform;
-		go.transform.localPosition = Vector3.zero;
-		go.AddComponent<MeshFilter>().sharedMesh = GamePrefabs.QuadMesh();
-		go.AddComponent<MeshRenderer>().sharedMaterial = Mat(name);
-		return go;
-	}
-
 	/// <summary>A square picture with an opaque disc in a clear square.</summary>
 	public static Texture2D Disc(string name, int size)
 	{
@@ -102,9 +83,9 @@ public static class FxArt
 	{
 		GameObject button = new GameObject(name);
 		button.transform.position = position;
-		Quad("N", button);
-		Quad("H", button);
-		Quad("P", button);
+		GamePrefabs.Quad(button, "N");
+		GamePrefabs.Quad(button, "H");
+		GamePrefabs.Quad(button, "P");
 		GameObject hit = new GameObject("collider");
 		hit.transform.parent = button.transform;
 		hit.transform.localPosition = Vector3.zero;

@@ -14,9 +14,9 @@ public static partial class Scenes
 		camera.AddComponent<Camera>();
 		camera.AddComponent<CheckResolutions>();
 
-		GameObject plane_1 = LogoPlane("plane_1", new Vector3(0f, 0f, 2f), "logo");
-		GameObject plane_2 = LogoPlane("plane_2", new Vector3(0f, 0f, 1f), "logo_grey");
-		GameObject black = LogoPlane("black_go", new Vector3(0f, 0f, 0f), "black");
+		GameObject plane_1 = GamePrefabs.Quad(null, "plane_1", new Vector3(0f, 0f, 2f), new Vector3(16f, 12f, 1f), "logo");
+		GameObject plane_2 = GamePrefabs.Quad(null, "plane_2", new Vector3(0f, 0f, 1f), new Vector3(16f, 12f, 1f), "logo_grey");
+		GameObject black = GamePrefabs.Quad(null, "black_go", new Vector3(0f, 0f, 0f), new Vector3(16f, 12f, 1f), "black");
 		FadeController fade = black.AddComponent<FadeController>();
 		fade.play_automatically = false;
 
@@ -31,16 +31,5 @@ public static partial class Scenes
 		show_logo.plane_2 = plane_2;
 		show_logo.black_go = black;
 		logo.AddComponent<IntroLogic>();
-	}
-
-	/// <summary>A quad with its own material, facing the camera.</summary>
-	static GameObject LogoPlane(string name, Vector3 position, string material)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.position = position;
-		go.transform.localScale = new Vector3(16f, 12f, 1f);
-		go.AddComponent<MeshFilter>().sharedMesh = GamePrefabs.QuadMesh();
-		go.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null) { name = material };
-		return go;
 	}
 }

@@ -2,7 +2,6 @@
 // window panels, the menu tree of 3D buttons under "Splash", the sound, text and font holders, the
 // coin counter, the FPS meter and the cursor). The map and its artefacts and rewards rooms are
 // added by BuildSplashMapAndRooms.
-using System.Reflection;
 using UnityEngine;
 
 public static partial class Scenes
@@ -41,7 +40,7 @@ public static partial class Scenes
 		camera.GetComponent<MegaGUI>().t_coinz = coins;
 
 		// The blur behind the windows: a plane behind the menu, clear until a window shows.
-		GameObject blur = SplashQuad("menu_window_collider", null, new Vector3(0f, 200f, 100f), new Vector3(500f, 400f, 1f), "menu_blur");
+		GameObject blur = GamePrefabs.Quad(null, "menu_window_collider", new Vector3(0f, 200f, 100f), new Vector3(500f, 400f, 1f), "menu_blur");
 		blur.renderer.sharedMaterial.color = new Color(1f, 1f, 1f, 0f);
 		FadeObject3 blur_fade = blur.AddComponent<FadeObject3>();
 		blur_fade.play_automatically = false;
@@ -80,7 +79,7 @@ public static partial class Scenes
 		music.AddComponent<AudioListener>();
 		music.AddComponent<SoundControl>();
 		MusicControl music_control = music.AddComponent<MusicControl>();
-		SplashSet(music_control, "music_object", Engine.MakePrefab("menu_music", go =>
+		GamePrefabs.Set(music_control, "music_object", Engine.MakePrefab("menu_music", go =>
 		{
 			GameObject track = new GameObject("music");
 			track.transform.parent = go.transform;
@@ -106,17 +105,6 @@ public static partial class Scenes
 		return go;
 	}
 
-	static GameObject SplashQuad(string name, Transform parent, Vector3 local_position, Vector3 scale, string material)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent;
-		go.transform.localPosition = local_position;
-		go.transform.localScale = scale;
-		go.AddComponent<MeshFilter>().sharedMesh = GamePrefabs.QuadMesh();
-		go.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null) { name = material };
-		return go;
-	}
-
 	/// <summary>A 3D button: its group holds the pictures N, H, P and the collider that carries UIControl3D.</summary>
 	static GameObject SplashButton(Transform parent, string purpose, Vector3 position)
 	{
@@ -124,7 +112,7 @@ public static partial class Scenes
 		group.transform.parent = parent;
 		group.transform.localPosition = position;
 		foreach (string look in new string[] { "N", "H", "P" })
-			SplashQuad(look, group.transform, Vector3.zero, new Vector3(100f, 30f, 1f), purpose + "_" + look);
+			GamePrefabs.Quad(group, look, Vector3.zero, new Vector3(100f, 30f, 1f), purpose + "_" + look);
 		GameObject collider = new GameObject(purpose);
 		collider.transform.parent = group.transform;
 		collider.transform.localPosition = new Vector3(0f, 0f, -1f);
@@ -205,13 +193,13 @@ public static partial class Scenes
 		menu.tx_continue_p = new Texture2D(128, 32) { name = "continue_p" };
 
 		// The loading screen comes up behind the black fade when a game starts.
-		SplashSet(menu, "loading_screen", Engine.MakePrefab("loading_screen", go =>
+		GamePrefabs.Set(menu, "loading_screen", Engine.MakePrefab("loading_screen", go =>
 		{
 			go.AddComponent<MeshFilter>().sharedMesh = GamePrefabs.QuadMesh();
-			go.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null) { name = "loading_screen" };
+			go.AddComponent<MeshRenderer>().sharedMaterial = GamePrefabs.Mat("loading_screen");
 		}));
-		SplashSet(menu, "black_screen_speed_appear", 2f);
-		SplashSet(menu, "black_screen_speed_disappear", 2f);
+		GamePrefabs.Set(menu, "black_screen_speed_appear", 2f);
+		GamePrefabs.Set(menu, "black_screen_speed_disappear", 2f);
 		menu.pause_after_fade = 0.5f;
 		return camera;
 	}
@@ -259,11 +247,5 @@ public static partial class Scenes
 		cursor.cursor_height = 64;
 		cursor.cursor_delay = 0.1f;
 		cursor.is_enabled = true;
-	}
-
-	/// <summary>Sets a field that the inspector shows but the script keeps private ([SerializeField]).</summary>
-	static void SplashSet(object target, string field, object value)
-	{
-		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
 	}
 }

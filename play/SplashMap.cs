@@ -56,7 +56,7 @@ public static partial class Scenes
 	{
 		GameObject map_map = new GameObject("maine_map_map_go");
 		map_map.transform.parent = map.transform;
-		SplashQuad("map", map_map.transform, new Vector3(0f, 0f, 5f), new Vector3(1300f, 346f, 1f), "map");
+		GamePrefabs.Quad(map_map, "map", new Vector3(0f, 0f, 5f), new Vector3(1300f, 346f, 1f), "map");
 
 		GameObject flags = new GameObject("flag_go");
 		flags.transform.parent = map_map.transform;
@@ -106,8 +106,8 @@ public static partial class Scenes
 		menu.fairy_rally_speed = 0.5f;
 		menu.fairy_finish_effect = MapEffect("fairy_finish_effect");
 		menu.side_level_explode_effect_ = MapEffect("side_level_explode_effect");
-		SplashSet(menu, "fairy_prefab", MapFairy());
-		SplashSet(menu, "arrow", MapArrow());
+		GamePrefabs.Set(menu, "fairy_prefab", MapFairy());
+		GamePrefabs.Set(menu, "arrow", MapArrow());
 
 		// Last, so that it takes the buttons' looks as they have started (hover and pressed clear).
 		FadeObjectWithChildren fader = map.AddComponent<FadeObjectWithChildren>();
@@ -137,11 +137,11 @@ public static partial class Scenes
 	/// </summary>
 	static MapFlagLogic MapFlag(Transform parent, Texture2D[] looks, string name, int pack, int level, float x, float y)
 	{
-		GameObject flag = SplashQuad(name, parent, new Vector3(x, y, 0f), new Vector3(16f, 16f, 1f), "flag");
-		SplashQuad("N", flag.transform, Vector3.zero, Vector3.one, "flag_n");
-		GameObject h = SplashQuad("H", flag.transform, Vector3.zero, Vector3.one, "flag_h");
-		GameObject p = SplashQuad("P", flag.transform, Vector3.zero, Vector3.one, "flag_p");
-		GameObject current = SplashQuad("current", flag.transform, new Vector3(0f, 0f, 0.1f), new Vector3(1.5f, 1.5f, 1f), "flag_current");
+		GameObject flag = GamePrefabs.Quad(parent.gameObject, name, new Vector3(x, y, 0f), new Vector3(16f, 16f, 1f), "flag");
+		GamePrefabs.Quad(flag, "N", Vector3.zero, Vector3.one, "flag_n");
+		GameObject h = GamePrefabs.Quad(flag, "H", Vector3.zero, Vector3.one, "flag_h");
+		GameObject p = GamePrefabs.Quad(flag, "P", Vector3.zero, Vector3.one, "flag_p");
+		GameObject current = GamePrefabs.Quad(flag, "current", new Vector3(0f, 0f, 0.1f), new Vector3(1.5f, 1.5f, 1f), "flag_current");
 		current.renderer.enabled = false;
 		current.renderer.sharedMaterial.color = new Color(1f, 1f, 1f, 0f);
 		GameObject sparkles = new GameObject("current_fx");
@@ -196,7 +196,7 @@ public static partial class Scenes
 	{
 		return Engine.MakePrefab("arrow", go =>
 		{
-			GameObject picture = SplashQuad("arrow", go.transform, Vector3.zero, new Vector3(40f, 40f, 1f), "arrow");
+			GameObject picture = GamePrefabs.Quad(go, "arrow", Vector3.zero, new Vector3(40f, 40f, 1f), "arrow");
 			FadeController fade = picture.AddComponent<FadeController>();
 			fade.play_automatically = false;
 			fade.time_from_level = false;
@@ -213,9 +213,9 @@ public static partial class Scenes
 	/// </summary>
 	static void ArtefactsRoom(MegaGUI menu, DialogueScript dialogue, GameObject room)
 	{
-		SplashQuad("shelf", room.transform, new Vector3(0f, 0f, 5f), new Vector3(470f, 350f, 1f), "artefacts_shelf");
+		GamePrefabs.Quad(room, "shelf", new Vector3(0f, 0f, 5f), new Vector3(470f, 350f, 1f), "artefacts_shelf");
 		for (int i = 0; i < 3; i++)
-			SplashQuad("artefact_slot_" + (i + 1), room.transform, new Vector3(-90f + 90f * i, -110f, 1f), new Vector3(50f, 50f, 1f), "artefact_slot");
+			GamePrefabs.Quad(room, "artefact_slot_" + (i + 1), new Vector3(-90f + 90f * i, -110f, 1f), new Vector3(50f, 50f, 1f), "artefact_slot");
 
 		for (int id = 0; id < 7; id++)
 			ArtefactBonus(room.transform, id, -180f + 60f * id, 30f);
@@ -251,9 +251,9 @@ public static partial class Scenes
 		bonus.transform.parent = room;
 		bonus.transform.localPosition = new Vector3(x, y, 0f);
 		bonus.AddComponent<BoxCollider>().size = new Vector3(40f, 40f, 2f);
-		GameObject picture = SplashQuad("B", bonus.transform, Vector3.zero, new Vector3(40f, 40f, 1f), "bonus_" + id);
+		GameObject picture = GamePrefabs.Quad(bonus, "B", Vector3.zero, new Vector3(40f, 40f, 1f), "bonus_" + id);
 		picture.renderer.sharedMaterial.mainTexture = new Texture2D(64, 64) { name = "bonus_" + id };
-		SplashQuad("sh", bonus.transform, new Vector3(4f, -4f, 0.5f), new Vector3(40f, 40f, 1f), "bonus_shadow");
+		GamePrefabs.Quad(bonus, "sh", new Vector3(4f, -4f, 0.5f), new Vector3(40f, 40f, 1f), "bonus_shadow");
 		BottleLogic logic = bonus.AddComponent<BottleLogic>();
 		logic.is_bonus = true;
 		logic.artefact_id = id;
@@ -278,23 +278,23 @@ public static partial class Scenes
 		swing.AddClip(new AnimationClip { name = "push", length = 0.5f }, "push");
 		swing.AddClip(new AnimationClip { name = "start", length = 1f }, "start");
 		swing.AddClip(new AnimationClip { name = "static", length = 3f }, "static");
-		GameObject glass_on_tip = SplashQuad("bottle_glass", rope_anim.transform, new Vector3(0f, -30f, 0f), new Vector3(30f, 40f, 1f), "bottle_" + id);
-		SplashQuad("sh", glass_on_tip.transform, new Vector3(0.1f, -0.1f, 0.5f), Vector3.one, "bottle_shadow");
+		GameObject glass_on_tip = GamePrefabs.Quad(rope_anim, "bottle_glass", new Vector3(0f, -30f, 0f), new Vector3(30f, 40f, 1f), "bottle_" + id);
+		GamePrefabs.Quad(glass_on_tip, "sh", new Vector3(0.1f, -0.1f, 0.5f), Vector3.one, "bottle_shadow");
 		GameObject tip = new GameObject("bottle");
 		tip.transform.parent = glass_on_tip.transform;
 		tip.transform.localPosition = new Vector3(0f, 0.5f, 0f);
 		GameObject rope = new GameObject("rope");
 		rope.transform.parent = rope_anim.transform;
 		rope.transform.localPosition = Vector3.zero;
-		rope.AddComponent<LineRenderer>().sharedMaterial = new Material((Shader)null) { name = "rope" };
+		rope.AddComponent<LineRenderer>().sharedMaterial = GamePrefabs.Mat("rope");
 		rope.AddComponent<RopeLogic>();
 
 		GameObject dummy = new GameObject("dummy");
 		dummy.transform.parent = bottle.transform;
 		dummy.transform.localPosition = Vector3.zero;
-		GameObject glass = SplashQuad("bottle_glass", dummy.transform, Vector3.zero, new Vector3(30f, 40f, 1f), "bottle_" + id);
+		GameObject glass = GamePrefabs.Quad(dummy, "bottle_glass", Vector3.zero, new Vector3(30f, 40f, 1f), "bottle_" + id);
 		glass.renderer.enabled = false;
-		GameObject shadow = SplashQuad("sh", glass.transform, new Vector3(0.1f, -0.1f, 0.5f), Vector3.one, "bottle_shadow");
+		GameObject shadow = GamePrefabs.Quad(glass, "sh", new Vector3(0.1f, -0.1f, 0.5f), Vector3.one, "bottle_shadow");
 		shadow.renderer.enabled = false;
 
 		BottleLogic logic = bottle.AddComponent<BottleLogic>();
@@ -311,7 +311,7 @@ public static partial class Scenes
 	/// </summary>
 	static void RewardsRoom(MegaGUI menu, GameObject room)
 	{
-		SplashQuad("rewards", room.transform, new Vector3(0f, 0f, 5f), new Vector3(470f, 350f, 1f), "rewards_room");
+		GamePrefabs.Quad(room, "rewards", new Vector3(0f, 0f, 5f), new Vector3(470f, 350f, 1f), "rewards_room");
 		GameObject lotki = new GameObject("lotki");
 		lotki.transform.parent = room.transform;
 		GameObject[] rows = new GameObject[4];
@@ -325,7 +325,7 @@ public static partial class Scenes
 			row.transform.localPosition = new Vector3(0f, y, 0f);
 			for (int id = 1; id <= 20; id++)
 			{
-				GameObject gem = SplashQuad("gem_" + type + "_" + id, row.transform, new Vector3(-220f + 20f * (id - 1), 0f, 0f), new Vector3(16f, 16f, 1f), "gem_" + type);
+				GameObject gem = GamePrefabs.Quad(row, "gem_" + type + "_" + id, new Vector3(-220f + 20f * (id - 1), 0f, 0f), new Vector3(16f, 16f, 1f), "gem_" + type);
 				RewardsGemLogic logic = gem.AddComponent<RewardsGemLogic>();
 				logic.type = type;
 				logic.id = id;
@@ -347,11 +347,11 @@ public static partial class Scenes
 	/// <summary>A door: its own clip shows it open, its child "door" shows it closed.</summary>
 	static GameObject RewardDoor(Transform room, int type, float x, float y)
 	{
-		GameObject door = SplashQuad("door_" + type, room, new Vector3(x, y, 0f), new Vector3(40f, 50f, 1f), "door_open_" + type);
+		GameObject door = GamePrefabs.Quad(room.gameObject, "door_" + type, new Vector3(x, y, 0f), new Vector3(40f, 50f, 1f), "door_open_" + type);
 		door.AddComponent<BoxCollider>();
 		door.renderer.enabled = false;
 		RewardDoorClip(door, "door_open_" + type);
-		GameObject closed = SplashQuad("door", door.transform, Vector3.zero, Vector3.one, "door_closed_" + type);
+		GameObject closed = GamePrefabs.Quad(door, "door", Vector3.zero, Vector3.one, "door_closed_" + type);
 		RewardDoorClip(closed, "door_closed_" + type);
 		door.AddComponent<RewardDoorLogic>().door_num = type;
 		return door;

@@ -18,7 +18,7 @@ public class EffectsTests : GameTest
 	/// <summary>A quad whose material has the colours given, as the prefabs' pictures have.</summary>
 	static GameObject Quad(string name, params string[] colours)
 	{
-		GameObject go = FxArt.Quad(name, null);
+		GameObject go = GamePrefabs.Quad(null, name);
 		foreach (string c in colours)
 			go.renderer.sharedMaterial.SetColor(c, Color.black);
 		return go;
@@ -390,7 +390,7 @@ public class EffectsTests : GameTest
 	{
 		ChangeEmmisionColor gem = null; ChestEmissionRed chest = null; ChangeBackgroundEmission cell = null;
 		ChangeMaterial block = null; ChangeMaterialInFrozen frozen = null; SetMaterial setter = null; ChangeShadow shadow = null;
-		Material fast = FxArt.Mat("acceleration_r2l"), ice = FxArt.Mat("ice");
+		Material fast = GamePrefabs.Mat("acceleration_r2l"), ice = GamePrefabs.Mat("ice");
 		Build(() =>
 		{
 			Camera();
@@ -405,7 +405,7 @@ public class EffectsTests : GameTest
 			cell = Quad("cell").AddComponent<ChangeBackgroundEmission>();
 			cell.emission_green = Color.green;
 			cell.emission_red = Color.red;
-			SetField(cell, "cross_for_disabled", Engine.MakePrefab("cross", go => FxArt.Quad("cross", go)));
+			SetField(cell, "cross_for_disabled", Engine.MakePrefab("cross", go => GamePrefabs.Quad(go, "cross")));
 			AnimatedTexture sheet = Sheet("block");
 			sheet.gameObject.AddComponent<AnimationControl>().animation_1_cells = 16;
 			block = sheet.gameObject.AddComponent<ChangeMaterial>();
@@ -490,7 +490,7 @@ public class EffectsTests : GameTest
 		CombineChildrenEx tiles = null;
 		CombineChildrenForBlock blocks = null;
 		CombineController moving = null;
-		Material apart = FxArt.Mat("apart");
+		Material apart = GamePrefabs.Mat("apart");
 		Build(() =>
 		{
 			tiles = new GameObject("tiles").AddComponent<CombineChildrenEx>();
