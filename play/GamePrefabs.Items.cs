@@ -26,7 +26,7 @@ public static partial class GamePrefabs
 		Prefab("_blocks/block_55", go => Item(go, 73));
 		Prefab("_blocks/block_23", go => Item(go, 23));
 
-		// Coins 63, 64, 65 (45, 46, 47; block_45 is made again here as an item), gems 66-69
+		// Coins 63, 64, 65 (45, 46, 47; 45 is also the coin that a hidden bonus leaves), gems 66-69
 		// (48-51).
 		Prefab("_blocks/block_45", go => Item(go, 63));
 		Prefab("_blocks/block_46", go => Item(go, 63));
