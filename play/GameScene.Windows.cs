@@ -1,5 +1,6 @@
 // _Game_scene (part 2): the pause menu's look and panels, the dialogue window's buttons, the music
-// button under the camera, and the level restarter on key R, as the scene file would hold them.
+// button under the camera, and the level restarter on key R, as the scene file would hold them;
+// and the dialogues' skin, which the rooms and the menu give their dialogues too.
 using UnityEngine;
 
 public static partial class Scenes
@@ -85,5 +86,31 @@ public static partial class Scenes
 		animation.AddClip(show, "Take 001");
 		animation.AddClip(hide, "Take 002");
 		return panel;
+	}
+
+	// ---- the bubbles and hints ----
+
+	/// <summary>The styles of DialogueScript's bubbles (label and button) and hints, as its skin holds them.</summary>
+	static GUISkin DialogueSkin()
+	{
+		GUISkin skin = new GUISkin { name = "dialogue_skin" };
+		skin.customStyles = new GUIStyle[] {
+			new GUIStyle { name = "labelBubble", wordWrap = true },
+			new GUIStyle { name = "labelBubble2", wordWrap = true },
+			new GUIStyle { name = "bubbleButton" },
+			new GUIStyle { name = "bubbleButton2" },
+			new GUIStyle { name = "bubbleButton3" },
+			DialogueHintStyle("hint", 256, 96),
+			DialogueHintStyle("hintMedium", 320, 128),
+			DialogueHintStyle("hintBig", 400, 160),
+		};
+		return skin;
+	}
+
+	static GUIStyle DialogueHintStyle(string name, int width, int height)
+	{
+		GUIStyle style = new GUIStyle { name = name, wordWrap = true };
+		style.normal.background = new Texture2D(width, height) { name = name };
+		return style;
 	}
 }

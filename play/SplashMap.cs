@@ -366,30 +366,4 @@ public static partial class Scenes
 		clip.total_cells = 8;
 		clip.fps = 16;
 	}
-
-	// ---- the bubbles and hints ----
-
-	/// <summary>The styles of DialogueScript's bubbles (label and button) and hints, as its skin holds them.</summary>
-	static GUISkin DialogueSkin()
-	{
-		GUISkin skin = new GUISkin { name = "dialogue_skin" };
-		skin.customStyles = new GUIStyle[] {
-			new GUIStyle { name = "labelBubble", wordWrap = true },
-			new GUIStyle { name = "labelBubble2", wordWrap = true },
-			new GUIStyle { name = "bubbleButton" },
-			new GUIStyle { name = "bubbleButton2" },
-			new GUIStyle { name = "bubbleButton3" },
-			DialogueHintStyle("hint", 256, 96),
-			DialogueHintStyle("hintMedium", 320, 128),
-			DialogueHintStyle("hintBig", 400, 160),
-		};
-		return skin;
-	}
-
-	static GUIStyle DialogueHintStyle(string name, int width, int height)
-	{
-		GUIStyle style = new GUIStyle { name = name, wordWrap = true };
-		style.normal.background = new Texture2D(width, height) { name = name };
-		return style;
-	}
 }
