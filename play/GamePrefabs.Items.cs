@@ -26,7 +26,7 @@ public static partial class GamePrefabs
 		Prefab("_blocks/block_55", go => Item(go, 73));
 		Prefab("_blocks/block_23", go => Item(go, 23));
 
-		// Coins 63, 64, 65 (45, 46, 47; block_45 is made again here as an item), gems 66-69
+		// Coins 63, 64, 65 (45, 46, 47; 45 is also the coin that a hidden bonus leaves), gems 66-69
 		// (48-51).
 		Prefab("_blocks/block_45", go => Item(go, 63));
 		Prefab("_blocks/block_46", go => Item(go, 63));
@@ -51,7 +51,7 @@ public static partial class GamePrefabs
 		for (int i = 1; i <= 17; i++)
 		{
 			GameObject tile = (GameObject)Resources.Load("_tiles/tile_" + i);
-			tile.AddComponent<MeshFilter>().sharedMesh = Mesh.Quad();
+			tile.AddComponent<MeshFilter>().sharedMesh = QuadMesh();
 			tile.AddComponent<MeshRenderer>().sharedMaterial = Mat("tile_" + i);
 		}
 

@@ -48,7 +48,7 @@ public static partial class Scenes
 		fonts.font_texture3 = (Texture2D)Resources.Load("_fonts/font_3_texture");
 		fonts.gfont_letter = Engine.MakePrefab("gfont_letter", go =>
 		{
-			go.AddComponent<MeshFilter>().sharedMesh = Mesh.Quad();
+			go.AddComponent<MeshFilter>().sharedMesh = GamePrefabs.QuadMesh();
 			go.AddComponent<MeshRenderer>().sharedMaterial = GamePrefabs.Mat("letter");
 			go.AddComponent<GCharUV>();
 			go.AddComponent<LetterFly>();
@@ -295,7 +295,7 @@ public static partial class Scenes
 				source.transform.parent = go.transform;
 				AudioSource a = source.AddComponent<AudioSource>();
 				// MusicControl tells the sources apart by these words in their clips' names.
-				a.clip = AudioClip.Create(name.Substring("music_for_".Length) + "_" + part, 60f);
+				a.clip = GamePrefabs.BlankClip(name.Substring("music_for_".Length) + "_" + part, 60f);
 				a.loop = true;
 				// The fairy's voice waits for MusicControl.PlayVoice.
 				a.playOnAwake = part != "voice";

@@ -39,8 +39,8 @@ public class BoardTests : HeroLevelTest
 		// block somewhere on the board and break it.
 		ClickCell(14, 10);
 		ClickCell(12, 10);
-		FramesUntil(() => Object.FindObjectsOfType(typeof(Rocket)).Length == 3, 300, "three rockets");
-		GameObject[] targets = Object.FindObjectsOfType(typeof(Rocket)).Cast<Rocket>().Select(r => r.target).ToArray();
+		FramesUntil(() => Engine.SceneObjects().Count(o => o.GetComponent<Rocket>() != null) == 3, 300, "three rockets");
+		GameObject[] targets = Engine.SceneObjects().Select(o => o.GetComponent<Rocket>()).Where(r => r != null).Select(r => r.target).ToArray();
 		Assert.All(targets, t => Assert.True(t.GetComponent<Block>().rocket_select_for_destroy));
 		Still();
 		Assert.All(targets, t => Assert.True(t == null));
@@ -66,7 +66,7 @@ public class BoardTests : HeroLevelTest
 		Assert.Equal("2", Type(8, 6));
 		// The ways drawn for the two moves have faded out and gone.
 		Frames(60);
-		Assert.DoesNotContain(Object.FindObjectsOfType(typeof(FadeScale)).Cast<FadeScale>(), f => f.transform.parent.name.StartsWith("way_"));
+		Assert.DoesNotContain(Engine.SceneObjects().Select(o => o.GetComponent<FadeScale>()).Where(f => f != null), f => f.transform.parent.name.StartsWith("way_"));
 	}
 
 	[Fact]

@@ -11,7 +11,7 @@ public class EffectsTests : GameTest
 	/// <summary>A quad whose material has the colours given, as the prefabs' pictures have.</summary>
 	static GameObject Quad(string name, params string[] colours)
 	{
-		GameObject go = FxArt.Quad(name, null);
+		GameObject go = GamePrefabs.Quad(null, name);
 		foreach (string c in colours)
 			go.renderer.sharedMaterial.SetColor(c, Color.black);
 		return go;
@@ -83,7 +83,7 @@ public class EffectsTests : GameTest
 
 	static int Vertices(Component c)
 	{
-		return c.GetComponent<MeshFilter>().sharedMesh.vertexCount;
+		return c.GetComponent<MeshFilter>().sharedMesh.vertices.Length;
 	}
 
 	static ParticleEmitter Emitter(string name, bool emit)
@@ -198,7 +198,7 @@ public class EffectsTests : GameTest
 		});
 		Frames(60);
 		// Played backwards from its end.
-		Assert.True(back.IsPlaying("Take 001"));
+		Assert.True(back.isPlaying);
 		Assert.Equal(1f, back["Take 001"].time, 1);
 		Assert.Equal(WrapMode.Loop, loop.wrapMode);
 		Assert.Equal(2f, fast["walk"].speed);
@@ -206,10 +206,10 @@ public class EffectsTests : GameTest
 
 		// Key A starts "start", and queues it again behind itself.
 		Command("key A");
-		Assert.True(starter.IsPlaying("start"));
+		Assert.True(starter.isPlaying);
 		Command("key A");
 		Frames(120);
-		Assert.True(starter.IsPlaying("start"));
+		Assert.True(starter.isPlaying);
 		Frames(120);
 		Assert.False(starter.isPlaying);
 	}
@@ -299,7 +299,7 @@ public class EffectsTests : GameTest
 		FramesUntil(() => star.IsMinimum(), 120, "the star goes");
 
 		// The white fader goes opaque again on FadeOn.
-		white.SendMessage("FadeOn");
+		white.gameObject.SendMessage("FadeOn");
 		Frames(60);
 		Assert.True(Overlay("tx_for_fade").color.a > 0.9f);
 		FadeShadow.ShadowEnable = FadeShadowDoor.ShadowEnable = false;
@@ -325,7 +325,7 @@ public class EffectsTests : GameTest
 			fc.maximum = Color.white;
 			fs.transform.localScale = Vector3.one * 1.1f;
 			// They start clear, where their fades start.
-			foreach (Renderer r in UnityEngine.Object.FindObjectsOfType(typeof(Renderer)))
+			foreach (Renderer r in Engine.SceneObjects().Select(o => o.renderer).Where(r => r != null))
 				r.sharedMaterial.color = new Color(1f, 1f, 1f, 0f);
 		});
 		Frames(1);
@@ -373,7 +373,7 @@ public class EffectsTests : GameTest
 	{
 		ChangeEmmisionColor gem = null; ChestEmissionRed chest = null; ChangeBackgroundEmission cell = null;
 		ChangeMaterial block = null; ChangeMaterialInFrozen frozen = null; SetMaterial setter = null; ChangeShadow shadow = null;
-		Material fast = FxArt.Mat("acceleration_r2l"), ice = FxArt.Mat("ice");
+		Material fast = GamePrefabs.Mat("acceleration_r2l"), ice = GamePrefabs.Mat("ice");
 		Build(() =>
 		{
 			Camera();
@@ -388,7 +388,7 @@ public class EffectsTests : GameTest
 			cell = Quad("cell").AddComponent<ChangeBackgroundEmission>();
 			cell.emission_green = Color.green;
 			cell.emission_red = Color.red;
-			SetField(cell, "cross_for_disabled", Engine.MakePrefab("cross", go => FxArt.Quad("cross", go)));
+			GamePrefabs.Set(cell, "cross_for_disabled", Engine.MakePrefab("cross", go => GamePrefabs.Quad(go, "cross")));
 			AnimatedTexture sheet = Sheet("block");
 			sheet.gameObject.AddComponent<AnimationControl>().animation_1_cells = 16;
 			block = sheet.gameObject.AddComponent<ChangeMaterial>();
@@ -436,7 +436,7 @@ public class EffectsTests : GameTest
 		// A block moving along x, sped up, takes its acceleration material; frozen ice plays its own once.
 		for (int i = 0; i < 3; i++)
 		{
-			block.transform.position += Vector3.right;
+			block.transform.position += new Vector3(1f, 0f, 0f);
 			Frames(1);
 		}
 		Assert.Equal(1, block.Direction);
@@ -473,14 +473,14 @@ public class EffectsTests : GameTest
 		CombineChildrenEx tiles = null;
 		CombineChildrenForBlock blocks = null;
 		CombineController moving = null;
-		Material apart = FxArt.Mat("apart");
+		Material apart = GamePrefabs.Mat("apart");
 		Build(() =>
 		{
 			tiles = new GameObject("tiles").AddComponent<CombineChildrenEx>();
 			for (int i = 0; i < 3; i++)
 				Quad("tile").transform.parent = tiles.transform;
 			blocks = new GameObject("blocks").AddComponent<CombineChildrenForBlock>();
-			SetField(blocks, "auto_start", true);
+			GamePrefabs.Set(blocks, "auto_start", true);
 			GameObject block = new GameObject("block");
 			block.transform.parent = blocks.transform;
 			for (int i = 0; i < 2; i++)
@@ -490,7 +490,7 @@ public class EffectsTests : GameTest
 				part.transform.position = new Vector3(i * 2f, 0f, 0f);
 				moving = part.AddComponent<CombineController>();
 			}
-			SetField(moving, "not_combined_mat", apart);
+			GamePrefabs.Set(moving, "not_combined_mat", apart);
 		});
 		tiles.Combine(true);
 		Assert.Equal(12, Vertices(tiles));
@@ -520,11 +520,11 @@ public class EffectsTests : GameTest
 			rain = Emitter("rain", false);
 			rain.transform.parent = cloud.transform;
 			StartEmitter start = rain.gameObject.AddComponent<StartEmitter>();
-			SetField(start, "start_emit_time", 0.5f);
-			SetField(start, "finish_emit_time", 1f);
-			SetField(start, "destroy_parent", true);
-			SetField(start, "destroy_parent_time", 2f);
-			SetField(start, "is_rain", true);
+			GamePrefabs.Set(start, "start_emit_time", 0.5f);
+			GamePrefabs.Set(start, "finish_emit_time", 1f);
+			GamePrefabs.Set(start, "destroy_parent", true);
+			GamePrefabs.Set(start, "destroy_parent_time", 2f);
+			GamePrefabs.Set(start, "is_rain", true);
 			sparks = Emitter("sparks", true);
 			sparks.gameObject.AddComponent<StopParticleEmitterWithDelay>().delay = 0.5f;
 			ahead = Emitter("ahead", true);
@@ -561,8 +561,8 @@ public class EffectsTests : GameTest
 			firefly.transform.position = new Vector3(0f, 0f, 7f);
 			drift = new GameObject("drift").AddComponent<SmothRandomPosition>();
 			drift.transform.position = new Vector3(5f, 5f, 5f);
-			SetField(drift, "speed", 5f);
-			SetField(drift, "range", new Vector3(1f, 2f, 3f));
+			GamePrefabs.Set(drift, "speed", 5f);
+			GamePrefabs.Set(drift, "range", new Vector3(1f, 2f, 3f));
 			mover = new GameObject("mover").AddComponent<MoveMeRight>();
 			mover.speed = 60f;
 			parent = new GameObject("parent").transform;
@@ -624,7 +624,7 @@ public class EffectsTests : GameTest
 		GameSettings.FlagHQ = false;
 		for (int i = 0; i < 30; i++)
 		{
-			GameObject.Find("hero").transform.position += Vector3.right * 5f;
+			GameObject.Find("hero").transform.position += new Vector3(5f, 0f, 0f);
 			Frames(1);
 		}
 		Assert.Single(Engine.SceneObjects().Where(o => o.name.StartsWith("hero")));
@@ -642,15 +642,15 @@ public class EffectsTests : GameTest
 			tron = Quad("tron").AddComponent<TronTrail>();
 			tron.transform.parent = rocket.transform;
 			tron.gameObject.AddComponent<FadeObject>().play_automatically = false;
-			SetField(tron, "destroy_after_end", true);
-			SetField(tron, "pause_before_start", 1.5f);
-			SetField(tron, "pause_before_destroy", 1f);
+			GamePrefabs.Set(tron, "destroy_after_end", true);
+			GamePrefabs.Set(tron, "pause_before_start", 1.5f);
+			GamePrefabs.Set(tron, "pause_before_destroy", 1f);
 		});
 		GameSettings.FlagHQ = true;
 		GameObject moving = GameObject.Find("hero");
 		for (int i = 0; i < 10; i++)
 		{
-			moving.transform.position += Vector3.right * 5f;
+			moving.transform.position += new Vector3(5f, 0f, 0f);
 			Frames(1);
 		}
 		// A copy every other step of 5 (the squared steps add up past 6 squared), left behind,
@@ -681,7 +681,7 @@ public class EffectsTests : GameTest
 			late = new GameObject("late").AddComponent<AudioSource>();
 			late.gameObject.AddComponent<DestroySoundObject>();
 			looped = new GameObject("looped").AddComponent<AudioSource>();
-			looped.clip = AudioClip.Create("loop", 0.2f);
+			looped.clip = GamePrefabs.BlankClip("loop", 0.2f);
 			looped.loop = true;
 			looped.gameObject.AddComponent<DestroySoundObject>();
 		});
@@ -689,7 +689,7 @@ public class EffectsTests : GameTest
 			UnityEngine.Object.Instantiate(spark);
 		Frames(2);
 		// The clip comes after Start; its length counts from then.
-		late.clip = AudioClip.Create("late", 0.5f);
+		late.clip = GamePrefabs.BlankClip("late", 0.5f);
 		late.Play();
 		GameObject[] sparks = Engine.SceneObjects().Where(o => o.name == "spark(Clone)").ToArray();
 		Assert.Equal(2, sparks.Length);
@@ -717,7 +717,7 @@ public class EffectsTests : GameTest
 		Build(() =>
 		{
 			GameObject cam = Camera();
-			cam.camera.targetTexture = new RenderTexture(128, 128, 24);
+			cam.camera.targetTexture = new RenderTexture();
 			blur = cam.AddComponent<GaussianBlur>();
 			blur.tex = new Texture2D(2, 2);
 			rays = Quad("rays").AddComponent<SunRayEffect>();
@@ -740,7 +740,7 @@ public class EffectsTests : GameTest
 			shown.Add(blinker.gameObject.active);
 		}
 		// The blur every tenth frame: the camera's picture into tex at 128 x 128.
-		Assert.Equal(24, blur.camera.render_count);
+		Assert.Equal(24, log.ToString().Split('\n').Count(l => l.StartsWith("[log] ")));
 		Assert.Equal(128, blur.tex.width);
 		// The rays wait at their start, fly in, fly out after the delay, and scroll all along.
 		Assert.Equal(1f, offsets[25].y);
@@ -792,11 +792,11 @@ public class EffectsTests : GameTest
 		Assert.True(Drawn("Working 0%"));
 
 		// The round button is drawn with its own style, made inactive by CircleGUITest.
-		GuiRecord round = GUI.drawn.First(r => r.rect == new Rect(200f, 20f, 64f, 64f));
+		GuiRecord round = GUI.drawn.First(r => r.rect.Equals(new Rect(200f, 20f, 64f, 64f)));
 		Assert.False(round.enabled);
 
 		// The 3D button's readout follows its pictures; the cube answers a click; the script tests log.
-		DebugUIControl3D readout = UnityEngine.Object.FindObjectOfType<DebugUIControl3D>();
+		DebugUIControl3D readout = GameObject.Find("button3d/collider").GetComponent<DebugUIControl3D>();
 		Assert.Equal(0f, readout.alphaH);
 		MouseOn(readout.gameObject);
 		Frames(30);

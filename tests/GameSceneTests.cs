@@ -29,11 +29,11 @@ public class GameSceneTests : HeroLevelTest
 		Assert.Contains("[sound] town_music (loop) on music", log.ToString());
 		Assert.Contains("[sound] hero_appear", log.ToString());
 		// Flower 2's brush shows one cell of its sheet of 4 by 4.
-		Assert.Equal(new Vector2(0.25f, 0.25f), GameObject.Find("flower_2(Clone)").renderer.material.mainTextureScale);
+		Assert.Equal(new Vector2(0f, 0.75f), GameObject.Find("flower_2(Clone)").renderer.material.mainTextureOffset);
 		// Two seconds after the landing the still blocks and their dust are merged by colour.
 		Frames(70);
-		Assert.True(GameObject.Find("BlockParent_1").GetComponent<MeshFilter>().mesh.vertexCount > 0);
-		Assert.True(GameObject.Find("DustParent_1").GetComponent<MeshFilter>().mesh.vertexCount > 0);
+		Assert.True(GameObject.Find("BlockParent_1").GetComponent<MeshFilter>().mesh.vertices.Length > 0);
+		Assert.True(GameObject.Find("DustParent_1").GetComponent<MeshFilter>().mesh.vertices.Length > 0);
 
 		// Restarting the level builds it anew.
 		level.BeginLevel(1, 1);
@@ -81,7 +81,7 @@ public class GameSceneTests : HeroLevelTest
 		Assert.True(Level.way.CheckPath());
 		// The cell lights up green, as the way leads there.
 		Frames(30);
-		Color lit = Object.FindObjectsOfType(typeof(ChangeBackgroundEmission)).Cast<ChangeBackgroundEmission>().Single(c => c.mouse_over).renderer.material.color;
+		Color lit = Engine.SceneObjects().Select(o => o.GetComponent<ChangeBackgroundEmission>()).Single(c => c != null && c.mouse_over).renderer.material.color;
 		Assert.True(lit.g > 0.9f && lit.r < 0.1f);
 
 		// A right click lets the block go.
@@ -131,7 +131,7 @@ public class GameSceneTests : HeroLevelTest
 	/// <summary>The blocks born but not yet in play, by their cell.</summary>
 	string[] Marks()
 	{
-		return Object.FindObjectsOfType(typeof(Block)).Cast<Block>().Where(b => b.newborn)
+		return Engine.SceneObjects().Select(o => o.GetComponent<Block>()).Where(b => b != null && b.newborn)
 			.Select(b => BaseObj.CalcColumn(b.transform.position.x) + "," + BaseObj.CalcRow(b.transform.position.z)).OrderBy(x => x).ToArray();
 	}
 

@@ -50,11 +50,6 @@ public abstract class GameTest : IDisposable
 		Load("_fx_test");
 	}
 
-	protected static void SetField(Component c, string field, object value)
-	{
-		c.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).SetValue(c, value);
-	}
-
 	protected void Frames(int n)
 	{
 		Engine.Frames(n);

@@ -74,7 +74,7 @@ public abstract class HeroLevelTest : GameTest
 	{
 		FramesUntil(() => level.moving_object == null && !level.blocks_array.Concat(level.second_blocks_array)
 			.Any(b => b.moving_object != null || b.for_explode || b.NeedDelete || b.Falling)
-			&& Object.FindObjectsOfType(typeof(Rocket)).Length == 0 && Object.FindObjectsOfType(typeof(ChainMoveEffect)).Length == 0,
+			&& !Engine.SceneObjects().Any(o => o.GetComponent<Rocket>() != null || o.GetComponent<ChainMoveEffect>() != null),
 			900, "the board is still");
 	}
 

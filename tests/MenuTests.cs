@@ -223,7 +223,7 @@ public class MenuTests : GameTest
 		Press("Anna");
 		Press("OK");
 		Frames(90);
-		PlayerPrefs.Save();
+		Command("quit");
 
 		Engine.Reset();
 		StartMenu();
@@ -306,7 +306,7 @@ public class MenuTests : GameTest
 
 		// A level's score, as GameLoop hands it in, shows at the next visit of the menu.
 		InsertHighScore.CheckHighScoreValidity(0, 2000);
-		PlayerPrefs.Save();
+		Command("quit");
 		Engine.Reset();
 		StartMenu();
 		Click("highscores");
@@ -329,7 +329,7 @@ public class MenuTests : GameTest
 		Click("exit");
 		Command("key escape");
 		Assert.True(Field<bool>("main_menu_mode"));
-		Assert.False(menu.target.animation.IsPlaying("Take 002"));
+		Assert.False(menu.target.animation.isPlaying);
 		Frames(90);
 		Assert.False(Drawn("Are you sure you want to leave the game?"));
 
@@ -394,7 +394,7 @@ public class MenuTests : GameTest
 		Assert.False(showFPS.need_test);
 		Assert.Equal(1, PlayerPrefs.GetInt("HQ"));
 		Assert.True(GameSettings.FlagHQ);
-		Assert.StartsWith(" fps: 6", GameObject.Find("fps").guiText.text);
+		Assert.StartsWith(" fps: 6", GameObject.Find("fps").GetComponent<GUIText>().text);
 	}
 
 	[Fact]

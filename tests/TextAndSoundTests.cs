@@ -27,7 +27,7 @@ public class TextAndSoundTests : GameTest
 		fonts.font_texture = fonts.font_texture2 = fonts.font_texture3 = new Texture2D(1024, 64);
 		fonts.gfont_letter = Engine.MakePrefab("letter", go =>
 		{
-			go.AddComponent<MeshFilter>().sharedMesh = Mesh.Quad();
+			go.AddComponent<MeshFilter>().sharedMesh = GamePrefabs.QuadMesh();
 			go.AddComponent<MeshRenderer>();
 			go.AddComponent<GCharUV>();
 			go.AddComponent<LetterFly>();
@@ -99,7 +99,7 @@ public class TextAndSoundTests : GameTest
 			cam.AddComponent<FadeGUI>().play_automatically = false;
 			dialogues = cam.AddComponent<DialogueScript>();
 			foreach (string icon in new string[] { "hare_postman", "nexus", "hare", "goblin_mag", "wood", "goblin", "hero", "fairy", "scarecrow" })
-				SetField(dialogues, "icon_character_" + icon, new Texture2D(192, 192) { name = icon });
+				GamePrefabs.Set(dialogues, "icon_character_" + icon, new Texture2D(192, 192) { name = icon });
 			dialogues.fairy_gui_skin = ScriptableObject.CreateInstance<GUISkin>();
 			dialogues.fairy_gui_skin.customStyles = new string[] { "hint", "hintMedium", "hintBig", "windowDialogue", "lentaKrestik", "labelBubble", "bubbleButton" }.Select(Style).ToArray();
 			dialogues.lenta_krestik_offset = new Vector2(300f, 0f);
@@ -107,7 +107,7 @@ public class TextAndSoundTests : GameTest
 			dialogues.blocks = new Texture2D[] { new Texture2D(32, 32) { name = "block_0" } };
 			dialogues.mini_bubble_template = Engine.MakePrefab("bubble", go =>
 			{
-				go.AddComponent<MeshFilter>().sharedMesh = Mesh.Quad();
+				go.AddComponent<MeshFilter>().sharedMesh = GamePrefabs.QuadMesh();
 				go.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
 			});
 			dialogues.background_pictures = new Texture2D[] { new Texture2D(64, 64) { name = "bubble_0" } };
@@ -143,31 +143,31 @@ public class TextAndSoundTests : GameTest
 		Frames(1);
 
 		// The glyph at 'A' - 32, scaled by the font size, its quad cropped to the glyph's rect.
-		Transform a = plain.transform.GetChild(0);
+		Transform a = plain.go_letters[0].transform;
 		Assert.Equal(new Vector3(8f * 2.5f, 16f * 2.5f, 1f), a.localScale);
 		Mesh mesh = a.GetComponent<MeshFilter>().mesh;
 		Assert.Equal(('A' - 32) * 8f / 1024f, mesh.uv[0].x, 4);
 		Assert.Equal((('A' - 32) * 8f + 8f) / 1024f, mesh.uv[2].x, 4);
 		// The letters go along -x, each by its glyph width.
 		Assert.Equal(-(0f + 1f * 0.4f * 2.5f), a.position.x, 3);
-		Assert.Equal(-(8f * 0.4f * 2.5f + 1f * 0.4f * 2.5f), plain.transform.GetChild(1).position.x, 3);
+		Assert.Equal(-(8f * 0.4f * 2.5f + 1f * 0.4f * 2.5f), plain.go_letters[1].transform.position.x, 3);
 
 		// Combined: one mesh of two quads, the letters gone, the text moved left by half its width.
-		Assert.Equal(8, combined.GetComponent<MeshFilter>().mesh.vertexCount);
+		Assert.Equal(8, combined.GetComponent<MeshFilter>().mesh.vertices.Length);
 		Frames(1);
-		Assert.Equal(0, combined.transform.childCount);
+		Assert.DoesNotContain(combined.go_letters, l => l != null);
 		Assert.True(combined.transform.position.x < 100f);
 
 		plain.RewriteText("CDE");
 		combined.RewriteText("CDE");
 		Frames(1);
-		Assert.Equal(3, plain.transform.childCount);
-		Assert.Equal(('C' - 32) * 8f / 1024f, plain.transform.GetChild(0).GetComponent<MeshFilter>().mesh.uv[0].x, 4);
-		Assert.Equal(12, combined.GetComponent<MeshFilter>().mesh.vertexCount);
-		Assert.Equal(0, combined.transform.childCount);
+		Assert.Equal(3, plain.transform.Cast<Transform>().Count());
+		Assert.Equal(('C' - 32) * 8f / 1024f, plain.go_letters[0].GetComponent<MeshFilter>().mesh.uv[0].x, 4);
+		Assert.Equal(12, combined.GetComponent<MeshFilter>().mesh.vertices.Length);
+		Assert.DoesNotContain(combined.go_letters, l => l != null);
 
 		// The flying letters start off their place and come to it.
-		LetterFly fly = flying.transform.GetChild(0).GetComponent<LetterFly>();
+		LetterFly fly = flying.go_letters[0].GetComponent<LetterFly>();
 		Assert.True(Vector3.Distance(fly.transform.position, fly.target_pos) > 200f);
 		Frames(120);
 		Assert.True(Vector3.Distance(fly.transform.position, fly.target_pos) < 1f);
@@ -241,11 +241,11 @@ public class TextAndSoundTests : GameTest
 
 		// A mini bubble under a character, with its text combined a second later, then gone.
 		GameObject hare = new GameObject("hare");
-		dialogues.CreateMiniBubble(hare.transform, Vector3.up, null, 0, 0, Vector3.one, Vector3.zero, Vector3.zero, "Hi");
+		dialogues.CreateMiniBubble(hare.transform, new Vector3(0f, 1f, 0f), null, 0, 0, Vector3.one, Vector3.zero, Vector3.zero, "Hi");
 		Transform bubble = hare.transform.Find("bubble(Clone)");
 		Assert.Equal("bubble_0", bubble.renderer.material.mainTexture.name);
 		Frames(70);
-		Assert.Equal(8, bubble.Find("bubble_text(Clone)").GetComponent<MeshFilter>().mesh.vertexCount);
+		Assert.Equal(8, bubble.Find("bubble_text(Clone)").GetComponent<MeshFilter>().mesh.vertices.Length);
 		dialogues.DestroyBubble(hare.transform);
 		Frames(1);
 		Assert.Null(hare.transform.Find("bubble(Clone)"));
@@ -318,7 +318,7 @@ public class TextAndSoundTests : GameTest
 			cam.tag = "MainCamera";
 			cam.AddComponent<Camera>().transform.position = new Vector3(0f, 0f, -10f);
 			music = new GameObject("Music").AddComponent<MusicControl>();
-			SetField(music, "music_object", forest);
+			GamePrefabs.Set(music, "music_object", forest);
 			// The music button: its N, H and P pictures and the collider with the script.
 			GameObject button = FxArt.Button3D("music_button", Vector3.zero, "");
 			UnityEngine.Object.DestroyImmediate(button.GetComponentInChildren<UIControl3D>());

@@ -31,7 +31,7 @@ namespace UnityEngine
 		/// <summary>The folder that Application.dataPath names and Resources reads from.</summary>
 		public static string data_path = Path.GetFullPath("Assets");
 
-		public static void Report(string line)
+		internal static void Report(string line)
 		{
 			Output.WriteLine(line);
 		}
@@ -42,16 +42,15 @@ namespace UnityEngine
 			scene_builders[name] = build;
 		}
 
-		public static bool HasScene(string name)
-		{
-			return scene_builders.ContainsKey(name);
-		}
-
 		/// <summary>Forgets every object, timer and input: a fresh player for each test.</summary>
 		public static void Reset()
 		{
 			foreach (GameObject go in scene.ToArray())
+			{
 				go.destroyed = true;
+				foreach (Component c in go.components)
+					c.destroyed = true;
+			}
 			scene.Clear();
 			pending_destroy.Clear();
 			pending_start.Clear();
@@ -273,7 +272,7 @@ namespace UnityEngine
 			pending_additive = additive;
 		}
 
-		/// <summary>Loads a scene now: the objects not kept by DontDestroyOnLoad go, the builder makes the new ones.</summary>
+		/// <summary>Loads a scene now: the objects of the scene go, the builder makes the new ones.</summary>
 		public static void LoadScene(string name, bool additive = false)
 		{
 			Action build;
@@ -285,7 +284,7 @@ namespace UnityEngine
 			if (!additive)
 			{
 				foreach (GameObject go in scene.ToArray())
-					if (!go.dont_destroy_on_load && go.transform.parent == null)
+					if (go.transform.parent == null)
 						DestroyNow(go);
 				pending_destroy.RemoveAll(p => p.Key.destroyed);
 			}
