@@ -355,7 +355,7 @@ public partial class GamePausedWindow : MonoBehaviour
 
 		// When level progress cannot be read, last_level stays 0, which leads back into the menu
 		// rather than the game entry point.
-		if (last_level > 3) 
+		if (last_level > 1) 
 		{
 			MegaGUI.entered_from_game = true;
 		}

@@ -291,7 +291,7 @@ public class MagicAndPauseTests : HeroLevelTest
 	}
 
 	[Fact]
-	public void MainMenuAsksThenGoesToTheMenu()
+	public void MainMenuAndExitToMapAskThenGoWhereTheySay()
 	{
 		StartFromLogos(1, 0);
 		// A level finished first: the game was entered from the one before.
@@ -314,6 +314,22 @@ public class MagicAndPauseTests : HeroLevelTest
 		Assert.True(MegaGUI.entered_from_game_into_menu);
 		Frames(120);
 		Assert.Equal("_Splash", Application.loadedLevelName);
+
+		// From 1-3 on, the window's way out leads to the map.
+		StartFromLogos(1, 1);
+		Command("type nxtli");
+		FramesUntil(() => level.level_num == 3, 600, "the next level");
+		Command("key Escape");
+		Frames(40);
+		Command("press Exit To Map");
+		Frames(40);
+		Assert.True(Drawn("Are sure want to go to map?"));
+		Command("press Yes");
+		FramesUntil(() => Application.loadedLevelName == "_Splash", 600, "the menu scene");
+		Frames(120);
+		Assert.True(MegaGUI.entered_from_game);
+		MegaGUI menu = Camera.main.GetComponent<MegaGUI>();
+		Assert.True((bool)typeof(MegaGUI).GetField("map_mode", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(menu));
 	}
 
 	[Fact]
