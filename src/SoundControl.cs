@@ -72,8 +72,8 @@ public class SoundControl : MonoBehaviour
 
     private void LoadSoundNames()
     {
-        // Tables are static, so a second call from PlaySound or another instance must not rebuild
-        // them.
+        // Tables are static, so a second call from PlaySound must not rebuild them. The flag is per
+        // instance: each scene's own SoundControl reads the XML again.
         if (is_load)
         {
             return;
@@ -138,11 +138,11 @@ public class SoundControl : MonoBehaviour
             string extension = _name.Remove(0, _name.Length - 4);
             if (extension == ".ogg")
             {
-                clips.Add(_key, www.oggVorbis);
+                clips[_key] = www.oggVorbis;
             }
             else
             {
-                clips.Add(_key, www.audioClip);
+                clips[_key] = www.audioClip;
             }
         }
 
@@ -183,7 +183,7 @@ public class SoundControl : MonoBehaviour
             // Strips a four-character extension because Resources.Load takes paths without one.
             _name = _name.Remove(_name.Length - 4);
             AudioClip clip = (AudioClip) Resources.Load(this.sound_path + _name);
-            clips.Add(_key, clip);
+            clips[_key] = clip;
         }
 
         if (_source != null)
