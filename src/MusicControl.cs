@@ -350,8 +350,9 @@ public class MusicControl : MonoBehaviour
             {
                 value = false;
             }
-            // Requests that change nothing, and any request while the music is muted, are ignored.
-            if ( voice == null || value == is_play_voice || music == null || music.volume == 0 )
+            // Requests that change nothing, and a request to switch on while the music is muted,
+            // are ignored.
+            if ( voice == null || value == is_play_voice || music == null || ( value && music.volume == 0 ) )
             {
                 return;
             }
@@ -367,6 +368,7 @@ public class MusicControl : MonoBehaviour
                 voice.ignoreListenerVolume = true;
                 voice.volume = 0;
                 start_voice = true;
+                finish_voice = false;
                 voice.Play();
                 // Starting at the music's sample position keeps the voice in step with the music.
                 voice.timeSamples = music.timeSamples;
@@ -374,6 +376,7 @@ public class MusicControl : MonoBehaviour
             else
             {
                 finish_voice = true;
+                start_voice = false;
             }
         }
     }
