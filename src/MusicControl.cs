@@ -285,6 +285,7 @@ public class MusicControl : MonoBehaviour
             ambient.volume = 1;
             ambient_night.volume = 0;
             ambient_night.Stop();
+            ToggleNightMode( false, 0 );
         }
     }
 
