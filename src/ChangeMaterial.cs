@@ -238,17 +238,18 @@ public class ChangeMaterial : BaseObj {
 		anim_tex = (AnimatedTexture)GetComponent(typeof(AnimatedTexture));
 
 		// Cached after reading renderer.material, which is this object's own instance, so
-		// switching back restores it.
+		// switching back restores it. Slots 2 and 3 are rewritten in place, so their looks are
+		// kept as copies.
 		standart_mat = renderer.material;
 
 		if(renderer.materials.Length > 1)
 		{
-			standart_mat_2 = renderer.materials[1];
+			standart_mat_2 = new Material(renderer.materials[1]);
 			curr_mat_2 = standart_mat_2;
 
 			if(renderer.materials.Length > 2)
 			{
-				standart_mat_3 = renderer.materials[2];
+				standart_mat_3 = new Material(renderer.materials[2]);
 				curr_mat_3 = standart_mat_3;
 			}
 		}

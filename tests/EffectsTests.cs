@@ -374,6 +374,9 @@ public class EffectsTests : GameTest
 		ChangeEmmisionColor gem = null; ChestEmissionRed chest = null; ChangeBackgroundEmission cell = null;
 		ChangeMaterial block = null; ChangeMaterialInFrozen frozen = null; SetMaterial setter = null; ChangeShadow shadow = null;
 		Material fast = GamePrefabs.Mat("acceleration_r2l"), ice = GamePrefabs.Mat("ice");
+		Material liquid = GamePrefabs.Mat("liquid"), fast_liquid = GamePrefabs.Mat("acceleration_r2l_liquid");
+		liquid.color = Color.blue;
+		fast_liquid.color = Color.red;
 		Build(() =>
 		{
 			Camera();
@@ -391,8 +394,10 @@ public class EffectsTests : GameTest
 			GamePrefabs.Set(cell, "cross_for_disabled", Engine.MakePrefab("cross", go => GamePrefabs.Quad(go, "cross")));
 			AnimatedTexture sheet = Sheet("block");
 			sheet.gameObject.AddComponent<AnimationControl>().animation_1_cells = 16;
+			sheet.gameObject.renderer.sharedMaterials = new Material[] { sheet.gameObject.renderer.sharedMaterial, liquid };
 			block = sheet.gameObject.AddComponent<ChangeMaterial>();
 			block.mat_acceleration_r2l = fast;
+			block.mat_acceleration_r2l_liquid = fast_liquid;
 			frozen = Sheet("frozen").gameObject.AddComponent<ChangeMaterialInFrozen>();
 			frozen.other_mat = ice;
 			frozen.other_mat_total_cells = 4;
@@ -433,7 +438,8 @@ public class EffectsTests : GameTest
 		FramesUntil(() => !cell.enabled, 300, "the cell back to its colour");
 		Assert.Null(cell.transform.Find("cross(Clone)"));
 
-		// A block moving along x, sped up, takes its acceleration material; frozen ice plays its own once.
+		// A block moving along x, sped up, takes its acceleration materials, and its own again when it
+		// slows down; frozen ice plays its own once.
 		for (int i = 0; i < 3; i++)
 		{
 			block.transform.position += new Vector3(1f, 0f, 0f);
@@ -442,6 +448,9 @@ public class EffectsTests : GameTest
 		Assert.Equal(1, block.Direction);
 		block.Acceleration = true;
 		Assert.Same(fast, block.renderer.sharedMaterial);
+		Assert.Equal(Color.red, block.renderer.materials[1].color);
+		block.Acceleration = false;
+		Assert.Equal(Color.blue, block.renderer.materials[1].color);
 		frozen.SetOtherMaterial();
 		Assert.Same(ice, frozen.renderer.sharedMaterial);
 		FramesUntil(() => frozen.IsCurrentAnimFinished(), 10, "the ice clip ends");
