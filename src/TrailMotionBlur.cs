@@ -84,14 +84,14 @@ public class TrailMotionBlur : MonoBehaviour {
 			speed = trajectory.magnitude/Time.deltaTime;
 		}
 		if(check_distance)
-			cur_distance += (transform.position - last_pos).sqrMagnitude;
+			cur_distance += (transform.position - last_pos).magnitude;
 		
 		// Updated before the check so the next frame measures only its own movement.
 		last_pos = transform.position;
 		
 		if(( (check_time && cur_time_to_trail > time_to_trail)  ||
 				(check_speed && speed > min_speed)) ||
-				(check_distance && cur_distance > distance_to_trail*distance_to_trail) )
+				(check_distance && cur_distance > distance_to_trail) )
 		{		
 			cur_time_to_trail = 0;
 			cur_distance = 0;

@@ -662,14 +662,21 @@ public class EffectsTests : GameTest
 			moving.transform.position += new Vector3(5f, 0f, 0f);
 			Frames(1);
 		}
-		// A copy every other step of 5 (the squared steps add up past 6 squared), left behind,
-		// fading; each goes after a second.
+		// A copy every other step of 5 (the steps add up past 6), left behind, fading; each goes
+		// after a second.
 		GameObject[] copies = Engine.SceneObjects().Where(o => o.name == "hero(Clone)").ToArray();
 		Assert.InRange(copies.Length, 4, 5);
 		Assert.True(copies.All(c => c.transform.position.x < moving.transform.position.x));
 		Assert.True(copies.First().renderer.material.color.a < copies.Last().renderer.material.color.a);
 		Frames(61);
 		Assert.Empty(Engine.SceneObjects().Where(o => o.name == "hero(Clone)"));
+		// Small steps add up the same way: seven steps of 1 pass 6.
+		for (int i = 0; i < 8; i++)
+		{
+			moving.transform.position += new Vector3(1f, 0f, 0f);
+			Frames(1);
+		}
+		Assert.Single(Engine.SceneObjects().Where(o => o.name == "hero(Clone)"));
 
 		// A tron trail without points waits, fades, then removes its rocket.
 		Assert.False(tron.GetComponent<FadeObject>().IsPlaying());
