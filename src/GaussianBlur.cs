@@ -39,6 +39,9 @@ public class GaussianBlur : MonoBehaviour {
     OutBlurTexture.Apply();
     // A round trip through PNG copies the result into tex, which must be assigned.
     tex.LoadImage(OutBlurTexture.EncodeToPNG());
+    // Both work textures are made anew each time, so they go at once.
+    Destroy(SourceBlurTexture);
+    Destroy(OutBlurTexture);
   }
   void Update()
   {
