@@ -11,6 +11,7 @@ public class WhiteFader : MonoBehaviour
   public float white_screen_speed_appear = 0.25f;
   bool k = true;
   float fade_alpha = 1.0f;
+  float step_time = -1f;
   void DrawFadeWhiteTexture()
   {
     if (fade_texture_1 == null)
@@ -18,18 +19,20 @@ public class WhiteFader : MonoBehaviour
     if (fade_texture_2 == null)
       fade_texture_2 = (Texture)Resources.Load("_GUI/tx_for_fade");
     // k true fades the overlay from opaque to clear; FadeOn reverses it. At 0.25 per second a full
-    // fade takes 4 seconds.
+    // fade takes 4 seconds. OnGUI runs once per GUI event, so only the first call of a frame steps.
+    float step = step_time != Time.time ? white_screen_speed_appear * Time.deltaTime : 0f;
+    step_time = Time.time;
     if (k)
     {
       fade_texture = fade_texture_1;
-      fade_alpha -= white_screen_speed_appear * Time.deltaTime;
+      fade_alpha -= step;
       if (fade_alpha < 0)
         fade_alpha = 0;
     }
     else
     {
       fade_texture = fade_texture_2;
-      fade_alpha += white_screen_speed_appear * Time.deltaTime;
+      fade_alpha += step;
       if (fade_alpha > 1.0f)
         fade_alpha = 1.0f;
     }
