@@ -3,11 +3,12 @@ using UnityEngine;
 public class FadeShadow : MonoBehaviour
 {	
 	/// <summary>
-	/// The state and colour are static, so every shadow shares one alpha. Each instance's Update
-	/// adds the frame time again, so with N shadows the fade is N times faster.
+	/// The state and colour are static, so every shadow shares one alpha. Only the first shadow to
+	/// update in a frame steps it, so the fade takes the same time however many shadows there are.
 	/// </summary>
 	static bool shadow_enabled = false;
 	static Color shadow_color = new Color(0, 0, 0, 0);
+	static float step_time = -1f;
 
 	void Start()
 	{
@@ -16,12 +17,14 @@ public class FadeShadow : MonoBehaviour
 
 	void Update ()
 	{
+		float delta = step_time != Time.time ? Level.game_delta_time : 0f;
+		step_time = Time.time;
 		if (shadow_enabled) {
-			shadow_color.a += Level.game_delta_time;
+			shadow_color.a += delta;
 			if (shadow_color.a > 1)
 				shadow_color.a = 1;
 		} else {
-			shadow_color.a -= Level.game_delta_time;
+			shadow_color.a -= delta;
 			if (shadow_color.a < 0)
 				shadow_color.a = 0;
 		}
@@ -29,8 +32,7 @@ public class FadeShadow : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Changing this fades all shadows in or out, at a rate of one unit of alpha per second per
-	/// instance.
+	/// Changing this fades all shadows in or out, at a rate of one unit of alpha per second.
 	/// </summary>
 	public static bool ShadowEnable
 	{

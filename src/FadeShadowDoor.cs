@@ -3,11 +3,12 @@ using UnityEngine;
 public class FadeShadowDoor : MonoBehaviour
 {	
 	/// <summary>
-	/// The state is static and shared by all door shadows, but kept apart from FadeShadow. Each
-	/// instance steps the shared alpha once per frame.
+	/// The state is static and shared by all door shadows, but kept apart from FadeShadow. The
+	/// first door shadow to update in a frame steps the shared alpha, once per frame.
 	/// </summary>
 	static bool shadow_enabled = false;
 	static Color shadow_color = new Color(0, 0, 0, 0);
+	static float step_time = -1f;
 	
 	void Start()
 	{
@@ -16,12 +17,14 @@ public class FadeShadowDoor : MonoBehaviour
 	
 	void Update ()
 	{
+		float delta = step_time != Time.time ? Level.game_delta_time : 0f;
+		step_time = Time.time;
 		if (shadow_enabled) {
-			shadow_color.a += Level.game_delta_time;
+			shadow_color.a += delta;
 			if (shadow_color.a > 1)
 				shadow_color.a = 1;
 		} else {
-			shadow_color.a -= Level.game_delta_time;
+			shadow_color.a -= delta;
 			if (shadow_color.a < 0)
 				shadow_color.a = 0;
 		}

@@ -8,6 +8,8 @@ public class FadeShadowGoblinMag : MonoBehaviour
 	/// </summary>
 	private static bool shadow_enabled = false;
 	private static Color shadow_color;
+	// The alpha is shared, so only the first instance to update in a frame steps it.
+	private static float step_time = -1f;
 	
 	private void Start()
 	{
@@ -16,17 +18,19 @@ public class FadeShadowGoblinMag : MonoBehaviour
 
 	private void Update()
 	{
+		float delta = step_time != Time.time ? Level.game_delta_time : 0f;
+		step_time = Time.time;
 		if(shadow_enabled)
 		{
 			// Alpha ramps at one unit per game second, so a full fade from 0 to 1 takes one second
 			// of game time.
-			shadow_color.a += Level.game_delta_time;
+			shadow_color.a += delta;
 			if(shadow_color.a > 1.0f)
 				shadow_color.a = 1.0f;
 		}
 		else
 		{
-			shadow_color.a -= Level.game_delta_time;
+			shadow_color.a -= delta;
 			if(shadow_color.a < 0)
 				shadow_color.a = 0;
 		}

@@ -274,8 +274,8 @@ public class EffectsTests : GameTest
 		fc.Show();
 		FadeShadow.ShadowEnable = FadeShadowDoor.ShadowEnable = true;
 		Frames(15);
-		// Two shadows step their shared alpha twice a frame, the door's once.
-		Assert.Equal(0.5f, Alpha(shadow), 1);
+		// Two shadows step their shared alpha once a frame, as the door's one does.
+		Assert.Equal(0.25f, Alpha(shadow), 1);
 		Assert.Equal(0.25f, Alpha(door), 1);
 		FramesUntil(() => f4.IsMinimum(), 90, "out");
 		FramesUntil(() => fo == null && f2.IsMinimum() && fw.fade_c[0].a < 0.01f, 90, "all out");
