@@ -14,12 +14,12 @@ public class ChainLightEffect : MonoBehaviour {
 		LineRenderer line = tile.GetComponentInChildren<LineRenderer>();
 
 		// The line gets one vertex per 128 units of distance plus both ends, e.g. a 256-unit gap
-		// gives 4 vertices at t = 0, 0.5, 1 and 1.5.
+		// gives 4 vertices at t = 0, 0.5, 1 and 1.5 (Lerp holds the last at the child end).
 		float offset = (parent_pos - child_pos).magnitude;
 
 		line.SetVertexCount((int)(offset/128f + 2f));
 
-		for (int i = 0; i < offset/128f + 1f; i++) 
+		for (int i = 0; i < (int)(offset/128f + 2f); i++) 
 		{
 			Vector3 next = Vector3.Lerp(parent_pos, child_pos, ((float)i)/(offset/128f));
 			
