@@ -145,7 +145,7 @@ public class MagicFlyEffect : MonoBehaviour {
     /// <summary>
     /// Aims 30 units above the character plus target_offset. A Character component is tried first
     /// and Hero is checked only if it is absent. Number 9 keeps SetGoToPosition from overwriting
-    /// this target.
+    /// this target, and gives the effect color 9.
     /// </summary>
     public void SetGoToCharacter(GameObject _character, int _combo_count)
     {
@@ -158,6 +158,7 @@ public class MagicFlyEffect : MonoBehaviour {
         if (nexus==null)
             girl = _character.GetComponent(typeof(Hero)) as Hero;
         magic_flask_num = 9;
+        SetEffectColors();
     }
 
     /// <summary>
