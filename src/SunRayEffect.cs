@@ -84,7 +84,7 @@ public partial class SunRayEffect : MonoBehaviour {
 			// before it snaps back to the end value.
 			if(uv_y > uv_scroll_length_y - fly_error)
 			{
-				fly_in_mode = false;
+				fly_out_mode = false;
 
 				uv_y = uv_scroll_length_y;
 			}
