@@ -142,7 +142,7 @@ public partial class AnimatedTexture:MonoBehaviourEx
 	void Start ()
 	{
 		if (random_flag)
-			Frame = Random.Range (0, total_cells - 1);		
+			Frame = Random.Range (0, total_cells);		
 		if (random_pause)
 			paused_before_start = Random.Range (0, random_pause_max_time);
 		// Pause runs SetSpriteAnimation first, so the starting frame is drawn even when not
@@ -152,7 +152,8 @@ public partial class AnimatedTexture:MonoBehaviourEx
 		flipflop_state = true;
 		SetSpriteAnimation();
 		start_time = 0;
-		begin_time = Time.time;
+		// A paused clip keeps its elapsed time there instead: none yet.
+		begin_time = paused ? 0f : Time.time;
 		wait_end = false;
 	}
 	
