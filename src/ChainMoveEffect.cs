@@ -85,7 +85,7 @@ public class ChainMoveEffect : MonoBehaviour {
 						{
 							Block b = block_for_destroy[i];
 
-							if((b.transform.position - start_pos).sqrMagnitude > dist)
+							if(b != null && (b.transform.position - start_pos).sqrMagnitude > dist)
 							{
 								dist = (b.transform.position - start_pos).sqrMagnitude;
 								index = i;
