@@ -274,8 +274,8 @@ public class EffectsTests : GameTest
 		fc.Show();
 		FadeShadow.ShadowEnable = FadeShadowDoor.ShadowEnable = true;
 		Frames(15);
-		// Two shadows step their shared alpha twice a frame, the door's once.
-		Assert.Equal(0.5f, Alpha(shadow), 1);
+		// Two shadows step their shared alpha once a frame, as the door's one does.
+		Assert.Equal(0.25f, Alpha(shadow), 1);
 		Assert.Equal(0.25f, Alpha(door), 1);
 		FramesUntil(() => f4.IsMinimum(), 90, "out");
 		FramesUntil(() => fo == null && f2.IsMinimum() && fw.fade_c[0].a < 0.01f, 90, "all out");
@@ -374,6 +374,9 @@ public class EffectsTests : GameTest
 		ChangeEmmisionColor gem = null; ChestEmissionRed chest = null; ChangeBackgroundEmission cell = null;
 		ChangeMaterial block = null; ChangeMaterialInFrozen frozen = null; SetMaterial setter = null; ChangeShadow shadow = null;
 		Material fast = GamePrefabs.Mat("acceleration_r2l"), ice = GamePrefabs.Mat("ice");
+		Material liquid = GamePrefabs.Mat("liquid"), fast_liquid = GamePrefabs.Mat("acceleration_r2l_liquid");
+		liquid.color = Color.blue;
+		fast_liquid.color = Color.red;
 		Build(() =>
 		{
 			Camera();
@@ -391,8 +394,10 @@ public class EffectsTests : GameTest
 			GamePrefabs.Set(cell, "cross_for_disabled", Engine.MakePrefab("cross", go => GamePrefabs.Quad(go, "cross")));
 			AnimatedTexture sheet = Sheet("block");
 			sheet.gameObject.AddComponent<AnimationControl>().animation_1_cells = 16;
+			sheet.gameObject.renderer.sharedMaterials = new Material[] { sheet.gameObject.renderer.sharedMaterial, liquid };
 			block = sheet.gameObject.AddComponent<ChangeMaterial>();
 			block.mat_acceleration_r2l = fast;
+			block.mat_acceleration_r2l_liquid = fast_liquid;
 			frozen = Sheet("frozen").gameObject.AddComponent<ChangeMaterialInFrozen>();
 			frozen.other_mat = ice;
 			frozen.other_mat_total_cells = 4;
@@ -433,7 +438,8 @@ public class EffectsTests : GameTest
 		FramesUntil(() => !cell.enabled, 300, "the cell back to its colour");
 		Assert.Null(cell.transform.Find("cross(Clone)"));
 
-		// A block moving along x, sped up, takes its acceleration material; frozen ice plays its own once.
+		// A block moving along x, sped up, takes its acceleration materials, and its own again when it
+		// slows down; frozen ice plays its own once.
 		for (int i = 0; i < 3; i++)
 		{
 			block.transform.position += new Vector3(1f, 0f, 0f);
@@ -442,6 +448,9 @@ public class EffectsTests : GameTest
 		Assert.Equal(1, block.Direction);
 		block.Acceleration = true;
 		Assert.Same(fast, block.renderer.sharedMaterial);
+		Assert.Equal(Color.red, block.renderer.materials[1].color);
+		block.Acceleration = false;
+		Assert.Equal(Color.blue, block.renderer.materials[1].color);
 		frozen.SetOtherMaterial();
 		Assert.Same(ice, frozen.renderer.sharedMaterial);
 		FramesUntil(() => frozen.IsCurrentAnimFinished(), 10, "the ice clip ends");
@@ -653,14 +662,21 @@ public class EffectsTests : GameTest
 			moving.transform.position += new Vector3(5f, 0f, 0f);
 			Frames(1);
 		}
-		// A copy every other step of 5 (the squared steps add up past 6 squared), left behind,
-		// fading; each goes after a second.
+		// A copy every other step of 5 (the steps add up past 6), left behind, fading; each goes
+		// after a second.
 		GameObject[] copies = Engine.SceneObjects().Where(o => o.name == "hero(Clone)").ToArray();
 		Assert.InRange(copies.Length, 4, 5);
 		Assert.True(copies.All(c => c.transform.position.x < moving.transform.position.x));
 		Assert.True(copies.First().renderer.material.color.a < copies.Last().renderer.material.color.a);
 		Frames(61);
 		Assert.Empty(Engine.SceneObjects().Where(o => o.name == "hero(Clone)"));
+		// Small steps add up the same way: seven steps of 1 pass 6.
+		for (int i = 0; i < 8; i++)
+		{
+			moving.transform.position += new Vector3(1f, 0f, 0f);
+			Frames(1);
+		}
+		Assert.Single(Engine.SceneObjects().Where(o => o.name == "hero(Clone)"));
 
 		// A tron trail without points waits, fades, then removes its rocket.
 		Assert.False(tron.GetComponent<FadeObject>().IsPlaying());
