@@ -7,7 +7,7 @@ using System;
 
 /// <summary>
 /// Reads screenbranding/logo.xml next to the data folder, fades each listed logo in and out, then
-/// loads the next scene. A missing config skips straight to that scene.
+/// loads the next scene. A missing or unusable config skips straight to that scene.
 /// </summary>
 public class PublisherLogoHandler : MonoBehaviour {
 
@@ -61,12 +61,18 @@ public class PublisherLogoHandler : MonoBehaviour {
 			var my_bytes = FileToByteArray (file_name);
 			Debug.Log ("config found! "+file_name);
 
-			MemoryStream stream = new MemoryStream (my_bytes);
-			logo_data = UnXmlMe (logo_data, stream);
+			try {
+				MemoryStream stream = new MemoryStream (my_bytes);
+				logo_data = UnXmlMe (logo_data, stream);
+			}
+			catch (Exception) {
+				// A config that cannot be read (no bytes) or is not valid XML leaves logo_data
+				// null, as a config that deserializes to nothing does.
+			}
 			if (logo_data == null) {
-				// LoadLevel does not end this coroutine, so execution still reaches
-				// logo_data.Logos below.
+				// LoadLevel does not end this coroutine, so it is ended here.
 				LoadNextScene ();
+				yield break;
 			}
 			len = logo_data.Logos.Length;
 			logos_to_show = new Texture[len];
@@ -77,6 +83,9 @@ public class PublisherLogoHandler : MonoBehaviour {
 				if (File.Exists(file_name)) {
 					Debug.Log ("logo found! "+file_name);
 					my_bytes = FileToByteArray (file_name);
+					// A logo that cannot be read is skipped, as a missing one is.
+					if (my_bytes == null)
+						continue;
 					// The 4x4 size is a placeholder. LoadImage resizes the texture to the decoded
 					// image.
 					var t = new Texture2D(4, 4);
@@ -90,10 +99,11 @@ public class PublisherLogoHandler : MonoBehaviour {
 					Debug.Log ("logo NOT found! "+file_name);
 				}
 			}
-			// With an empty logo list nothing is shown and the next scene is never loaded from
-			// here.
+			// With an empty logo list nothing is shown and the next scene loads at once.
 			if (len > 0)
 				StartShowingLogos();
+			else
+				LoadNextScene();
 		} else {
 			Debug.Log ("config NOT found! "+file_name);
 			LoadNextScene();

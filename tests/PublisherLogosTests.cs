@@ -42,5 +42,19 @@ public class PublisherLogosTests : GameTest
 		Frames(2);
 		Assert.Contains("config NOT found!", log.ToString());
 		Assert.Equal("_ShowLogo", Application.loadedLevelName);
+
+		// A config that lists no logos, is not XML or cannot be read (held open by another) goes on
+		// the same way.
+		string config = Path.Combine(Directory.CreateDirectory(Path.Combine(temp_dir, "screenbranding")).FullName, "logo.xml");
+		foreach (string text in new string[] { "<logoData><logo_speed_appear>2</logo_speed_appear></logoData>", "<logoData><logo", "<logoData/>" })
+		{
+			File.WriteAllText(config, text);
+			using (FileStream held = text == "<logoData/>" ? new FileStream(config, FileMode.Open, FileAccess.ReadWrite, FileShare.None) : null)
+			{
+				Load("_Publisher_Logos");
+				Frames(2);
+			}
+			Assert.Equal("_ShowLogo", Application.loadedLevelName);
+		}
 	}
 }
