@@ -14,10 +14,11 @@ public class SpecialFolderManager : MonoBehaviour {
 	
 	public string GetTimeStamp()
 	{
-		// Dots, spaces and colons become dashes so the stamp can be used in a file name; the exact
-		// form depends on the current culture.
+		// Dots, slashes, spaces and colons become dashes so the stamp can be used in a file name;
+		// the exact form depends on the current culture.
 		string s = System.DateTime.Now.ToString();
 		s = s.Replace(".", "-");
+		s = s.Replace("/", "-");
 		s = s.Replace(" ", "-");
 		s = s.Replace(":", "-");
 		return s;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -838,6 +839,7 @@ public class EffectsTests : GameTest
 		string[] names = { "XDG_CONFIG_HOME", "XDG_DESKTOP_DIR" };
 		string[] before = names.Select(Environment.GetEnvironmentVariable).ToArray();
 		string cwd = Environment.CurrentDirectory;
+		CultureInfo culture = CultureInfo.CurrentCulture;
 		Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", temp_dir);
 		Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", Directory.CreateDirectory(Path.Combine(temp_dir, "Desktop")).FullName);
 		Environment.CurrentDirectory = temp_dir;
@@ -850,6 +852,8 @@ public class EffectsTests : GameTest
 			Assert.Equal(Path.Combine(app_data, "FairyTale") + Path.DirectorySeparatorChar, folders.GetSpecialFolderPath());
 			Assert.True(Directory.Exists(Path.Combine(app_data, "FairyTale")));
 			Assert.DoesNotContain(":", folders.GetTimeStamp());
+			CultureInfo.CurrentCulture = new CultureInfo("en-US");
+			Assert.DoesNotContain("/", folders.GetTimeStamp());
 
 			// F2 in the game: a screenshot beside the game and one on the desktop, a sound, a message.
 			Command("key F2");
@@ -861,6 +865,7 @@ public class EffectsTests : GameTest
 		finally
 		{
 			Environment.CurrentDirectory = cwd;
+			CultureInfo.CurrentCulture = culture;
 			for (int i = 0; i < names.Length; i++)
 				Environment.SetEnvironmentVariable(names[i], before[i]);
 		}
