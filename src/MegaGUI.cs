@@ -1061,6 +1061,7 @@ public partial class MegaGUI : MonoBehaviour
     private void ProcessEnterYourNameCancel()
     {
         enter_your_name_flag = false;
+		type_in_your_name_flag = false;
 		HideValidator();
     }
 
@@ -2385,7 +2386,7 @@ public partial class MegaGUI : MonoBehaviour
        
         Level.game_delta_time = Time.deltaTime;
         
-		if (type_in_your_name_window_show || welcome_type_in_your_name_mode)
+		if (type_in_your_name_flag || welcome_type_in_your_name_mode)
 		{
 			// GetKey (not GetKeyDown) fires on every frame that Return is held down. A second call
 			// with the same name finds a duplicate and does nothing.

@@ -189,6 +189,15 @@ public class MenuTests : GameTest
 		Assert.Equal("playerSlotSelected", GUI.drawn.Last(r => r.kind == "Button" && r.text == "Bob").style);
 		Assert.Equal("0", coins.gword);
 
+		// Cancel: Return after it makes no player of the name that was typed.
+		Press("New");
+		Frames(40);
+		TypeName("Carl");
+		Press("Cancel");
+		Frames(40);
+		Command("key Return");
+		Assert.Equal("Anna|Bob", PlayerPrefs.GetString("PlayersList"));
+
 		// Select: a click on a slot makes that player the active one, with her coins.
 		Press("Anna");
 		Frames(2);
