@@ -262,6 +262,7 @@ public partial class GamePausedWindow : MonoBehaviour
 			// preview values.
 			music_volume = InsertHighScore.GetOptionsMusicVolume();
 			sound_volume = InsertHighScore.GetOptionsSoundVolume();
+			old_sound_volume = sound_volume;
 			brightness_value = InsertHighScore.GetOptionsBrightnessValue();
 			fullscreen_toggle = InsertHighScore.GetOptionsFullscreen();
 		    fullscreen_toggle_old = fullscreen_toggle;

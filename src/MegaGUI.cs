@@ -2560,6 +2560,7 @@ public partial class MegaGUI : MonoBehaviour
         music_volume = InsertHighScore.GetOptionsMusicVolume();
         brightness_value = InsertHighScore.GetOptionsBrightnessValue();
         sound_volume = InsertHighScore.GetOptionsSoundVolume();
+        old_sound_volume = sound_volume;
         fullscreen_toggle = InsertHighScore.GetOptionsFullscreen();
         fullscreen_toggle_old = fullscreen_toggle;
         custom_cursor_toggle = InsertHighScore.GetOptionsCustomCursor();
