@@ -118,7 +118,7 @@ public class MapFlagLogic : MonoBehaviour
     /// <summary>
     /// Pulses the flag's x and y between original_scale and
     /// original_scale*(1+flag_current_scale_k); z stays 1. For example, with k 0.1 the scale goes
-    /// from 1 to 1.1. Time is held near 100 so it never grows unbounded while PingPong keeps
+    /// from 1 to 1.1. Time wraps back by 100 so it never grows unbounded while PingPong keeps
     /// oscillating.
     /// </summary>
     IEnumerator ScaleDisco()
@@ -131,7 +131,7 @@ public class MapFlagLogic : MonoBehaviour
 
             transform.localScale = new Vector3(original_scale * (1f + k), original_scale * (1f + k), 1f);
 
-            if (scale_time > 100f) scale_time = 100f;
+            if (scale_time > 100f) scale_time -= 100f;
             yield return 0;
             scale_time += FlagsManagerLogic.flag_current_speed_scale * Time.deltaTime;
         }
