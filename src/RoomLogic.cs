@@ -83,7 +83,7 @@ public class RoomLogic : MonoBehaviour
 	{
 		if(Input.GetKeyDown(KeyCode.Escape))
 		{
-			ChangeToSplashMode();
+			change_to_splash_mode = true;
 		}
 	}
 	
