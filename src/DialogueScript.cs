@@ -383,9 +383,9 @@ public partial class DialogueScript : BaseObj {
 
 		for (int i=0; i<2; i++) {
 			string id = "";
-			// Substring(0,3) throws on a non-empty line shorter than three characters, and also
-			// after the first tag is stripped if fewer than three characters remain.
-			id = line.Substring(0,3);
+			// A line shorter than three characters, also after the first tag is stripped, is read
+			// whole and matches no tag.
+			id = line.Substring(0,line.Length<3 ? line.Length : 3);
 			
 			if (id.Contains("[E]")) {
 				// Replace removes every occurrence of the tag in the line, not only the leading

@@ -196,7 +196,11 @@ public class TextAndSoundTests : GameTest
 	public void DialoguesPauseNameTheSpeakersAndCloseAndHintsMessagesAndBubblesShowAndGo()
 	{
 		PlayerPrefs.SetString("Active", "Kate");
-		DialogueScript dialogues = Dialogues(Phrases("#", "[E][L]Hello #name#!", "Bye #name#.", "##"));
+		string[] phrases = Phrases("#", "[E][L]Hello #name#!", "Bye #name#.", "##");
+		// Dialogue 2: a short answer after its speaker's tag.
+		phrases[20] = "[E]No";
+		phrases[21] = "##";
+		DialogueScript dialogues = Dialogues(phrases);
 
 		// Level 1's first dialogue: the "#" line is skipped; the hero and the fairy speak in turn.
 		Assert.True(dialogues.StartDialogue(1, 1, 1));
@@ -249,6 +253,11 @@ public class TextAndSoundTests : GameTest
 		dialogues.DestroyBubble(hare.transform);
 		Frames(1);
 		Assert.Null(hare.transform.Find("bubble(Clone)"));
+
+		// A phrase of fewer than three letters after its tag starts its dialogue too.
+		Assert.True(dialogues.StartDialogue(1, 1, 2));
+		Frames(1);
+		Assert.True(Drawn("No"));
 	}
 
 	[Fact]
