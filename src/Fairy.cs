@@ -319,6 +319,8 @@ public class Fairy : BaseObj
 				{
 					HideFairyInGame();
 					ReleasePrefabs();
+					// A flight cut short stops here, so it does not land later over the come-out.
+					move_fairy = false;
 					create_fairy_out = (GameObject)Object.Instantiate(fairy_out, transform.position, Quaternion.identity);
 					create_fairy_out.transform.parent = transform;
 					Emit(false);
@@ -371,9 +373,9 @@ public class Fairy : BaseObj
 		// Arc height is the flight distance over trajectory_y_max; e.g. a 20-unit flight with the
 		// default 5 rises 4 units at its peak.
 		float trajectory_y = diff/trajectory_y_max;
-		// Fraction of the distance still left: 1 at the start, 0 at the target. The sine bump
-		// peaks at the midpoint.
-		float diff_move = (move_pos-pos).magnitude/diff;
+		// Fraction of the distance still left: 1 at the start, 0 at the target (and at once for
+		// a target where the flight starts). The sine bump peaks at the midpoint.
+		float diff_move = diff > 0 ? (move_pos-pos).magnitude/diff : 0;
 		
 		if(create_fairy_move != null)
 			create_fairy_move.transform.localScale = new Vector3(1.0f-diff_move, 1.0f-diff_move, 1.0f-diff_move);

@@ -253,5 +253,21 @@ public class GameSceneTests : HeroLevelTest
 		Settle();
 		Command("click game help");
 		FramesUntil(() => GUI.drawn.Any(r => r.text != null && r.text.Contains("dark stones")), 120, "the fairy's hint");
+
+		// Sent to the very spot she is at, the fairy lands there.
+		Transform fairy = hero.GetFairy().transform;
+		Vector3 spot = fairy.position;
+		hero.ShowFairy(spot);
+		Frames(60);
+		Assert.True(Vector3.Distance(spot, fairy.position) < 1f);
+		// The hint read, she comes back to the hero; sent off and called back in the first half of
+		// her flight, she comes back again.
+		Command("press OK");
+		Command("press OK");
+		FramesUntil(() => hero.CheckFairyInGame(), 300, "the fairy back with the hero");
+		hero.ShowFairy(fairy.position + new Vector3(200f, 0f, 0f));
+		Frames(5);
+		hero.HideFairy();
+		FramesUntil(() => hero.CheckFairyInGame(), 120, "the fairy back with the hero again");
 	}
 }
