@@ -269,7 +269,7 @@ public class SequentialDialogueLogic : MonoBehaviour
 		{
 			// In the room the girl texture has two 16-frame rows; ccc counts rows already played,
 			// so frame 3 of the second row counts as 19.
-			if((girl_anim.Frame+(16*ccc))>=girl_animation_frames_per_dialogue[counter])
+			if(counter<girl_animation_frames_per_dialogue.Length && (girl_anim.Frame+(16*ccc))>=girl_animation_frames_per_dialogue[counter])
 			{
 				girl_anim.Pause();
 			}
@@ -283,7 +283,7 @@ public class SequentialDialogueLogic : MonoBehaviour
 				girl_anim.Frame = 0;
 			}
 		}
-		else if(girl_anim.Frame >= girl_animation_frames_per_dialogue[counter])
+		else if(counter<girl_animation_frames_per_dialogue.Length && girl_anim.Frame >= girl_animation_frames_per_dialogue[counter])
 		{
 			girl_anim.Pause();
 		}
