@@ -115,12 +115,12 @@ public class MoveHero : MonoBehaviour {
 					// facing, so one strip serves both turn directions.
 					if(last_dir == 1)
 					{
-						anim_tex.reverse = false;
+						if(anim_tex != null) anim_tex.reverse = false;
 						anim_control.SetAnimation(5);
 						Direction = 5;					
 					}
 					else {
-						anim_tex.reverse = true;
+						if(anim_tex != null) anim_tex.reverse = true;
 						anim_control.SetAnimation(5);
 						Direction = 5;						
 					}
@@ -131,12 +131,12 @@ public class MoveHero : MonoBehaviour {
 				{
 					if(last_dir == 3)
 					{
-						anim_tex.reverse = true;
+						if(anim_tex != null) anim_tex.reverse = true;
 						anim_control.SetAnimation(6);
 						Direction = 6;
 					}
 					else {
-						anim_tex.reverse = false;
+						if(anim_tex != null) anim_tex.reverse = false;
 						anim_control.SetAnimation(6);
 						Direction = 6;
 					}
@@ -147,12 +147,12 @@ public class MoveHero : MonoBehaviour {
 				{
 					if(last_dir == 4)
 					{
-						anim_tex.reverse = true;
+						if(anim_tex != null) anim_tex.reverse = true;
 						anim_control.SetAnimation(7);
 						Direction = 7;
 					}
 					else {
-						anim_tex.reverse = false;
+						if(anim_tex != null) anim_tex.reverse = false;
 						anim_control.SetAnimation(7);
 						Direction = 7;
 					}
@@ -163,12 +163,12 @@ public class MoveHero : MonoBehaviour {
 				{
 					if(last_dir == 4)
 					{
-						anim_tex.reverse = false;
+						if(anim_tex != null) anim_tex.reverse = false;
 						anim_control.SetAnimation(8);
 						Direction = 8;
 					}
 					else {
-						anim_tex.reverse = true;
+						if(anim_tex != null) anim_tex.reverse = true;
 						anim_control.SetAnimation(8);
 						Direction = 8;
 					}
