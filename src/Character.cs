@@ -129,7 +129,7 @@ public partial class Character : BaseObj {
         // other character starts idling.
         if(is_nexus_spawn || character_type == 250)  //если это появляющиейся нексус или нексус (не сказочная фея)
         {
-            StartCoroutine(WaitAndStartBubblesEffect(sleep_nexus_bubbles_time));
+            StartCoroutine("WaitAndStartBubblesEffect", sleep_nexus_bubbles_time);
             ChangeState(CharacterStates.APPEAR);
         }    
         else
