@@ -417,6 +417,7 @@ public class MagicButton : MonoBehaviour
 		
 		state_hover		= false;
 		state_pressed	= false;
+		pingpong_switch	= false;
 	}
 
 	//Changed To MouseDown 

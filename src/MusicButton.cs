@@ -114,8 +114,10 @@ public class MusicButton : MonoBehaviour {
 	void OnMouseExit()
 	{
 		state_hover = false;	
-		// Leaving the button stops the press fade before the mode changes.
+		// Leaving the button stops the press fade before the mode changes, and the next press
+		// starts its fade from the rise again.
 		state_pressed = false;
+		pingpong_switch = false;
 	}
 	
 	private void OnMouseDown()
@@ -144,8 +146,8 @@ public class MusicButton : MonoBehaviour {
 		
 		
 		
-		// Pingpong starts a new coroutine on every call made while pressed, and the coroutines are
-		// never stopped.
+		// Pingpong starts a coroutine on every call made while pressed; each takes one step of the
+		// fade from the current colour and ends.
 		if(pingpong)
 		{
 			StartCoroutine(AdjustAlphaPingPongCor(alpha_target,curr_color,target_color,alpha_speed,start_time));
@@ -163,54 +165,51 @@ public class MusicButton : MonoBehaviour {
 	IEnumerator AdjustAlphaPingPongCor(Transform alpha_target,Color c_a, Color c_b,float lerp_speed,float start_time)
 	{
 		
-		while(true)
-		{			
-			// While the button is held and the start alpha is above 0.9, the fade pauses.
-			if(Input.GetMouseButton(0) && c_a.a > 0.9f)
-			{
-			}
-			else
-			{			
-				Color myColor = Color.magenta;
-				
-				float lt_a = c_a.a;
-				float lt_b = c_b.a;
-				
-				float lerp_the_time;
-				if(!pingpong_switch)
-				{
-					lerp_the_time = Mathf.Lerp(lt_a, lt_b, Time.deltaTime * pressed_speed);
-				}
-				else 
-				{
-					lerp_the_time = Mathf.Lerp(lt_a, 0, Time.deltaTime * pressed_speed);
-				}
-				
-				myColor = c_a;
-				myColor.a = lerp_the_time;
-				alpha_target.renderer.material.SetColor ("_Color",myColor);
-								
-				if(alpha_target == child_pressed)
-				{
-					// The peak above 0.9 turns the fade back down; a drop below 0.1 ends the
-					// press.
-					if(myColor.a > 0.9 && !pingpong_switch)
-					{
-						pingpong_switch = true;
-						start_time = Time.time;
-					}
-					
-					
-					if(myColor.a < 0.1f && pingpong_switch)
-					{
-						state_pressed_finished = true;
-						pingpong_switch = false;
-					}
-				}
-				
-			}
-			yield return 0;
+		// While the button is held and the start alpha is above 0.9, the fade pauses.
+		if(Input.GetMouseButton(0) && c_a.a > 0.9f)
+		{
 		}
+		else
+		{			
+			Color myColor = Color.magenta;
+			
+			float lt_a = c_a.a;
+			float lt_b = c_b.a;
+			
+			float lerp_the_time;
+			if(!pingpong_switch)
+			{
+				lerp_the_time = Mathf.Lerp(lt_a, lt_b, Time.deltaTime * pressed_speed);
+			}
+			else 
+			{
+				lerp_the_time = Mathf.Lerp(lt_a, 0, Time.deltaTime * pressed_speed);
+			}
+			
+			myColor = c_a;
+			myColor.a = lerp_the_time;
+			alpha_target.renderer.material.SetColor ("_Color",myColor);
+							
+			if(alpha_target == child_pressed)
+			{
+				// The peak above 0.9 turns the fade back down; a drop below 0.1 ends the
+				// press.
+				if(myColor.a > 0.9 && !pingpong_switch)
+				{
+					pingpong_switch = true;
+					start_time = Time.time;
+				}
+				
+				
+				if(myColor.a < 0.1f && pingpong_switch)
+				{
+					state_pressed_finished = true;
+					pingpong_switch = false;
+				}
+			}
+			
+		}
+		yield return 0;
 	}
 	
 	

@@ -323,6 +323,8 @@ public class TextAndSoundTests : GameTest
 			GameObject button = FxArt.Button3D("music_button", Vector3.zero, "");
 			UnityEngine.Object.DestroyImmediate(button.GetComponentInChildren<UIControl3D>());
 			button.transform.Find("collider").gameObject.AddComponent<MusicButton>();
+			// The game time that the button's fades run on, in a scene without a level.
+			new GameObject("game_time").AddComponent<IntroLogic>();
 		});
 		Level.music_control = music;
 		Frames(1);
@@ -344,6 +346,9 @@ public class TextAndSoundTests : GameTest
 		Command("click music_button");
 		FramesUntil(() => PlayerPrefs.GetFloat("MusicVolume") == 40f, 300, "half volume");
 		Assert.Equal(0.3f, AudioListener.volume, 3);
+		// The press's flash is over: its picture fades out and is hidden.
+		Frames(60);
+		Assert.False(GameObject.Find("music_button/P").renderer.enabled);
 		Command("click music_button");
 		FramesUntil(() => PlayerPrefs.GetFloat("MusicVolume") == 0f, 300, "music off");
 		Assert.False(music.IsPlaying());
