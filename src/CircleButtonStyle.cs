@@ -147,7 +147,7 @@ public class CircleButtonStyle : UIButton {
 		if(gs_button_onactive == null)
 					Debug.Log("onactive style null");
 		
-		gs_button_disable = CreateTempStyle(tx_button_onnormal, color_onnormal);
+		gs_button_disable = CreateTempStyle(tx_button_disable, color_disable);
 		if(gs_button_disable == null)
 					Debug.Log("ondisable style null");
 		
@@ -164,8 +164,9 @@ public class CircleButtonStyle : UIButton {
 	{
 		ButtonOnGUI(gs_button);
 		
-		// pressed only reflects the style chosen by the last Update.
-		if(gs_button == gs_button_onactive)
+		// pressed only reflects the style chosen by the last Update; a hidden button is never
+		// pressed.
+		if(Visible && gs_button == gs_button_onactive)
 			pressed = true;
 		else
 			pressed = false;
@@ -202,22 +203,23 @@ public class CircleButtonStyle : UIButton {
 		mouse_y = Input.mousePosition.y;
 		
 		v2LocalClick.x = mouse_x - ui_rect.x;
-		// Texture rows count from the bottom, as Input.mousePosition does; this y is measured from
-		// Screen.height minus the rect height.
-		v2LocalClick.y = mouse_y - Screen.height + ui_rect.height;
+		// Texture rows count from the bottom, as Input.mousePosition does, while the GUI rect counts
+		// from the top of the screen; this y is measured up from the rect's bottom edge.
+		v2LocalClick.y = mouse_y - Screen.height + ui_rect.y + ui_rect.height;
 		
-		Vector3 v3ClickPos = new Vector3(mouse_x, mouse_y - Screen.height + ui_rect.height);
+		Vector3 v3ClickPos = new Vector3(mouse_x, Screen.height - mouse_y);
 		if(ui_rect.Contains(v3ClickPos)){
 			
 			pick_x = (int)v2LocalClick.x;
 			pick_y = (int)v2LocalClick.y;
 			
-			// Columns in the right border are mirrored back onto texture columns before sampling.
-			if(pick_x > ui_rect.width - right_button_part_width)
-				pick_x = (int)(ui_rect.width - pick_x + left_button_part_width + 1);
+			// Columns in the right border are shifted back onto the texture's right border columns,
+			// which follow the one middle column, before sampling.
+			if(pick_x >= ui_rect.width - right_button_part_width)
+				pick_x = (int)(pick_x - ui_rect.width + right_button_part_width + left_button_part_width + 1);
 				
 				// Any column inside the stretched middle samples the one middle texture column.
-				if(pick_x > left_button_part_width - 1 && pick_x < ui_rect.width - right_button_part_width)
+				else if(pick_x > left_button_part_width - 1 && pick_x < ui_rect.width - right_button_part_width)
 					pick_x = middle_pixel_position;
 				
 				cTemp = tx_button.GetPixel(pick_x, pick_y);

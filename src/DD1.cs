@@ -7,7 +7,8 @@ using System.Collections.Generic;
 /// size in fullscreen.
 /// </summary>
 public class DD1 : MonoBehaviour {
-	private Rect DropDownRect;
+	// The box with the caption and the toggle, wide enough for both; the list opens under it.
+	private Rect DropDownRect = new Rect(20f, 210f, 180f, 24f);
 	private Vector2 ListScrollPos;
 	public bool DropdownVisible;
 	public int SelectedListItem;

@@ -17,18 +17,18 @@ public class DebugUIControl3D : MonoBehaviour {
 	
 	void Start() {
 			// Expects this object's parent to have children named H, N and P, each with a
-			// renderer.
+			// renderer; a missing one is logged and the readout stays idle.
 			control_h = transform.parent.Find("H");
 			control_n = transform.parent.Find("N");
 			control_p = transform.parent.Find("P");
 			
-			mat_h = control_h.renderer.material;
-			mat_n = control_n.renderer.material;
-			mat_p = control_p.renderer.material;
+			if(control_h != null) mat_h = control_h.renderer.material;
+			if(control_n != null) mat_n = control_n.renderer.material;
+			if(control_p != null) mat_p = control_p.renderer.material;
 			
 			if(control_h == null) Debug.Log(transform.parent.gameObject.name+": H null");
-			if(control_h == null) Debug.Log(transform.parent.gameObject.name+": N null");
-			if(control_h == null) Debug.Log(transform.parent.gameObject.name+": P null");
+			if(control_n == null) Debug.Log(transform.parent.gameObject.name+": N null");
+			if(control_p == null) Debug.Log(transform.parent.gameObject.name+": P null");
 	}
 	
 	void Update ()

@@ -10,7 +10,9 @@ public class UIButton:UIControl
 	void Start()
 	{
 		base.Start();
-		GenerateUIContent("shit");
+		// The placeholder text only stands in when no content was configured.
+		if(ui_content == null)
+			GenerateUIContent("shit");
 	}
 	
 	void Update()
@@ -31,8 +33,8 @@ public class UIButton:UIControl
 		ControlOnGUI();
 						
 		// Holds the click state for this frame only; GUI.Button is true only on the frame the
-		// click is released.
-		pressed = GUI.Button(ui_rect,ui_content,ui_style);
+		// click is released. A hidden button is neither drawn nor clicked.
+		pressed = Visible && GUI.Button(ui_rect,ui_content,ui_style);
 		return pressed;
 	}
 	
@@ -40,7 +42,7 @@ public class UIButton:UIControl
 	{
 		ControlOnGUI();
 		
-		pressed = GUI.Button(ui_rect,ui_content);
+		pressed = Visible && GUI.Button(ui_rect,ui_content);
 		
 		if(pressed == true)
 		{
@@ -68,8 +70,7 @@ public class UIButton:UIControl
 	
 	public override IEnumerator Hiding()
 	{
-		// Same per-frame pattern as Showing; h is never reset, so a second hide finishes on its
-		// first frame.
+		// Same per-frame pattern as Showing; Hide resets h, so each hide takes the full time.
 		if(h>100)
 		{						
 			Visible = false;

@@ -46,11 +46,11 @@ public class UIControl:MonoBehaviour
 	 protected void ControlOnGUI()
 	//override other control's enable property
 	{
-		// A disabled parent GUI state turns this control off for good; nothing here turns Enable
-		// back on.
+		// A disabled parent GUI state draws this control disabled too, for this draw only; Enable
+		// is left as it is.
 		if(GUI.enabled == false)
 		{
-			Enable = false;
+			return;
 		} 
 		
 		// Leaves GUI.enabled as it was when the control is hidden, so the next control inherits
@@ -109,6 +109,7 @@ public class UIControl:MonoBehaviour
 		// Made visible at the start so the show animation can be seen; Active is set only when it
 		// ends.
 		Visible = true;
+		s = 0;
 		func = Showing;
 	}
 	
@@ -116,6 +117,7 @@ public class UIControl:MonoBehaviour
 	{
 		// Cleared at the start, while Visible stays true until Hiding ends.
 		this.Active = false;
+		h = 0;
 		func = Hiding;
 	}
 	

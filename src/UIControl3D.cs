@@ -122,6 +122,7 @@ public class UIControl3D : MonoBehaviour
         hover_once = false;
         state_hover = false;
         state_pressed = false;
+        pingpong_switch = false;
     }
     /// <summary>
     /// Restarts the one-second wait that Update uses to unlock the hover sound.
@@ -231,11 +232,14 @@ public class UIControl3D : MonoBehaviour
         child_pressed.renderer.material.SetColor("_Color", cc);
     }
     /// <summary>
-    /// Zero alpha also turns the renderer off, so a fully faded child is not drawn.
+    /// Zero alpha also turns the renderer off, so a fully faded child is not drawn. A missing child
+    /// is skipped.
     /// </summary>
     private void AdjustAlpha(Transform alpha_target, float alpha_value)
     {
         if (Application.isEditor && !Application.isPlaying)
+            return;
+        if (alpha_target == null)
             return;
         Color cc = alpha_target.renderer.material.GetColor("_Color");
         cc.a = alpha_value;

@@ -766,17 +766,27 @@ public class EffectsTests : GameTest
 		Assert.NotNull(GameObject.Find("Loader"));
 		Assert.True(GameObject.Find("Camera1").active && GameObject.Find("Camera2").active);
 
+		// A button given its content keeps it.
+		UIButton labelled = new GameObject("labelled").AddComponent<UIButton>();
+		GUIContent label = new GUIContent("Play");
+		labelled.ui_content = label;
+		Frames(1);
+		Assert.Same(label, labelled.ui_content);
+
 		// M hides the buttons (their hide takes ten seconds), K shows them again.
 		Command("key M");
 		UIButton button = GameObject.Find("UIButton").GetComponent<UIButton>();
 		Assert.False(button.Active);
 		Command("seconds 10.5");
 		Assert.False(button.Visible);
+		Assert.DoesNotContain(GUI.drawn, r => r.rect.Equals(new Rect(200f, 20f, 64f, 64f)));
 		Command("key K");
 		Assert.True(button.Visible);
 		FramesUntil(() => button.Active, 700, "shown again");
 
-		// The drop-down lists the resolutions and switches to the one picked.
+		// The drop-down's box holds its toggle; it lists the resolutions and switches to the one picked.
+		GuiRecord toggle = GUI.drawn.First(r => r.text == ">>");
+		Assert.True(GUI.drawn.First(r => r.kind == "Area").rect.Contains(new Vector3(toggle.rect.xMax - 1f, toggle.rect.yMax - 1f)));
 		Command("press >>");
 		Assert.True(Drawn("1280x720"));
 		Command("press 1280x720");
@@ -794,6 +804,17 @@ public class EffectsTests : GameTest
 		// The round button is drawn with its own style, made inactive by CircleGUITest.
 		GuiRecord round = GUI.drawn.First(r => r.rect.Equals(new Rect(200f, 20f, 64f, 64f)));
 		Assert.False(round.enabled);
+		// Its look follows the mouse over its opaque disc, not over the clear corners; disabled, it
+		// takes its own picture.
+		CircleButtonStyle circle = GameObject.Find("CircleButton").GetComponent<CircleButtonStyle>();
+		Func<string> look = () => ((GUIStyle)typeof(CircleButtonStyle).GetField("gs_button", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(circle)).normal.background.name;
+		Command("mouse 232 " + (Screen.height - 52));
+		Assert.Equal("tx_button_onhover", look());
+		Command("mouse 262 " + (Screen.height - 22));
+		Assert.Equal("tx_button_onnormal", look());
+		circle.Enable = false;
+		Frames(1);
+		Assert.Equal("tx_button_disable", look());
 
 		// The 3D button's readout follows its pictures; the cube answers a click; the script tests log.
 		DebugUIControl3D readout = GameObject.Find("button3d/collider").GetComponent<DebugUIControl3D>();
@@ -802,6 +823,13 @@ public class EffectsTests : GameTest
 		Frames(30);
 		Assert.True(readout.alphaH > 0.2f);
 		Assert.Contains("[sound] button_menu_active", log.ToString());
+		// One without its pressed picture finds its sound player all the same.
+		GameObject bare = FxArt.Button3D("bare", new Vector3(-3f, 0f, 0f), "bare");
+		UnityEngine.Object.DestroyImmediate(bare.transform.Find("P").gameObject);
+		Frames(1);
+		MouseOn(bare.transform.Find("collider").gameObject);
+		Frames(5);
+		Assert.Equal(2, log.ToString().Split('\n').Count(l => l.StartsWith("[sound] button_menu_active")));
 		Command("click Cube");
 		Assert.Contains("cube pressed", log.ToString());
 		Assert.Contains("Blabla!", log.ToString());
