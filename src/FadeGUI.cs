@@ -77,6 +77,7 @@ public class FadeGUI : MonoBehaviour
 	public void Pause()
 	{
 		paused = true;
+		isPlaying = false;
 	}
 	
 	public bool IsMinimum()
@@ -130,7 +131,6 @@ public class FadeGUI : MonoBehaviour
 			} else {
 				time_after_start += Time.deltaTime;
 			}
-			isPlaying = false;
 		}
 		yield return 0;
 	}
@@ -143,8 +143,8 @@ public class FadeGUI : MonoBehaviour
 			StartCoroutine(Fade());
 		
 		// This counts as finished only after the wait between the legs has started and the alpha
-		// has reached zero, whatever minimum is set to.
-		if (time_in_between > 0 && gui_alpha == 0) {
+		// has come down to minimum.
+		if (time_in_between > 0 && gui_alpha == minimum) {
 			finished = true;
 		}
 	}

@@ -134,9 +134,9 @@ public partial class MouseCursor : MonoBehaviour {
 		animate_cursor_time += Time.deltaTime;	
 		
 		
-		// Frames are read as 64 pixel wide strips of the texture; once the offset reaches the
-		// texture width the animation ends.
-		bool temp_expr = Mathf.Abs(cur_anim_counter) + 1 < current_tx.width;
+		// Frames are read as 64 pixel wide strips of the texture; once the next frame's offset
+		// reaches the texture width the animation ends.
+		bool temp_expr = 64 * (int)frame_num + 1 < current_tx.width;
 		
 		if(temp_expr)
 		{
