@@ -165,51 +165,54 @@ public class MusicButton : MonoBehaviour {
 	IEnumerator AdjustAlphaPingPongCor(Transform alpha_target,Color c_a, Color c_b,float lerp_speed,float start_time)
 	{
 		
-		// While the button is held and the start alpha is above 0.9, the fade pauses.
-		if(Input.GetMouseButton(0) && c_a.a > 0.9f)
-		{
-		}
-		else
+		// One step a call: the block runs once.
 		{			
-			Color myColor = Color.magenta;
-			
-			float lt_a = c_a.a;
-			float lt_b = c_b.a;
-			
-			float lerp_the_time;
-			if(!pingpong_switch)
+			// While the button is held and the start alpha is above 0.9, the fade pauses.
+			if(Input.GetMouseButton(0) && c_a.a > 0.9f)
 			{
-				lerp_the_time = Mathf.Lerp(lt_a, lt_b, Time.deltaTime * pressed_speed);
 			}
-			else 
-			{
-				lerp_the_time = Mathf.Lerp(lt_a, 0, Time.deltaTime * pressed_speed);
-			}
-			
-			myColor = c_a;
-			myColor.a = lerp_the_time;
-			alpha_target.renderer.material.SetColor ("_Color",myColor);
-							
-			if(alpha_target == child_pressed)
-			{
-				// The peak above 0.9 turns the fade back down; a drop below 0.1 ends the
-				// press.
-				if(myColor.a > 0.9 && !pingpong_switch)
+			else
+			{			
+				Color myColor = Color.magenta;
+				
+				float lt_a = c_a.a;
+				float lt_b = c_b.a;
+				
+				float lerp_the_time;
+				if(!pingpong_switch)
 				{
-					pingpong_switch = true;
-					start_time = Time.time;
+					lerp_the_time = Mathf.Lerp(lt_a, lt_b, Time.deltaTime * pressed_speed);
+				}
+				else 
+				{
+					lerp_the_time = Mathf.Lerp(lt_a, 0, Time.deltaTime * pressed_speed);
 				}
 				
-				
-				if(myColor.a < 0.1f && pingpong_switch)
+				myColor = c_a;
+				myColor.a = lerp_the_time;
+				alpha_target.renderer.material.SetColor ("_Color",myColor);
+								
+				if(alpha_target == child_pressed)
 				{
-					state_pressed_finished = true;
-					pingpong_switch = false;
+					// The peak above 0.9 turns the fade back down; a drop below 0.1 ends the
+					// press.
+					if(myColor.a > 0.9 && !pingpong_switch)
+					{
+						pingpong_switch = true;
+						start_time = Time.time;
+					}
+					
+					
+					if(myColor.a < 0.1f && pingpong_switch)
+					{
+						state_pressed_finished = true;
+						pingpong_switch = false;
+					}
 				}
+				
 			}
-			
+			yield return 0;
 		}
-		yield return 0;
 	}
 	
 	
