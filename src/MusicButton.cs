@@ -114,8 +114,10 @@ public class MusicButton : MonoBehaviour {
 	void OnMouseExit()
 	{
 		state_hover = false;	
-		// Leaving the button stops the press fade before the mode changes.
+		// Leaving the button stops the press fade before the mode changes, and the next press
+		// starts its fade from the rise again.
 		state_pressed = false;
+		pingpong_switch = false;
 	}
 	
 	private void OnMouseDown()
@@ -144,8 +146,8 @@ public class MusicButton : MonoBehaviour {
 		
 		
 		
-		// Pingpong starts a new coroutine on every call made while pressed, and the coroutines are
-		// never stopped.
+		// Pingpong starts a coroutine on every call made while pressed; each takes one step of the
+		// fade from the current colour and ends.
 		if(pingpong)
 		{
 			StartCoroutine(AdjustAlphaPingPongCor(alpha_target,curr_color,target_color,alpha_speed,start_time));
@@ -163,7 +165,7 @@ public class MusicButton : MonoBehaviour {
 	IEnumerator AdjustAlphaPingPongCor(Transform alpha_target,Color c_a, Color c_b,float lerp_speed,float start_time)
 	{
 		
-		while(true)
+		// One step a call: the block runs once.
 		{			
 			// While the button is held and the start alpha is above 0.9, the fade pauses.
 			if(Input.GetMouseButton(0) && c_a.a > 0.9f)
