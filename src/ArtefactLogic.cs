@@ -127,7 +127,7 @@ public class ArtefactLogic:MonoBehaviour
 				create_artefact_main = (GameObject)Instantiate(artefact_main, transform.position, Quaternion.identity);
 				create_artefact_main.transform.parent = transform;
 				next_state = ARTEFACT_STATE.STATIC;
-				StartCoroutine(WaitTimeAndNextState(Random.Range(5f, 10f)));
+				StartCoroutine("WaitTimeAndNextState", Random.Range(5f, 10f));
 				
 				break;
 			case ARTEFACT_STATE.OPEN :
@@ -173,8 +173,7 @@ public class ArtefactLogic:MonoBehaviour
 	
 	private void ReleasePrefabs()
 	{
-		// The string overload only stops coroutines started by name, and the call above passes an
-		// IEnumerator.
+		// The string overload only stops coroutines started by name, as MAIN starts this one.
 		StopCoroutine("WaitTimeAndNextState");
 		if (create_artefact_main != null)
 			Destroy(create_artefact_main);

@@ -25,7 +25,7 @@ namespace UnityEngine
 			return StartCoroutine(method_name, null);
 		}
 
-		internal Coroutine StartCoroutine(string method_name, object value)
+		public Coroutine StartCoroutine(string method_name, object value)
 		{
 			object result = Messages.Invoke(this, method_name, value, value != null);
 			IEnumerator routine = result as IEnumerator;
