@@ -286,7 +286,7 @@ public class ShowWay : BaseObj
 												// at once at the new target.
 												if(last_selected_object != level.selected_object){
 													can_show_object = false;
-													StartCoroutine(WaitAndShowObject(0.3f));
+													StartCoroutine("WaitAndShowObject", 0.3f);
 													last_selected_object = level.selected_object;
 													// скрываем предыдущий объект
 													for(int j = 0; j < list.Length; j++){

@@ -260,8 +260,8 @@ public class Tutorial : MonoBehaviour {
 		wait_and_set_arrow_pos=false;
 		wait_and_start_tips_dialog=false;
 		wait_and_move_fairy=false;
-		// Coroutines are stopped by name, so these strings must match the IEnumerator method names
-		// exactly.
+		// Coroutines are started and stopped by name, so these strings must match the IEnumerator
+		// method names exactly.
 		StopCoroutine("WaitAndStartDialog");
 		StopCoroutine("WaitAndStartDialog2");
 		
@@ -601,7 +601,7 @@ public class Tutorial : MonoBehaviour {
 
 						// Starting the dialogue is delayed 0.5 s while the fairy and arrow appear
 						// straight away.
-						StartCoroutine(WaitAndStartDialog2(0.5f));
+						StartCoroutine("WaitAndStartDialog2", 0.5f);
 					
 						Level.hero_script.ShowFairy(Level.hero_script.transform.position - new Vector3(180, 0, 80));
 						hide_fairy = false;
@@ -705,7 +705,7 @@ public class Tutorial : MonoBehaviour {
 			case 0:
 				if (Level.dialogue_script.CheckStartedDialogue() == DialogueState.isNotStarted) {
 					
-					StartCoroutine(WaitAndStartDialog(0.5f));
+					StartCoroutine("WaitAndStartDialog", 0.5f);
 					
 					Level.hero_script.ShowFairy(Level.hero_script.transform.position - new Vector3(350, 0, -150));
 					
