@@ -524,7 +524,7 @@ public partial class Level : BaseObj {
 
         // The preview is only rebuilt when the cursor cell changes. Create-tile and teleport track
         // their own last point.
-        if (way.column == last_chain_pos.column && way.row == last_chain_pos.row) return;        
+        if (mouse_point.column == last_chain_pos.column && mouse_point.row == last_chain_pos.row) return;        
         last_chain_pos = mouse_point;
 
         ClearBackExplodes();

@@ -56,6 +56,12 @@ public class MagicAndPauseTests : HeroLevelTest
 		Vector3 magic = GameObject.Find("selected_magic(Clone)").transform.position;
 		Hover(15, 21);
 		Assert.Equal(30f, (GameObject.Find("selected_magic(Clone)").transform.position - magic).magnitude, 0);
+		// The preview follows the cursor to its cell in the very frame that it comes there.
+		Vector3 far = CellPoint(13, 19);
+		Input.SetMousePosition(far.x, far.y);
+		Frames(1);
+		Assert.Contains(level.back_tiles, t => t.column == 12 && t.row == 18 && t.for_explode);
+		Assert.DoesNotContain(level.back_tiles, t => t.column == 16 && t.row == 22 && t.for_explode);
 		ClickCell(14, 21);
 		Assert.False(Level.magic_mode);
 		FramesUntil(() => BlockAt(14, 21) == null && BlockAt(14, 22) == null, 600, "the meteorite's blast");
