@@ -360,11 +360,11 @@ public partial class Level : BaseObj
 		int max_pack_num = InsertHighScore.GetPackNum(next_level_for_play);
 		int max_level_in_pack = InsertHighScore.GetLevelInPackNum(next_level_for_play);
 
-		if(max_pack_num < pack_num)
+		if(max_pack_num < pack_num || (max_pack_num == pack_num && max_level_in_pack < level_num))
+		{
 			max_pack_num = pack_num;
-
-		if(max_level_in_pack < level_num)
 			max_level_in_pack = level_num;
+		}
 
 		// For pack 7 and pack 8 levels, the progress used for the unlock check is set from a fixed
 		// table. It does not come from saved progress.

@@ -219,6 +219,14 @@ public class MagicAndPauseTests : HeroLevelTest
 		Command("click game chain");
 		Assert.Equal(30, Button("game chain").ManaCount);
 
+		// Played up to 2-2 and back on 1-8: the chain, open from 2-7 on, stays shut.
+		StartGame(1, 7, "2|2|2|2|2|2|2|2|2|2|2|1");
+		Settle();
+		Command("type madab");
+		Command("click game chain");
+		Assert.False(Level.magic_mode);
+		Assert.Equal(30, Button("game chain").ManaCount);
+
 		// Level 1-9's bomb bottle is dirty.
 		StartGame(1, 8, all_levels);
 		Settle();
