@@ -549,10 +549,10 @@ public partial class Level : BaseObj {
         Block block_bottom = FindBlock(_column, _row - 1, 1);
         Block block_top = FindBlock(_column, _row + 1, 1);
         if (block != null && block.block_type >= 1 && block.block_type <= 14) {
-            if((block_left == null && pathfinding_map[_column - 1, _row] == 0) ||
-                    (block_right == null && pathfinding_map[_column + 1, _row] == 0) || 
-                    (block_bottom == null && pathfinding_map[_column, _row - 1] == 0) || 
-                    (block_top == null && pathfinding_map[_column, _row + 1] == 0)) {
+            if((block_left == null && _column > 0 && pathfinding_map[_column - 1, _row] == 0) ||
+                    (block_right == null && _column + 1 < level_size_x && pathfinding_map[_column + 1, _row] == 0) || 
+                    (block_bottom == null && _row > 0 && pathfinding_map[_column, _row - 1] == 0) || 
+                    (block_top == null && _row + 1 < level_size_y && pathfinding_map[_column, _row + 1] == 0)) {
                 BackTile back_tile = FindBackTile(_column, _row);
                 if (back_tile != null && !back_tile.for_explode) {
                     back_tile.for_explode = true;

@@ -161,28 +161,28 @@ public partial class Level : BaseObj
 				List<BaseObj.POINT> list = new List<BaseObj.POINT>();
 				// Only free orthogonal neighbours can receive clones. Each one is used at most
 				// once, so at most four clones are made.
-				if (pathfinding_map[mouse_point.column - 1, mouse_point.row] == 0)
+				if (mouse_point.column > 0 && pathfinding_map[mouse_point.column - 1, mouse_point.row] == 0)
 				{
 					BaseObj.POINT item = default(BaseObj.POINT);
 					item.column = mouse_point.column - 1;
 					item.row = mouse_point.row;
 					list.Add(item);
 				}
-				if (pathfinding_map[mouse_point.column + 1, mouse_point.row] == 0)
+				if (mouse_point.column + 1 < level_size_x && pathfinding_map[mouse_point.column + 1, mouse_point.row] == 0)
 				{
 					BaseObj.POINT item2 = default(BaseObj.POINT);
 					item2.column = mouse_point.column + 1;
 					item2.row = mouse_point.row;
 					list.Add(item2);
 				}
-				if (pathfinding_map[mouse_point.column, mouse_point.row - 1] == 0)
+				if (mouse_point.row > 0 && pathfinding_map[mouse_point.column, mouse_point.row - 1] == 0)
 				{
 					BaseObj.POINT item3 = default(BaseObj.POINT);
 					item3.column = mouse_point.column;
 					item3.row = mouse_point.row - 1;
 					list.Add(item3);
 				}
-				if (pathfinding_map[mouse_point.column, mouse_point.row + 1] == 0)
+				if (mouse_point.row + 1 < level_size_y && pathfinding_map[mouse_point.column, mouse_point.row + 1] == 0)
 				{
 					BaseObj.POINT item4 = default(BaseObj.POINT);
 					item4.column = mouse_point.column;
