@@ -780,6 +780,7 @@ public class BottleLogic : MonoBehaviour
 			// A right click while dragging cancels and sends the item back.
 			if (Input.GetMouseButtonDown(1)) {
 				ReturnToOriginalPosition();
+				return;
 			}
 	
 			// Project the cursor on the same plane found in OnMouseDown and subtract the grip
