@@ -221,7 +221,7 @@ public class BottleLogic : MonoBehaviour
 					SetGlowSlot(true);					
 					if (!is_bonus) { //if the artefact is a bottle
 						bottle.renderer.enabled = true;
-						bottle.renderer.enabled = true;
+						bottle_sh.renderer.enabled = true;
 						bottle_on_tip.renderer.enabled 	  = false;
 						bottle_on_tip_sh.renderer.enabled = false;
 						rope.renderer.enabled = false;
@@ -497,7 +497,7 @@ public class BottleLogic : MonoBehaviour
 		if (!is_bonus) {
 		 	bonus_alpha = 1;
 			bonus_color.a = bonus_alpha;
-			bonus_color.a = bonus_alpha;
+			bonus_color_sh.a = bonus_alpha;
 			hide_target.renderer.material.SetColor("_Color", bonus_color);
 			hide_target_sh.renderer.material.SetColor("_Color", bonus_color_sh);
 		}
