@@ -75,6 +75,8 @@ public class CombineChildrenForBlock : MonoBehaviour {
 			mesh_filter.renderer.enabled = false;
 			}
 	
+		// The mesh of the merge before goes, so merging again and again piles up no meshes.
+		Destroy(GetComponent<MeshFilter>().mesh);
 		GetComponent<MeshFilter>().mesh = new Mesh();
 		GetComponent<MeshFilter>().mesh.CombineMeshes(combine);
 		// The whole merged mesh uses the first filter's material.

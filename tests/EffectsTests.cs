@@ -498,10 +498,13 @@ public class EffectsTests : GameTest
 		Frames(2);
 		Assert.Equal(8, Vertices(blocks));
 
-		// A moving part leaves the merged mesh and shows on its own, then goes back.
+		// A moving part leaves the merged mesh and shows on its own, then goes back; each merge
+		// takes the place of the one before.
+		Mesh merged = blocks.GetComponent<MeshFilter>().sharedMesh;
 		moving.move = true;
 		Frames(1);
 		Assert.Equal(4, Vertices(blocks));
+		Assert.True(merged == null);
 		Assert.True(moving.renderer.enabled);
 		Assert.Same(apart, moving.renderer.sharedMaterial);
 		moving.move = false;
