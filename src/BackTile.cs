@@ -146,6 +146,7 @@ public class BackTile
 		}
 		else
 		{
+			is_hit = false;
 			if (cbe != null)
 				cbe.mouse_over = false;	
 			
