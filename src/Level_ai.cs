@@ -229,7 +229,7 @@ public partial class Level : BaseObj
 				Block neighbour08 = null; // блок рядом с выбранным
 
 				// если задан более умный ИИ
-				if ( ai_level == 2 )
+				if ( ai_level >= 2 )
 					{	// добавляем диагональных соседей
 					neighbour05 = FindBlock ( block.column + 1, block.row + 1, 1); // блок рядом с выбранным
 					neighbour06 = FindBlock ( block.column - 1, block.row - 1, 1); // блок рядом с выбранным
@@ -579,10 +579,9 @@ public partial class Level : BaseObj
 					// добавляем в массив
 					if ( box_appear_chances [ t ] != 0 )
 						{
-						// The bounds are inclusive at both ends, so a roll equal to start_chance +
-						// chance also picks type t. For example, with chances 2 and 3, a roll of
-						// 0..2 picks type 1 and a roll of 3..5 picks type 2.
-						if ( type >= start_chance && type <= (start_chance + box_appear_chances [ t ] ) )
+						// Each type takes as many rolls as its chance. For example, with chances 2
+						// and 3, a roll of 0..1 picks type 1 and a roll of 2..4 picks type 2.
+						if ( type >= start_chance && type < (start_chance + box_appear_chances [ t ] ) )
 							{
 							type = t;
 							break;
