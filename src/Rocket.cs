@@ -77,10 +77,10 @@ public partial class Rocket : MonoBehaviour {
                 
                 Vector3 new_vec = new Vector3 (3, 0, 3);
 
-                // Rotates the (3,0,3) trail offset by the spin angle; new_vec.x is already
-                // overwritten when line 75 reads it.
-                new_vec.x = new_vec.x * Mathf.Cos (angle / 180 * Mathf.PI) - new_vec.z * Mathf.Sin (angle / 180 * Mathf.PI);
+                // Rotates the (3,0,3) trail offset by the spin angle; y is worked out first, from the
+                // x not yet rotated.
                 new_vec.y = new_vec.x * Mathf.Sin (angle / 180 * Mathf.PI) + new_vec.z * Mathf.Cos (angle / 180 * Mathf.PI);
+                new_vec.x = new_vec.x * Mathf.Cos (angle / 180 * Mathf.PI) - new_vec.z * Mathf.Sin (angle / 180 * Mathf.PI);
 
                 if (back_direction)
                         create_trail.transform.position = transform.position + new_vec;
