@@ -56,6 +56,12 @@ public class MagicAndPauseTests : HeroLevelTest
 		Vector3 magic = GameObject.Find("selected_magic(Clone)").transform.position;
 		Hover(15, 21);
 		Assert.Equal(30f, (GameObject.Find("selected_magic(Clone)").transform.position - magic).magnitude, 0);
+		// The preview follows the cursor to its cell in the very frame that it comes there.
+		Vector3 far = CellPoint(13, 19);
+		Input.SetMousePosition(far.x, far.y);
+		Frames(1);
+		Assert.Contains(level.back_tiles, t => t.column == 12 && t.row == 18 && t.for_explode);
+		Assert.DoesNotContain(level.back_tiles, t => t.column == 16 && t.row == 22 && t.for_explode);
 		ClickCell(14, 21);
 		Assert.False(Level.magic_mode);
 		FramesUntil(() => BlockAt(14, 21) == null && BlockAt(14, 22) == null, 600, "the meteorite's blast");
@@ -211,6 +217,14 @@ public class MagicAndPauseTests : HeroLevelTest
 		Command("click game gift");
 		Assert.Equal(25, Button("game gift").ManaCount);
 		Command("click game chain");
+		Assert.Equal(30, Button("game chain").ManaCount);
+
+		// Played up to 2-2 and back on 1-8: the chain, open from 2-7 on, stays shut.
+		StartGame(1, 7, "2|2|2|2|2|2|2|2|2|2|2|1");
+		Settle();
+		Command("type madab");
+		Command("click game chain");
+		Assert.False(Level.magic_mode);
 		Assert.Equal(30, Button("game chain").ManaCount);
 
 		// Level 1-9's bomb bottle is dirty.
