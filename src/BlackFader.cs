@@ -10,7 +10,6 @@ public class BlackFader : MonoBehaviour
     private Texture fade_texture;
     private Texture fade_texture_2;
     public float white_screen_speed_appear = 0.25f;
-    private float step_time = -1f;
 
     //---------------------------------------------------------------------------------------------
     /// <summary>
@@ -25,11 +24,10 @@ public class BlackFader : MonoBehaviour
 
         fade_texture = fade_texture_2;
 
-        // OnGUI can run several times in one frame, once per GUI event; only the first call of a
-        // frame subtracts here.
-        if (step_time != Time.time)
+        // OnGUI can run several times in one frame, once per GUI event; only the frame's one
+        // repaint subtracts here.
+        if (Event.current.type == EventType.Repaint)
             fade_alpha -= white_screen_speed_appear * Time.deltaTime;
-        step_time = Time.time;
 
         if (fade_alpha < 0f) 
             fade_alpha = 0f;

@@ -11,7 +11,6 @@ public class WhiteFader : MonoBehaviour
   public float white_screen_speed_appear = 0.25f;
   bool k = true;
   float fade_alpha = 1.0f;
-  float step_time = -1f;
   void DrawFadeWhiteTexture()
   {
     if (fade_texture_1 == null)
@@ -19,9 +18,8 @@ public class WhiteFader : MonoBehaviour
     if (fade_texture_2 == null)
       fade_texture_2 = (Texture)Resources.Load("_GUI/tx_for_fade");
     // k true fades the overlay from opaque to clear; FadeOn reverses it. At 0.25 per second a full
-    // fade takes 4 seconds. OnGUI runs once per GUI event, so only the first call of a frame steps.
-    float step = step_time != Time.time ? white_screen_speed_appear * Time.deltaTime : 0f;
-    step_time = Time.time;
+    // fade takes 4 seconds. OnGUI runs once per GUI event, so only the frame's one repaint steps.
+    float step = Event.current.type == EventType.Repaint ? white_screen_speed_appear * Time.deltaTime : 0f;
     if (k)
     {
       fade_texture = fade_texture_1;

@@ -24,9 +24,9 @@ namespace UnityEngine
 		}
 	}
 
-	internal enum EventType { MouseDown = 0, MouseUp = 1, MouseMove = 2, MouseDrag = 3, KeyDown = 4, KeyUp = 5, ScrollWheel = 6, Repaint = 7, Layout = 8, Used = 12 }
+	public enum EventType { MouseDown = 0, MouseUp = 1, MouseMove = 2, MouseDrag = 3, KeyDown = 4, KeyUp = 5, ScrollWheel = 6, Repaint = 7, Layout = 8, Used = 12 }
 
-	internal sealed partial class Event
+	public sealed partial class Event
 	{
 		public EventType type;
 		public Vector2 mousePosition;
