@@ -3,7 +3,7 @@ using UnityEngine;
 public partial class Hero : BaseObj
 {
 	/// <summary>
-	/// The character that comes with the fairy's restart question (Level.3.cs:927): the upper 16
+	/// The character that comes with the fairy's restart question (Level.Update.cs:927): the upper 16
 	/// bits hold a cell number, and only when it is 1 does the low byte give the character's type.
 	/// 0 means none.
 	/// </summary>
