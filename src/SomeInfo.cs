@@ -11,7 +11,7 @@ public class SomeInfo : ScriptableObject {
 	/// the setters clear and fill them.
 	/// </summary>
 	public SomeInfo () {
-		listShopping = new ArrayList();
+		listFlowers = new ArrayList();
 		listDialogues = new ArrayList();
 	}
 	
@@ -51,8 +51,8 @@ public class SomeInfo : ScriptableObject {
     {
     	get
     	{
-    		Flower[] array = new Flower[listShopping.Count];
-        	listShopping.CopyTo(array);
+    		Flower[] array = new Flower[listFlowers.Count];
+        	listFlowers.CopyTo(array);
         	return array;
     	}
         set
@@ -61,9 +61,9 @@ public class SomeInfo : ScriptableObject {
 			if (value == null)
 				 return;
 			Flower[] array = (Flower[])value;
-			listShopping.Clear();
+			listFlowers.Clear();
 			foreach (Flower item in array)
-				listShopping.Add(item);
+				listFlowers.Add(item);
         }
     }
     /// <summary>
@@ -71,7 +71,7 @@ public class SomeInfo : ScriptableObject {
     /// </summary>
     public int AddItem(Flower flower)
 	{
-   		return listShopping.Add(flower);
+   		return listFlowers.Add(flower);
 	}
 	[XmlElement("Quest1")]
 	public int quest_1;
@@ -132,7 +132,7 @@ public class SomeInfo : ScriptableObject {
 		{
 	   		return listDialogues.Add(d);
 		}
-	ArrayList listShopping;
+	ArrayList listFlowers;
 	ArrayList listDialogues;
 	
 	[XmlElement("nospawns")]
