@@ -213,7 +213,7 @@ public partial class Level : BaseObj
 			{
 				// Counts down how many already collected items of this kind still have to be taken
 				// off the level; the loop stops once it reaches zero.
-				int youchallookreallysmartshutthefuckup = res[i];
+				int left_to_remove = res[i];
 				if (i < 3)
 				{
 					foreach(Block new_block in coins_block_array)
@@ -223,15 +223,15 @@ public partial class Level : BaseObj
 						if (new_block.object_type == 63 + i)
 						{
 							new_block.NeedDelete = true;
-							youchallookreallysmartshutthefuckup--;
+							left_to_remove--;
 						}
 						else
 							if (new_block.hidden_bonus_type == 63 + i)
 						{
 							new_block.hidden_bonus_type = 0;
-							youchallookreallysmartshutthefuckup--;
+							left_to_remove--;
 						}
-						if (youchallookreallysmartshutthefuckup <= 0)
+						if (left_to_remove <= 0)
 							break;
 					}
 				}
@@ -244,7 +244,7 @@ public partial class Level : BaseObj
 						if (new_block.object_type == 66 + i - 4)
 						{
 							new_block.NeedDelete = true;
-							youchallookreallysmartshutthefuckup--;
+							left_to_remove--;
 						}
 						// This check is not an else branch, so one block can lose both a visible
 						// and a hidden gem of the same type in a single pass, taking two from the
@@ -252,9 +252,9 @@ public partial class Level : BaseObj
 						if (new_block.hidden_bonus_type == 66 + i - 4)
 						{
 							new_block.hidden_bonus_type = 0;
-							youchallookreallysmartshutthefuckup--;
+							left_to_remove--;
 						}
-						if (youchallookreallysmartshutthefuckup <= 0)
+						if (left_to_remove <= 0)
 							break;
 					}
 				}

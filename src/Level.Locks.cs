@@ -160,26 +160,26 @@ public partial class Level : BaseObj
 	/// </summary>
 	public void OpenMapLock()
 	{
-		int empty_speed_count = 0;
+		int map_count = 0;
 		for (int i = 0; i < blocks_array.Count ; i++)
 		{
 			if(blocks_array[i].block_type == 23)
-				empty_speed_count++;
+				map_count++;
 		}
 		
 		for (int i = 0; i < second_blocks_array.Count ; i++)
 		{
 			if(second_blocks_array[i].block_type == 23)
-				empty_speed_count++;
+				map_count++;
 		}
 		for (int i = 0; i < third_blocks_array.Count ; i++)
 		{
 			if(third_blocks_array[i].block_type == 23)
-				empty_speed_count++;
+				map_count++;
 		}
 
 		
-		if( empty_speed_count <= 1 )
+		if( map_count <= 1 )
 		{
 			int i;
 			for (i = 0; i < lock_for_map_array.Count; i ++)
