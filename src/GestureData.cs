@@ -54,7 +54,7 @@ public class GestureData
         set {
             // A null assignment leaves the current list as it is instead of clearing it.
             if (value == null) return;
-            Gesture[] gestureArray = (Gesture[])value;
+            Gesture[] gestureArray = value;
             listGestures.Clear();
             foreach (Gesture gesture in gestureArray)
                 listGestures.Add(gesture);

@@ -657,7 +657,7 @@ public partial class Level : BaseObj {
 	/// </summary>
 	bool FindMovingBlock(){
 		for (int i=0;i!=blocks_array.Count;i++){
-			Block block=(Block)blocks_array[i];
+			Block block=blocks_array[i];
 			if (block.moving_object!=null || block.for_explode==true || block.NeedDelete){
 				return true;
 			}

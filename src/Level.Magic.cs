@@ -242,7 +242,7 @@ public partial class Level : BaseObj
 						// The gift is placed near the grid cell under the centre of the screen,
 						// found by raycasting onto the background plane. If no nearby empty cell
 						// qualifies, any empty cell is used.
-						Vector3 position = new Vector3((float)Camera.mainCamera.pixelWidth * 0.5f, (float)Camera.mainCamera.pixelHeight * 0.5f, 0f);
+						Vector3 position = new Vector3(Camera.mainCamera.pixelWidth * 0.5f, Camera.mainCamera.pixelHeight * 0.5f, 0f);
 						Ray ray = main.ScreenPointToRay(position);
 						RaycastHit[] array = Physics.RaycastAll(ray);
 						for (int l = 0; l < array.Length; l++)

@@ -201,7 +201,7 @@ public partial class Level : BaseObj
         {
             for (int i = 0; i < static_characters.Count; i++)
             {
-                Character temp_character = (Character)static_characters[i].GetComponent<Character>();
+                Character temp_character = static_characters[i].GetComponent<Character>();
                 if (temp_character != null)
                 {
                     temp_character.Release();

@@ -60,7 +60,7 @@ public class SomeInfo : ScriptableObject {
 			// A null assignment leaves the current items untouched rather than emptying the list.
 			if (value == null)
 				 return;
-			Flower[] array = (Flower[])value;
+			Flower[] array = value;
 			listFlowers.Clear();
 			foreach (Flower item in array)
 				listFlowers.Add(item);
@@ -122,7 +122,7 @@ public class SomeInfo : ScriptableObject {
 	        {
 			if (value == null)
 				 return;
-				Dialogue[] array = (Dialogue[])value;
+				Dialogue[] array = value;
 				listDialogues.Clear();
 				foreach (Dialogue item in array)
 					listDialogues.Add(item);
