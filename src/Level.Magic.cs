@@ -356,8 +356,7 @@ public partial class Level : BaseObj
 			{
 				// Range with int arguments excludes the upper bound, so the roll is 10 to 14.
 				int roll = UnityEngine.Random.Range(10, 15);
-				int giftType = roll;
-				switch (giftType)
+				switch (roll)
 				{
 				case 10:
 					if (allowType10)

@@ -337,13 +337,11 @@ public partial class Level : BaseObj
         // Of the camera's child lights, only the one named "maine_base_point_light" becomes
         // mouse_light; if several share that name, the last one wins.
         Light[] lights = Camera.main.GetComponentsInChildren<Light>();
-        Light _light;
         foreach (Light l in lights)
         {
-            _light = l;
-            if (_light.name == "maine_base_point_light")
+            if (l.name == "maine_base_point_light")
             {
-                mouse_light = _light;
+                mouse_light = l;
             }
         }
         way=(ShowWay)this.GetComponent(typeof(ShowWay));
