@@ -47,12 +47,12 @@ public partial class Level : BaseObj
 				sound_control.PlaySound("magic_apply_chain", new Vector3(BaseObj.CalcPosX(mouse_point.column), 0f, BaseObj.CalcPosY(mouse_point.row)), null);
 				for (int i = 0; i < blocks_array.Count; i++)
 				{
-					Block block2 = blocks_array[i];
-					if (!block2.for_explode && block2.block_type == block.block_type)
+					Block other = blocks_array[i];
+					if (!other.for_explode && other.block_type == block.block_type)
 					{
-						GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(fx_chain_light_for_magic, block2.gameObject.transform.position, Quaternion.identity);
-						MeteoritMove component = gameObject.GetComponent<MeteoritMove>();
-						component.SetPoint(block2.column, block2.row);
+						GameObject effect = (GameObject)UnityEngine.Object.Instantiate(fx_chain_light_for_magic, other.gameObject.transform.position, Quaternion.identity);
+						MeteoritMove meteoritMove = effect.GetComponent<MeteoritMove>();
+						meteoritMove.SetPoint(other.column, other.row);
 					}
 				}
 			}
@@ -67,7 +67,7 @@ public partial class Level : BaseObj
 			earthquake = true;
 			for (int j = 0; j < blocks_array.Count; j++)
 			{
-				Block block3 = blocks_array[j];
+				Block block = blocks_array[j];
 				int obstacleChance = 20;
 				int blockChance = 10;
 				// The artefact doubles the earthquake chances: obstacles (type 16) go from 20% to
@@ -77,14 +77,14 @@ public partial class Level : BaseObj
 					obstacleChance = 40;
 					blockChance = 20;
 				}
-				if (block3 != null && ((block3.block_type == 16 && UnityEngine.Random.Range(0, 100) < obstacleChance) || (block3.block_type >= 1 && block3.block_type <= 14 && UnityEngine.Random.Range(0, 100) < blockChance)))
+				if (block != null && ((block.block_type == 16 && UnityEngine.Random.Range(0, 100) < obstacleChance) || (block.block_type >= 1 && block.block_type <= 14 && UnityEngine.Random.Range(0, 100) < blockChance)))
 				{
-					ExplodeBlock(block3, true);
+					ExplodeBlock(block, true);
 				}
 				else
 				{
 					// Surviving blocks are shaken 2 to 4 cells in a random direction from 1 to 4.
-					CheckAndMoveBlock(block3, UnityEngine.Random.Range(2, 5), UnityEngine.Random.Range(1, 5));
+					CheckAndMoveBlock(block, UnityEngine.Random.Range(2, 5), UnityEngine.Random.Range(1, 5));
 				}
 			}
 			if (earthquake_effect != null)
@@ -130,79 +130,79 @@ public partial class Level : BaseObj
 		}
 		case BaseObj.MAGIC.M_TELEPORT_HERO:
 		{
-			BaseObj.POINT currentPointInMap2 = GetCurrentPointInMap();
-			UnityEngine.Object.Instantiate(magic_click_effect, new Vector3(BaseObj.CalcPosX(currentPointInMap2.column), 0f, BaseObj.CalcPosY(currentPointInMap2.row)), Quaternion.identity);
+			BaseObj.POINT currentPointInMap = GetCurrentPointInMap();
+			UnityEngine.Object.Instantiate(magic_click_effect, new Vector3(BaseObj.CalcPosX(currentPointInMap.column), 0f, BaseObj.CalcPosY(currentPointInMap.row)), Quaternion.identity);
 			// The target cell must be floor, free on the hero map, and accepted by
 			// CanTeleportHere.
-			if (background_map[currentPointInMap2.column, currentPointInMap2.row] > 0 && pathfinding_map_for_hero[currentPointInMap2.column, currentPointInMap2.row] == 0 && CanTeleportHere(currentPointInMap2.column, currentPointInMap2.row))
+			if (background_map[currentPointInMap.column, currentPointInMap.row] > 0 && pathfinding_map_for_hero[currentPointInMap.column, currentPointInMap.row] == 0 && CanTeleportHere(currentPointInMap.column, currentPointInMap.row))
 			{
 				// Both passability maps are updated before the hero moves, so later path searches
 				// see the old cell as free and the new one as taken.
 				pathfinding_map[hero_script.column, hero_script.row] = 0;
-				pathfinding_map[currentPointInMap2.column, currentPointInMap2.row] = 1;
+				pathfinding_map[currentPointInMap.column, currentPointInMap.row] = 1;
 				pathfinding_map_for_hero[hero_script.column, hero_script.row] = 0;
-				pathfinding_map_for_hero[currentPointInMap2.column, currentPointInMap2.row] = 1;
-				hero_script.TeleportHero(currentPointInMap2.column, currentPointInMap2.row);
+				pathfinding_map_for_hero[currentPointInMap.column, currentPointInMap.row] = 1;
+				hero_script.TeleportHero(currentPointInMap.column, currentPointInMap.row);
 				if (teleport_apply_effect != null)
 				{
-					GameObject gameObject2 = (GameObject)UnityEngine.Object.Instantiate(teleport_apply_effect, new Vector3(BaseObj.CalcPosX(currentPointInMap2.column), 0f, BaseObj.CalcPosY(currentPointInMap2.row)), Quaternion.identity);
-					gameObject2.transform.Rotate(new Vector3(270f, 0f, 0f));
+					GameObject effect = (GameObject)UnityEngine.Object.Instantiate(teleport_apply_effect, new Vector3(BaseObj.CalcPosX(currentPointInMap.column), 0f, BaseObj.CalcPosY(currentPointInMap.row)), Quaternion.identity);
+					effect.transform.Rotate(new Vector3(270f, 0f, 0f));
 				}
-				sound_control.PlaySound("magic_apply_teleport", new Vector3(BaseObj.CalcPosX(currentPointInMap2.column), 0f, BaseObj.CalcPosY(currentPointInMap2.row)), null);
+				sound_control.PlaySound("magic_apply_teleport", new Vector3(BaseObj.CalcPosX(currentPointInMap.column), 0f, BaseObj.CalcPosY(currentPointInMap.row)), null);
 			}
 			break;
 		}
 		case BaseObj.MAGIC.M_CLONE:
 		{
 			UnityEngine.Object.Instantiate(magic_click_effect, new Vector3(BaseObj.CalcPosX(mouse_point.column), 0f, BaseObj.CalcPosY(mouse_point.row)), Quaternion.identity);
-			Block block4 = FindBlock(mouse_point.column, mouse_point.row, 1);
-			if (block4 != null && block4.block_type >= 1 && block4.block_type <= 14)
+			Block block = FindBlock(mouse_point.column, mouse_point.row, 1);
+			if (block != null && block.block_type >= 1 && block.block_type <= 14)
 			{
-				List<BaseObj.POINT> list = new List<BaseObj.POINT>();
+				List<BaseObj.POINT> neighbours = new List<BaseObj.POINT>();
 				// Only free orthogonal neighbours can receive clones. Each one is used at most
 				// once, so at most four clones are made.
 				if (mouse_point.column > 0 && pathfinding_map[mouse_point.column - 1, mouse_point.row] == 0)
 				{
-					BaseObj.POINT item = default(BaseObj.POINT);
-					item.column = mouse_point.column - 1;
-					item.row = mouse_point.row;
-					list.Add(item);
+					BaseObj.POINT neighbour = default(BaseObj.POINT);
+					neighbour.column = mouse_point.column - 1;
+					neighbour.row = mouse_point.row;
+					neighbours.Add(neighbour);
 				}
 				if (mouse_point.column + 1 < level_size_x && pathfinding_map[mouse_point.column + 1, mouse_point.row] == 0)
 				{
-					BaseObj.POINT item2 = default(BaseObj.POINT);
-					item2.column = mouse_point.column + 1;
-					item2.row = mouse_point.row;
-					list.Add(item2);
+					BaseObj.POINT neighbour = default(BaseObj.POINT);
+					neighbour.column = mouse_point.column + 1;
+					neighbour.row = mouse_point.row;
+					neighbours.Add(neighbour);
 				}
 				if (mouse_point.row > 0 && pathfinding_map[mouse_point.column, mouse_point.row - 1] == 0)
 				{
-					BaseObj.POINT item3 = default(BaseObj.POINT);
-					item3.column = mouse_point.column;
-					item3.row = mouse_point.row - 1;
-					list.Add(item3);
+					BaseObj.POINT neighbour = default(BaseObj.POINT);
+					neighbour.column = mouse_point.column;
+					neighbour.row = mouse_point.row - 1;
+					neighbours.Add(neighbour);
 				}
 				if (mouse_point.row + 1 < level_size_y && pathfinding_map[mouse_point.column, mouse_point.row + 1] == 0)
 				{
-					BaseObj.POINT item4 = default(BaseObj.POINT);
-					item4.column = mouse_point.column;
-					item4.row = mouse_point.row + 1;
-					list.Add(item4);
+					BaseObj.POINT neighbour = default(BaseObj.POINT);
+					neighbour.column = mouse_point.column;
+					neighbour.row = mouse_point.row + 1;
+					neighbours.Add(neighbour);
 				}
 				int cloneCount = clone_strenght;
 				// Types 10 to 14 are cloned only once, whatever clone_strenght is.
-				if (block4.block_type >= 10 && block4.block_type <= 14)
+				if (block.block_type >= 10 && block.block_type <= 14)
 				{
 					cloneCount = 1;
 				}
 				for (int k = 0; k < cloneCount; k++)
 				{
-					if (list.Count > 0)
+					if (neighbours.Count > 0)
 					{
-						int index = UnityEngine.Random.Range(0, list.Count);
-						BaseObj.POINT clonePoint = list[index];
-						CreateBlock(clonePoint.column, clonePoint.row, block4.block_type, false, 1);
-						list.Remove(list[index]);
+						int index = UnityEngine.Random.Range(0, neighbours.Count);
+						BaseObj.POINT clonePoint = neighbours[index];
+						CreateBlock(clonePoint.column, clonePoint.row, block.block_type, false, 1);
+						neighbours.Remove(neighbours[index]);
 						sound_control.PlaySound("magic_apply_clone", new Vector3(BaseObj.CalcPosX(mouse_point.column), 0f, BaseObj.CalcPosY(mouse_point.row)), null);
 					}
 				}
@@ -212,11 +212,11 @@ public partial class Level : BaseObj
 		case BaseObj.MAGIC.M_GIFT:
 			if (tutorial_gift)
 			{
-				Block block5 = CreateBlock(29, 23, 13, false, 1);
+				Block giftBlock = CreateBlock(29, 23, 13, false, 1);
 				UnityEngine.Object.Instantiate(magic_click_effect, new Vector3(BaseObj.CalcPosX(29), 0f, BaseObj.CalcPosY(23)), Quaternion.identity);
-				if (block5 != null)
+				if (giftBlock != null)
 				{
-					block5.is_gift = true;
+					giftBlock.is_gift = true;
 					sound_control.PlaySound("magic_apply_gift", Vector3.zero, null, true);
 				}
 				selected_magic = BaseObj.MAGIC.M_NONE;
@@ -244,39 +244,39 @@ public partial class Level : BaseObj
 						// qualifies, any empty cell is used.
 						Vector3 position = new Vector3(Camera.mainCamera.pixelWidth * 0.5f, Camera.mainCamera.pixelHeight * 0.5f, 0f);
 						Ray ray = main.ScreenPointToRay(position);
-						RaycastHit[] array = Physics.RaycastAll(ray);
-						for (int l = 0; l < array.Length; l++)
+						RaycastHit[] hits = Physics.RaycastAll(ray);
+						for (int l = 0; l < hits.Length; l++)
 						{
-							BackgroundPlane backgroundPlane = (BackgroundPlane)array[l].collider.gameObject.GetComponent(typeof(BackgroundPlane));
+							BackgroundPlane backgroundPlane = (BackgroundPlane)hits[l].collider.gameObject.GetComponent(typeof(BackgroundPlane));
 							if (backgroundPlane != null)
 							{
-								Vector3 point = array[l].point;
+								Vector3 point = hits[l].point;
 								centerPoint.column = CalcColumn(point.x + 15f);
-								centerPoint.row = CalcRow(array[l].point.z + 15f);
+								centerPoint.row = CalcRow(hits[l].point.z + 15f);
 							}
 						}
-						List<BaseObj.POINT> list2 = new List<BaseObj.POINT>();
+						List<BaseObj.POINT> nearPoints = new List<BaseObj.POINT>();
 						for (int m = 0; m < empty_back.Count; m++)
 						{
 							BaseObj.POINT emptyPoint = empty_back[m];
 							if (centerPoint.column - 8 < emptyPoint.column && centerPoint.column + 8 > emptyPoint.column && centerPoint.row - 8 < emptyPoint.row && centerPoint.row + 8 > emptyPoint.row && (emptyPoint.column >= centerPoint.column - 0 || emptyPoint.row >= centerPoint.row - emptyPoint.column))
 							{
-								list2.Add(emptyPoint);
+								nearPoints.Add(emptyPoint);
 							}
 						}
 						BaseObj.POINT giftPoint;
-						if (list2.Count > 0)
+						if (nearPoints.Count > 0)
 						{
-							giftPoint = list2[UnityEngine.Random.Range(0, list2.Count)];
+							giftPoint = nearPoints[UnityEngine.Random.Range(0, nearPoints.Count)];
 						}
 						else
 						{
 							giftPoint = empty_back[UnityEngine.Random.Range(0, empty_back.Count)];
 						}
-						Block block6 = CreateBlock(giftPoint.column, giftPoint.row, giftType, false, 1);
-						if (block6 != null)
+						Block giftBlock = CreateBlock(giftPoint.column, giftPoint.row, giftType, false, 1);
+						if (giftBlock != null)
 						{
-							block6.is_gift = true;
+							giftBlock.is_gift = true;
 							UnityEngine.Object.Instantiate(magic_click_effect, new Vector3(BaseObj.CalcPosX(giftPoint.column), 0f, BaseObj.CalcPosY(giftPoint.row)), Quaternion.identity);
 							sound_control.PlaySound("magic_apply_gift", Vector3.zero, null, true);
 						}
@@ -445,20 +445,20 @@ public partial class Level : BaseObj
 	/// </summary>
 	private void ApplyImpuls(int _col, int _row)
 	{
-		int num = start_impuls_strenght;
-		while (num > 0)
+		int ring = start_impuls_strenght;
+		while (ring > 0)
 		{
-			for (int i = -num; i < num + 1; i++)
+			for (int i = -ring; i < ring + 1; i++)
 			{
 				int impuls_dir = 0;
 				// The top and bottom edges of a ring, including its corners, use direction 1
-				// (row-num) or 2 (row+num). Only the side cells left over get direction 3 (left)
+				// (row-ring) or 2 (row+ring). Only the side cells left over get direction 3 (left)
 				// or 4 (right), so corners are never pushed twice.
-				if (i == -num || i == num)
+				if (i == -ring || i == ring)
 				{
-					for (int j = -num; j < num + 1; j++)
+					for (int j = -ring; j < ring + 1; j++)
 					{
-						if (i == -num)
+						if (i == -ring)
 						{
 							impuls_dir = 1;
 						}
@@ -466,17 +466,17 @@ public partial class Level : BaseObj
 						{
 							impuls_dir = 2;
 						}
-						CheckAndMoveImpulsBlock(_col + j, _row + i, start_impuls_strenght - num + 2, impuls_dir, num);
+						CheckAndMoveImpulsBlock(_col + j, _row + i, start_impuls_strenght - ring + 2, impuls_dir, ring);
 					}
 					continue;
 				}
-				CheckAndMoveImpulsBlock(_col - num, _row + i, start_impuls_strenght - num + 2, 3, num);
-				CheckAndMoveImpulsBlock(_col + num, _row + i, start_impuls_strenght - num + 2, 4, num);
+				CheckAndMoveImpulsBlock(_col - ring, _row + i, start_impuls_strenght - ring + 2, 3, ring);
+				CheckAndMoveImpulsBlock(_col + ring, _row + i, start_impuls_strenght - ring + 2, 4, ring);
 			}
-			num--;
+			ring--;
 		}
-		// After the loop num is 0, so the centre block is pushed with a radius of 0.
-		CheckAndMoveImpulsBlock(_col, _row, start_impuls_strenght + 1, UnityEngine.Random.Range(1, 5), num);
+		// After the loop ring is 0, so the centre block is pushed with a radius of 0.
+		CheckAndMoveImpulsBlock(_col, _row, start_impuls_strenght + 1, UnityEngine.Random.Range(1, 5), ring);
 	}
 
 	/// <summary>
@@ -507,10 +507,10 @@ public partial class Level : BaseObj
 		bool result = false;
 		int column = block.column;
 		int row = block.row;
-		Block block2 = FindBlock(column, row, 2);
-		if (block2 == null && block != null && ((block.block_type >= 1 && block.block_type <= 14) || block.block_type == 16))
+		Block blockAbove = FindBlock(column, row, 2);
+		if (blockAbove == null && block != null && ((block.block_type >= 1 && block.block_type <= 14) || block.block_type == 16))
 		{
-			List<BaseObj.POINT> list = new List<BaseObj.POINT>();
+			List<BaseObj.POINT> targets = new List<BaseObj.POINT>();
 			if (_dir == 1 || _dir == 2)
 			{
 				// Candidate targets lie in a band from distance (_strenght - _radius) to the
@@ -527,10 +527,10 @@ public partial class Level : BaseObj
 					{
 						if (background_map[column + i, row + distance * sign] != 0 && pathfinding_map[column + i, row + distance * sign] == 0)
 						{
-							BaseObj.POINT item = default(BaseObj.POINT);
-							item.column = column + i;
-							item.row = row + distance * sign;
-							list.Add(item);
+							BaseObj.POINT target = default(BaseObj.POINT);
+							target.column = column + i;
+							target.row = row + distance * sign;
+							targets.Add(target);
 						}
 					}
 					_strenght--;
@@ -538,21 +538,21 @@ public partial class Level : BaseObj
 			}
 			if (_dir == 3 || _dir == 4)
 			{
-				for (int distance2 = _strenght - _radius, maxDistance2 = _strenght; distance2 <= maxDistance2; distance2++)
+				for (int distance = _strenght - _radius, maxDistance = _strenght; distance <= maxDistance; distance++)
 				{
-					int sign2 = -1;
+					int sign = -1;
 					if (_dir == 4)
 					{
-						sign2 = 1;
+						sign = 1;
 					}
 					for (int j = -_strenght; j < _strenght + 1; j++)
 					{
-						if (background_map[column + distance2 * sign2, row + j] != 0 && pathfinding_map[column + distance2 * sign2, row + j] == 0)
+						if (background_map[column + distance * sign, row + j] != 0 && pathfinding_map[column + distance * sign, row + j] == 0)
 						{
-							BaseObj.POINT item2 = default(BaseObj.POINT);
-							item2.column = column + distance2 * sign2;
-							item2.row = row + j;
-							list.Add(item2);
+							BaseObj.POINT target = default(BaseObj.POINT);
+							target.column = column + distance * sign;
+							target.row = row + j;
+							targets.Add(target);
 						}
 					}
 					_strenght--;
@@ -560,24 +560,24 @@ public partial class Level : BaseObj
 			}
 			// Random candidates are tried, and each failed one is removed, so the loop ends even
 			// when nothing is reachable.
-			while (list.Count > 0)
+			while (targets.Count > 0)
 			{
-				int index = UnityEngine.Random.Range(0, list.Count);
-				if (CalcPath(out block.path_final_vector, out block.path_final, column, row, list[index].column, list[index].row, true))
+				int index = UnityEngine.Random.Range(0, targets.Count);
+				if (CalcPath(out block.path_final_vector, out block.path_final, column, row, targets[index].column, targets[index].row, true))
 				{
 					block.path_count = 0;
 					// FindPathForMove works on selected_object and move_pos_x/y. These are set
 					// only for the call and cleared afterwards, so the player's selection isn't
 					// left pointing at the pushed block.
 					selected_object = block.gameObject;
-					move_pos_x = list[index].column;
-					move_pos_y = list[index].row;
+					move_pos_x = targets[index].column;
+					move_pos_y = targets[index].row;
 					FindPathForMove(false);
 					selected_object = null;
 					result = true;
 					break;
 				}
-				list.Remove(list[index]);
+				targets.Remove(targets[index]);
 			}
 		}
 		return result;
@@ -595,10 +595,10 @@ public partial class Level : BaseObj
 		}
 		int column = block.column;
 		int row = block.row;
-		Block block2 = FindBlock(column, row, 2);
-		if (block2 == null && block != null && block.block_type >= 1 && block.block_type <= 14)
+		Block blockAbove = FindBlock(column, row, 2);
+		if (blockAbove == null && block != null && block.block_type >= 1 && block.block_type <= 14)
 		{
-			List<BaseObj.POINT> list = new List<BaseObj.POINT>();
+			List<BaseObj.POINT> targets = new List<BaseObj.POINT>();
 			if (_dir == 1 || _dir == 2)
 			{
 				for (int distance = 1, maxDistance = _strenght; distance <= maxDistance; distance++)
@@ -612,10 +612,10 @@ public partial class Level : BaseObj
 					{
 						if (background_map[column + i, row + distance * sign] != 0 && pathfinding_map[column + i, row + distance * sign] == 0)
 						{
-							BaseObj.POINT item = default(BaseObj.POINT);
-							item.column = column + i;
-							item.row = row + distance * sign;
-							list.Add(item);
+							BaseObj.POINT target = default(BaseObj.POINT);
+							target.column = column + i;
+							target.row = row + distance * sign;
+							targets.Add(target);
 						}
 					}
 					_strenght--;
@@ -623,40 +623,40 @@ public partial class Level : BaseObj
 			}
 			if (_dir == 3 || _dir == 4)
 			{
-				for (int distance2 = 1, maxDistance2 = _strenght; distance2 <= maxDistance2; distance2++)
+				for (int distance = 1, maxDistance = _strenght; distance <= maxDistance; distance++)
 				{
-					int sign2 = -1;
+					int sign = -1;
 					if (_dir == 4)
 					{
-						sign2 = 1;
+						sign = 1;
 					}
 					for (int j = -_strenght; j < _strenght + 1; j++)
 					{
-						if (background_map[column + distance2 * sign2, row + j] != 0 && pathfinding_map[column + distance2 * sign2, row + j] == 0)
+						if (background_map[column + distance * sign, row + j] != 0 && pathfinding_map[column + distance * sign, row + j] == 0)
 						{
-							BaseObj.POINT item2 = default(BaseObj.POINT);
-							item2.column = column + distance2 * sign2;
-							item2.row = row + j;
-							list.Add(item2);
+							BaseObj.POINT target = default(BaseObj.POINT);
+							target.column = column + distance * sign;
+							target.row = row + j;
+							targets.Add(target);
 						}
 					}
 					_strenght--;
 				}
 			}
-			while (list.Count > 0)
+			while (targets.Count > 0)
 			{
-				int index = UnityEngine.Random.Range(0, list.Count);
-				if (CalcPath(out block.path_final_vector, out block.path_final, column, row, list[index].column, list[index].row, true))
+				int index = UnityEngine.Random.Range(0, targets.Count);
+				if (CalcPath(out block.path_final_vector, out block.path_final, column, row, targets[index].column, targets[index].row, true))
 				{
 					block.path_count = 0;
 					selected_object = block.gameObject;
-					move_pos_x = list[index].column;
-					move_pos_y = list[index].row;
+					move_pos_x = targets[index].column;
+					move_pos_y = targets[index].row;
 					FindPathForMove(false);
 					selected_object = null;
 					break;
 				}
-				list.Remove(list[index]);
+				targets.Remove(targets[index]);
 			}
 		}
 	}
@@ -670,9 +670,9 @@ public partial class Level : BaseObj
 	{
 		// The work array is rebuilt on every call, so no marks or parents carry over between
 		// searches.
-		Level.PATHARRAY[,] array = new Level.PATHARRAY[BaseObj.level_size_x + 2, BaseObj.level_size_y + 2];
-		List<BaseObj.POINT> list = new List<BaseObj.POINT>();
-		List<BaseObj.POINT> list2 = new List<BaseObj.POINT>();
+		Level.PATHARRAY[,] cells = new Level.PATHARRAY[BaseObj.level_size_x + 2, BaseObj.level_size_y + 2];
+		List<BaseObj.POINT> queue = new List<BaseObj.POINT>();
+		List<BaseObj.POINT> wayBack = new List<BaseObj.POINT>();
 		_path_final = new List<BaseObj.POINT>();
 		// When fill_path is false, or the search fails, the path list stays empty and the vector
 		// path stays null. Callers must check the return value before using either one.
@@ -689,124 +689,124 @@ public partial class Level : BaseObj
 				// selected or moved. Everything else uses the shared map.
 				if (hero_script.gameObject == selected_object || hero_script.gameObject == moving_object)
 				{
-					array[j + 1, i + 1].block = pathfinding_map_for_hero[j, i];
+					cells[j + 1, i + 1].block = pathfinding_map_for_hero[j, i];
 				}
 				else
 				{
-					array[j + 1, i + 1].block = pathfinding_map[j, i];
+					cells[j + 1, i + 1].block = pathfinding_map[j, i];
 				}
-				array[j + 1, i + 1].mark = 0;
-				array[j + 1, i + 1].p_column = 0;
-				array[j + 1, i + 1].p_row = 0;
+				cells[j + 1, i + 1].mark = 0;
+				cells[j + 1, i + 1].p_column = 0;
+				cells[j + 1, i + 1].p_row = 0;
 			}
 		}
 		for (int k = 0; k < BaseObj.level_size_x + 2; k++)
 		{
-			array[k, 0].block = 1;
-			array[k, BaseObj.level_size_y + 1].block = 1;
+			cells[k, 0].block = 1;
+			cells[k, BaseObj.level_size_y + 1].block = 1;
 		}
 		for (int l = 0; l < BaseObj.level_size_y + 2; l++)
 		{
-			array[0, l].block = 1;
-			array[BaseObj.level_size_x + 1, l].block = 1;
+			cells[0, l].block = 1;
+			cells[BaseObj.level_size_x + 1, l].block = 1;
 		}
 		// A blocked target fails at once. The start cell is never tested, so an occupied start,
 		// such as the block itself, is allowed.
-		if (array[final_column, final_row].block != 0)
+		if (cells[final_column, final_row].block != 0)
 		{
 			return false;
 		}
-		array[start_column, start_row].mark = 1;
-		BaseObj.POINT item;
-		item.column = start_column;
-		item.row = start_row;
-		list.Clear();
-		list.Add(item);
+		cells[start_column, start_row].mark = 1;
+		BaseObj.POINT point;
+		point.column = start_column;
+		point.row = start_row;
+		queue.Clear();
+		queue.Add(point);
 		while (true)
 		{
-			BaseObj.POINT item2;
+			BaseObj.POINT current;
 			// Items are taken from the front of the list, which makes it a FIFO queue. That gives
 			// shortest paths in steps. An empty queue means the target can't be reached.
-			if (list.Count > 0)
+			if (queue.Count > 0)
 			{
-				item2 = list[0];
+				current = queue[0];
 			}
 			else
 			{
 				return false;
 			}
-			list.Remove(list[0]);
-			if (item2.column == final_column && item2.row == final_row)
+			queue.Remove(queue[0]);
+			if (current.column == final_column && current.row == final_row)
 			{
 				if (fill_path)
 				{
-					item.column = item2.column;
-					item.row = item2.row;
-					list2.Add(item);
+					point.column = current.column;
+					point.row = current.row;
+					wayBack.Add(point);
 					// Parent links are walked back from the target to the start, and the result is
 					// then reversed so the path runs from start to target.
-					while (item2.column != start_column || item2.row != start_row)
+					while (current.column != start_column || current.row != start_row)
 					{
-						item.column = array[item2.column, item2.row].p_column;
-						item.row = array[item2.column, item2.row].p_row;
-						list2.Add(item);
-						item2.column = item.column;
-						item2.row = item.row;
+						point.column = cells[current.column, current.row].p_column;
+						point.row = cells[current.column, current.row].p_row;
+						wayBack.Add(point);
+						current.column = point.column;
+						current.row = point.row;
 					}
 					_path_final.Clear();
-					for (int num2 = list2.Count - 1; num2 >= 0; num2--)
+					for (int n = wayBack.Count - 1; n >= 0; n--)
 					{
-						_path_final.Add(list2[num2]);
+						_path_final.Add(wayBack[n]);
 					}
 					for (int m = 0; m < _path_final.Count; m++)
 					{
-						BaseObj.POINT value = _path_final[m];
-						value.column--;
-						value.row--;
-						_path_final[m] = value;
+						BaseObj.POINT step = _path_final[m];
+						step.column--;
+						step.row--;
+						_path_final[m] = step;
 					}
-					list2.Clear();
+					wayBack.Clear();
 					ConvertPathToVector(_path_final, out _path_final_vector);
 				}
 				return true;
 			}
 			// Neighbours are expanded in the order row-1, column+1, row+1, column-1. Among equally
 			// short paths, this order decides which one is returned.
-			if (array[item2.column, item2.row - 1].mark == 0 && array[item2.column, item2.row - 1].block == 0)
+			if (cells[current.column, current.row - 1].mark == 0 && cells[current.column, current.row - 1].block == 0)
 			{
-				array[item2.column, item2.row - 1].mark = 1;
-				array[item2.column, item2.row - 1].p_column = item2.column;
-				array[item2.column, item2.row - 1].p_row = item2.row;
-				item.column = item2.column;
-				item.row = item2.row - 1;
-				list.Add(item);
+				cells[current.column, current.row - 1].mark = 1;
+				cells[current.column, current.row - 1].p_column = current.column;
+				cells[current.column, current.row - 1].p_row = current.row;
+				point.column = current.column;
+				point.row = current.row - 1;
+				queue.Add(point);
 			}
-			if (array[item2.column + 1, item2.row].mark == 0 && array[item2.column + 1, item2.row].block == 0)
+			if (cells[current.column + 1, current.row].mark == 0 && cells[current.column + 1, current.row].block == 0)
 			{
-				array[item2.column + 1, item2.row].mark = 1;
-				array[item2.column + 1, item2.row].p_column = item2.column;
-				array[item2.column + 1, item2.row].p_row = item2.row;
-				item.column = item2.column + 1;
-				item.row = item2.row;
-				list.Add(item);
+				cells[current.column + 1, current.row].mark = 1;
+				cells[current.column + 1, current.row].p_column = current.column;
+				cells[current.column + 1, current.row].p_row = current.row;
+				point.column = current.column + 1;
+				point.row = current.row;
+				queue.Add(point);
 			}
-			if (array[item2.column, item2.row + 1].mark == 0 && array[item2.column, item2.row + 1].block == 0)
+			if (cells[current.column, current.row + 1].mark == 0 && cells[current.column, current.row + 1].block == 0)
 			{
-				array[item2.column, item2.row + 1].mark = 1;
-				array[item2.column, item2.row + 1].p_column = item2.column;
-				array[item2.column, item2.row + 1].p_row = item2.row;
-				item.column = item2.column;
-				item.row = item2.row + 1;
-				list.Add(item);
+				cells[current.column, current.row + 1].mark = 1;
+				cells[current.column, current.row + 1].p_column = current.column;
+				cells[current.column, current.row + 1].p_row = current.row;
+				point.column = current.column;
+				point.row = current.row + 1;
+				queue.Add(point);
 			}
-			if (array[item2.column - 1, item2.row].mark == 0 && array[item2.column - 1, item2.row].block == 0)
+			if (cells[current.column - 1, current.row].mark == 0 && cells[current.column - 1, current.row].block == 0)
 			{
-				array[item2.column - 1, item2.row].mark = 1;
-				array[item2.column - 1, item2.row].p_column = item2.column;
-				array[item2.column - 1, item2.row].p_row = item2.row;
-				item.column = item2.column - 1;
-				item.row = item2.row;
-				list.Add(item);
+				cells[current.column - 1, current.row].mark = 1;
+				cells[current.column - 1, current.row].p_column = current.column;
+				cells[current.column - 1, current.row].p_row = current.row;
+				point.column = current.column - 1;
+				point.row = current.row;
+				queue.Add(point);
 			}
 		}
 	}
