@@ -612,7 +612,7 @@ public partial class Level : BaseObj {
 			// marked as the end-game dialog.
 			hero_script.TakePartOfLife(5);
 			if (hero_script.curr_life<=0){
-				Character lost_hero_character=FindCharacter(250);
+				Character lost_hero_character=FindCharacter(CHARACTER_NEXUS);
 				if (lost_hero_character!=null){
 					speak_character_positions=lost_hero_character.GetPoint();
 					DialogData lost_hero_dialog=FindFirstDialog(speak_character_positions);

@@ -130,7 +130,7 @@ public partial class Level : BaseObj {
         if (exploded || exploded_mag) {
             // The voice lines play about half the time, and only if character 252 is on the level.
             if (UnityEngine.Random.Range(0, 100) < 50) {
-                Character character = FindCharacter(252);
+                Character character = FindCharacter(CHARACTER_GOBLIN_MAG);
                 if (character != null) {
                     StartCoroutine(WaitAndPlaySound(0.2f, "goblin_mag_complain", character.transform.position));
                     StartCoroutine(WaitAndPlaySound(0.7f, "hero_tease", hero_script.transform.position));   

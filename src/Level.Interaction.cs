@@ -104,7 +104,7 @@ public partial class Level : BaseObj
 			// its cell closed for the hero, so the cell is opened for the search only and the way
 			// may end there. The walker stops short of a character or an artefact
 			// (ConvertPathToVector) and walks into a door.
-			bool open_target = ch != null || bl != null && (bl.block_type == 18 || IsArtefact(bl.block_type));
+			bool open_target = ch != null || bl != null && (bl.block_type == DOOR || IsArtefact(bl.block_type));
 			if (open_target)
 			{
 				pathfinding_map_for_hero[move_pos_x, move_pos_y] = 0;

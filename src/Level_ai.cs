@@ -183,7 +183,7 @@ public partial class Level : BaseObj
 								selected_object = null;
 								win_mode = true;
 								
-								Character magic_kid = FindCharacter ( 250 );
+								Character magic_kid = FindCharacter ( CHARACTER_NEXUS );
 								if ( magic_kid != null ) magic_kid.SetMagicAnim();
 
 								// вывод сообщения
@@ -288,7 +288,7 @@ public partial class Level : BaseObj
 						{
 						GameObject p_obj = (GameObject)Instantiate ( click_effect, new Vector3 ( CalcPosX ( move_pos_x ), 0, CalcPosY ( move_pos_y ) ), Quaternion.identity);
 
-						Character magic_kid = FindCharacter ( 250 );
+						Character magic_kid = FindCharacter ( CHARACTER_NEXUS );
 						if ( magic_kid != null ) magic_kid.SetMagicAnim();
 							
 						if ( ai_mode == 2 )
@@ -299,7 +299,7 @@ public partial class Level : BaseObj
 							}
 						else
 							{
-							magic_kid = FindCharacter( 252 );
+							magic_kid = FindCharacter( CHARACTER_GOBLIN_MAG );
 							if ( magic_kid != null ) 
 								{
 								magic_kid.SetMagicAnim();
@@ -309,7 +309,7 @@ public partial class Level : BaseObj
 									StartCoroutine ( WaitAndPlaySound ( 0.8f, "hero_complain", hero_script.transform.position, null ) );
 								}
 
-							magic_kid = FindCharacter( 248 );
+							magic_kid = FindCharacter( CHARACTER_SCARECROW );
 							if ( magic_kid != null ) 
 								{
 								magic_kid.SetMagicAnim();
@@ -495,7 +495,7 @@ public partial class Level : BaseObj
 
 		// проверяем может ли девочка поднятся,
 		// сначала проверияем сколько жизней в нее осталось после каскада
-		Character kid = FindCharacter (250);
+		Character kid = FindCharacter (CHARACTER_NEXUS);
 		
 		// The kid found by id 250 is used without a null check, so that character must exist
 		// whenever this method runs.
