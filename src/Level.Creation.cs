@@ -612,7 +612,7 @@ public partial class Level : BaseObj {
 			// marked as the end-game dialog.
 			hero_script.TakePartOfLife(5);
 			if (hero_script.curr_life<=0){
-				Character lost_hero_character=FindCharacter(250);
+				Character lost_hero_character=FindCharacter(CHARACTER_NEXUS);
 				if (lost_hero_character!=null){
 					speak_character_positions=lost_hero_character.GetPoint();
 					DialogData lost_hero_dialog=FindFirstDialog(speak_character_positions);
@@ -657,7 +657,7 @@ public partial class Level : BaseObj {
 	/// </summary>
 	bool FindMovingBlock(){
 		for (int i=0;i!=blocks_array.Count;i++){
-			Block block=(Block)blocks_array[i];
+			Block block=blocks_array[i];
 			if (block.moving_object!=null || block.for_explode==true || block.NeedDelete){
 				return true;
 			}
