@@ -47,7 +47,7 @@ public class BackTile
 	
 	public void Release()
 	{
-		if ((Object)highlight != null)
+		if (highlight != null)
 		{
 			Object.Destroy(highlight);
 			highlight = null;
@@ -61,7 +61,7 @@ public class BackTile
 			return;
 		
 		// The highlight is created lazily on first need and then kept until Release.
-		if ((is_hit && (Object)level.selected_object != null) || (for_explode || set_red))
+		if ((is_hit && level.selected_object != null) || (for_explode || set_red))
 		{
 			if (highlight == null)
 			{
@@ -75,7 +75,7 @@ public class BackTile
 		{
 			// Highlight stays active until its colour fades back to the start colour, then is
 			// turned off.
-			if (!is_hit || (is_hit && (Object)level.selected_object == null))
+			if (!is_hit || (is_hit && level.selected_object == null))
 			{
 				if (!for_explode && !set_red && highlight != null && cbe != null && cbe.IsStartColor())
 				{					
@@ -119,7 +119,7 @@ public class BackTile
 			is_hit = false;
 			if (cbe != null)
 			{						
-				if ((Object)level.selected_object == null)
+				if (level.selected_object == null)
 				{
 					cbe.MouseOverReaction = false;
 				}

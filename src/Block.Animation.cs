@@ -32,7 +32,7 @@ public partial class Block : BaseObj
 	{
 		// While the block moves, MOVE is held until the block is nearer to the end of its path than
 		// start_deselect_in_move. A value of -1 means the end is not near yet.
-		if ((Object)this.moving_object != (Object)null)
+		if (this.moving_object != null)
 		{
 			if (this.distance_to_finish == -1f || this.distance_to_finish > this.start_deselect_in_move)
 			{
@@ -46,30 +46,30 @@ public partial class Block : BaseObj
 			CreateBlockMain();
 		}
 		
-		if (this.current_state != BlockAnimStates.FROM_NEWBORN && (Object)this.create_block_from_newborn != (Object)null)
+		if (this.current_state != BlockAnimStates.FROM_NEWBORN && this.create_block_from_newborn != null)
 		{
 			Destroy(this.create_block_from_newborn);
 		}
-		if (this.current_state != BlockAnimStates.MOUSE_OVER && (Object)this.create_block_over != (Object)null)
+		if (this.current_state != BlockAnimStates.MOUSE_OVER && this.create_block_over != null)
 		{
 			Destroy(this.create_block_over);
 		}
-		if (this.current_state != BlockAnimStates.SELECT && (Object)this.create_block_press != (Object)null)
+		if (this.current_state != BlockAnimStates.SELECT && this.create_block_press != null)
 		{
 			Destroy(this.create_block_press);
-			if ((Object)this.create_block_up_effect != (Object)null)
+			if (this.create_block_up_effect != null)
 			{
 				Destroy(this.create_block_up_effect);
 			}
 		}
-		if (this.current_state != BlockAnimStates.DESELECT && (Object)this.create_block_deselect != (Object)null)
+		if (this.current_state != BlockAnimStates.DESELECT && this.create_block_deselect != null)
 		{
 			Destroy(this.create_block_deselect);
 		}
-		if (this.current_state != BlockAnimStates.MOVE && (Object)this.create_block_move != (Object)null)
+		if (this.current_state != BlockAnimStates.MOVE && this.create_block_move != null)
 		{
 			// While the block still moves, the move look is only hidden. It goes when the move ends.
-			if ((Object)this.moving_object != (Object)null)
+			if (this.moving_object != null)
 			{
 				CreateBlockMove(false);
 			}
@@ -85,7 +85,7 @@ public partial class Block : BaseObj
 			break;
 			
 		case BlockAnimStates.FROM_NEWBORN:
-			if ((Object)this.create_block_from_newborn == (Object)null && (Object)this.block_from_newborn != (Object)null)
+			if (this.create_block_from_newborn == null && this.block_from_newborn != null)
 			{
 				this.create_block_from_newborn = CreateLook(this.block_from_newborn, 0f);
 				SetMaterialToObject(BlockAnimStates.FROM_NEWBORN);
@@ -105,7 +105,7 @@ public partial class Block : BaseObj
 		case BlockAnimStates.NONE:
 			// Hover first plays the glow pulse of the main look, and the over look takes over when
 			// the pulse has run once. Every other request is taken at once.
-			if (this.next_state == BlockAnimStates.MOUSE_OVER && (Object)this.change_emission_color != (Object)null 
+			if (this.next_state == BlockAnimStates.MOUSE_OVER && this.change_emission_color != null 
 				&& this.change_emission_color.mouse_over_reaction && this.change_emission_color.OnePath)
 			{
 				if (this.change_emission_color.IsEmissionMouseOverEnd())
@@ -120,7 +120,7 @@ public partial class Block : BaseObj
 			break;
 			
 		case BlockAnimStates.MOUSE_OVER:
-			if ((Object)this.create_block_over == (Object)null && (Object)this.block_over != (Object)null)
+			if (this.create_block_over == null && this.block_over != null)
 			{
 				this.create_block_over = CreateLook(this.block_over, mouse_over_pos_y_add);
 				SetMaterialToObject(BlockAnimStates.MOUSE_OVER);
@@ -130,14 +130,14 @@ public partial class Block : BaseObj
 			break;
 			
 		case BlockAnimStates.SELECT:
-			if ((Object)this.create_block_press == (Object)null && (Object)this.block_press != (Object)null)
+			if (this.create_block_press == null && this.block_press != null)
 			{
 				this.create_block_press = CreateLook(this.block_press, select_pos_y_add);
 				SetMaterialToObject(BlockAnimStates.SELECT);
 				SetShadow(BlockAnimStates.SELECT);
 				Level.sound_control.PlaySound("block_select", this.transform.position, null);
 				
-				if ((Object)this.block_up_effect != (Object)null)
+				if (this.block_up_effect != null)
 				{
 					this.create_block_up_effect = (GameObject)Instantiate(this.block_up_effect, this.transform.position, Quaternion.identity);
 					this.create_block_up_effect.transform.Rotate(new Vector3(270, 0, 0));
@@ -157,18 +157,18 @@ public partial class Block : BaseObj
 			break;
 			
 		case BlockAnimStates.MOVE:
-			if ((Object)this.block_move != (Object)null)
+			if (this.block_move != null)
 			{
 				CreateBlockMove(true);
 				// In the middle of a long segment the move look turns to its acceleration materials.
-				if ((Object)this.change_material != (Object)null)
+				if (this.change_material != null)
 				{
 					this.change_material.Acceleration = this.acceleration;
 				}
 			}
 			// Deselect starts while the block is still moving and near the end of its path, or
 			// when the move is over.
-			if ((this.distance_to_finish >= 0f && this.distance_to_finish < this.start_deselect_in_move) || (Object)this.moving_object == (Object)null)
+			if ((this.distance_to_finish >= 0f && this.distance_to_finish < this.start_deselect_in_move) || this.moving_object == null)
 			{
 				this.next_state = BlockAnimStates.DESELECT;
 				this.current_state = this.next_state;
@@ -176,7 +176,7 @@ public partial class Block : BaseObj
 			break;
 			
 		case BlockAnimStates.DESELECT:
-			if ((Object)this.create_block_deselect == (Object)null && (Object)this.block_deselect != (Object)null)
+			if (this.create_block_deselect == null && this.block_deselect != null)
 			{
 				this.create_block_deselect = CreateLook(this.block_deselect, 0f);
 				SetMaterialToObject(BlockAnimStates.DESELECT);
@@ -202,14 +202,14 @@ public partial class Block : BaseObj
 				}
 			}
 			
-			bool standing = !this.is_gift && !this.appear_far && !this.falling && (Object)this.moving_object == (Object)null;
+			bool standing = !this.is_gift && !this.appear_far && !this.falling && this.moving_object == null;
 			
 			// The deselect effect is spawned once, when the block stands on the board again. The
 			// rotation turns the effect to lie flat.
 			if (standing && !this.deselect_effect_start)
 			{
 				this.deselect_effect_start = true;
-				if ((Object)this.deselect_effect != (Object)null)
+				if (this.deselect_effect != null)
 				{
 					GameObject effect = (GameObject)Instantiate(this.deselect_effect, this.transform.position, Quaternion.identity);
 					effect.transform.Rotate(new Vector3(270, 0, 0));
@@ -230,7 +230,7 @@ public partial class Block : BaseObj
 		// The ice of a frozen block flashes once each time the cursor comes over the block
 		// (OnMouseExit clears was_frozen_over), then goes back to its standard animation. The
 		// breaking ice (for_explode, frozen_falling) is left alone.
-		if ((this.frozen || this.double_frozen) && !this.for_explode && !this.frozen_falling && (Object)this.change_material_in_frozen != (Object)null)
+		if ((this.frozen || this.double_frozen) && !this.for_explode && !this.frozen_falling && this.change_material_in_frozen != null)
 		{
 			if (this.current_state == BlockAnimStates.MOUSE_OVER && !this.was_frozen_over)
 			{
@@ -245,20 +245,20 @@ public partial class Block : BaseObj
 		
 		// The main look and its dust sit under the level's parents for mesh combining, so they are
 		// kept at the block's place while it moves or falls.
-		if ((Object)this.create_block_main != (Object)null)
+		if (this.create_block_main != null)
 		{
 			this.create_block_main.transform.position = this.transform.position;
 		}
-		if ((Object)this.created_dust_for_main != (Object)null)
+		if (this.created_dust_for_main != null)
 		{
 			this.created_dust_for_main.transform.position = this.transform.position;
 		}
 		
 		// The main look shows when the current state has no look of its own, and while a gift or a
 		// far appearing block flies in, its landing look still hidden.
-		if ((Object)this.change_emission_color != (Object)null)
+		if (this.change_emission_color != null)
 		{
-			bool main_visible = (Object)GetStatePrefab(this.current_state) == (Object)null
+			bool main_visible = GetStatePrefab(this.current_state) == null
 				|| (this.current_state == BlockAnimStates.DESELECT && (this.is_gift || this.appear_far));
 			if (this.change_emission_color.Visible != main_visible)
 			{
@@ -275,12 +275,12 @@ public partial class Block : BaseObj
 	/// </summary>
 	private void CreateBlockMain()
 	{
-		if ((Object)this.create_block_main != (Object)null || (Object)this.block_main == (Object)null)
+		if (this.create_block_main != null || this.block_main == null)
 			return;
 		
 		this.create_block_main = CreateLook(this.block_main, 0f);
 		Transform parent = Level.GetParentBlockTransform(this.block_type);
-		if ((Object)parent != (Object)null)
+		if (parent != null)
 		{
 			this.create_block_main.transform.parent = parent;
 		}
@@ -288,11 +288,11 @@ public partial class Block : BaseObj
 		SetMaterialToObject(BlockAnimStates.NONE);
 		SetShadow(BlockAnimStates.NONE);
 		
-		if (this.block_type >= 1 && this.block_type <= 8 && this.block_dust_variant > 0 && (Object)this.dust_for_main != (Object)null)
+		if (this.block_type >= 1 && this.block_type <= 8 && this.block_dust_variant > 0 && this.dust_for_main != null)
 		{
 			this.created_dust_for_main = CreateLook(this.dust_for_main, 0f);
 			Transform dust_parent = Level.GetParentBlockDustTransform(this.block_dust_variant);
-			if ((Object)dust_parent != (Object)null)
+			if (dust_parent != null)
 			{
 				this.created_dust_for_main.transform.parent = dust_parent;
 			}
@@ -311,11 +311,11 @@ public partial class Block : BaseObj
 	// A look without an animation, or a state without a look, has nothing to wait for.
 	private bool IsLookFinished(GameObject _look)
 	{
-		if ((Object)_look == (Object)null)
+		if (_look == null)
 			return true;
 		
 		AnimatedTexture at = _look.GetComponentInChildren<AnimatedTexture>();
-		return (Object)at == (Object)null || at.IsFinished();
+		return at == null || at.IsFinished();
 	}
 	
 	private GameObject GetStatePrefab(BlockAnimStates state)

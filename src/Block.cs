@@ -287,7 +287,7 @@ public partial class Block : BaseObj
 
 		
 		// A door behind a lock starts without the appear animation (state NONE).
-		if ((Object)this.lock_for_door != (Object)null)
+		if (this.lock_for_door != null)
 		{
 			this.current_state = BlockAnimStates.NONE;
 			this.next_state = this.current_state;
@@ -436,7 +436,7 @@ public partial class Block : BaseObj
 		if (Level.paused)
 			return;
 		
-		if ((Object)this.moving_object != (Object)null)
+		if (this.moving_object != null)
 			MoveBlock();
 		
 		if (this.is_gift) // with parachute 
@@ -453,7 +453,7 @@ public partial class Block : BaseObj
 				
 				this.is_gift = false;
 				Level.sound_control.PlaySound("block_deselect", this.transform.position, null);
-				if ((Object)this.create_block_deselect != (Object)null)
+				if (this.create_block_deselect != null)
 				{
 					FadeController fc = (FadeController)this.create_block_deselect.GetComponentInChildren(typeof(FadeController));
 					fc.Show();
@@ -476,7 +476,7 @@ public partial class Block : BaseObj
 			this.create_parachute.transform.position = vec;
 			if (this.block_type == 12 || this.block_type == 13)
 			{
-				if ((Object)this.create_block_main != (Object)null)
+				if (this.create_block_main != null)
 				{
 					this.create_block_main.transform.position = this.transform.position;
 				}
@@ -510,10 +510,10 @@ public partial class Block : BaseObj
 			distanse_procent = distance * 0.5f * Mathf.Sin(distanse_procent * Mathf.PI);
 			this.transform.position = new Vector3(pos.x, pos.y + distanse_procent, pos.z);
 			
-			if ((Object)this.create_block_main != (Object)null)
+			if (this.create_block_main != null)
 			{
 				this.create_block_main.transform.position = this.transform.position;
-				if ((Object)this.created_dust_for_main != (Object)null)
+				if (this.created_dust_for_main != null)
 				{
 					this.created_dust_for_main.transform.position = this.transform.position;
 				}
@@ -526,7 +526,7 @@ public partial class Block : BaseObj
 			{
 				this.appear_far = false;
 				Level.sound_control.PlaySound("block_deselect", this.transform.position, null);
-				if ((Object)this.create_block_deselect != (Object)null)
+				if (this.create_block_deselect != null)
 				{
 					FadeController fc = (FadeController)this.create_block_deselect.GetComponentInChildren(typeof(FadeController));
 					fc.Show();					
@@ -551,17 +551,17 @@ public partial class Block : BaseObj
 		
 		
 		// logic for deselecting tresure mouse block
-		if (this.block_type == 16 && (Object)this.level.selected_object != (Object)null)
+		if (this.block_type == 16 && this.level.selected_object != null)
 		{
 			if (this.level.mouse_point.column != this.column || this.level.mouse_point.row != this.row)
 			{
 				ChestEmissionRed chest = (ChestEmissionRed)this.GetComponentInChildren(typeof(ChestEmissionRed));
-				if ((Object)chest == (Object)null)
+				if (chest == null)
 				{
 					chest = (ChestEmissionRed)this.GetComponent(typeof(ChestEmissionRed));
 				}
 				
-				if ((Object)chest != (Object)null)
+				if (chest != null)
 				{
 					chest.OnMouseExit();
 				}
@@ -573,7 +573,7 @@ public partial class Block : BaseObj
 		// the current ice object is queued for destruction and a fresh one is built below.
 		if (this.frozen_falling)
 		{
-			if ((Object)this.create_block_frozen != (Object)null && (Object)this.change_material_in_frozen != (Object)null)
+			if (this.create_block_frozen != null && this.change_material_in_frozen != null)
 			{
 				if (this.change_material_in_frozen.IsCurrentAnimFinished() == true)
 				{
@@ -586,7 +586,7 @@ public partial class Block : BaseObj
 		
 		if (this.frozen || this.double_frozen)
 		{
-			if ((Object)this.create_block_frozen == (Object)null)
+			if (this.create_block_frozen == null)
 			{
 				if (this.double_frozen)
 				{
@@ -594,14 +594,14 @@ public partial class Block : BaseObj
 					// level uses *_1.
 					if (this.pos_y > 0f)
 					{
-						if ((Object)this.block_frozen_3_2 != (Object)null)
+						if (this.block_frozen_3_2 != null)
 						{
 							this.create_block_frozen = (GameObject)Instantiate(this.block_frozen_3_2, this.transform.position, Quaternion.identity);
 						}
 					}
 					else
 					{
-						if ((bool)(Object)this.block_frozen_3_1 == true)
+						if ((bool)this.block_frozen_3_1 == true)
 						{
 							this.create_block_frozen = (GameObject)Instantiate(this.block_frozen_3_1, this.transform.position, Quaternion.identity);
 						}
@@ -611,26 +611,26 @@ public partial class Block : BaseObj
 				{
 					if (this.pos_y > 0f)
 					{
-						if ((Object)this.block_frozen_2_2 != (Object)null)
+						if (this.block_frozen_2_2 != null)
 						{
 							this.create_block_frozen = (GameObject)Instantiate(this.block_frozen_2_2, this.transform.position, Quaternion.identity);
 						}
 					}
 					else
 					{
-						if ((bool)(Object)this.block_frozen_2_1 == true)
+						if ((bool)this.block_frozen_2_1 == true)
 						{
 							this.create_block_frozen = (GameObject)Instantiate(this.block_frozen_2_1, this.transform.position, Quaternion.identity);
 						}
 					}
 				}
 				
-				if ((Object)this.create_block_frozen != (Object)null)
+				if (this.create_block_frozen != null)
 				{				
 					this.create_block_frozen.transform.parent = this.transform;
 					this.create_block_frozen.transform.Rotate(new Vector3(270, 0, 0));
 					this.change_material_in_frozen = this.create_block_frozen.GetComponentInChildren<ChangeMaterialInFrozen>();
-					if ((Object)this.change_material_in_frozen != (Object)null)
+					if (this.change_material_in_frozen != null)
 					{
 						this.frozen_fps = this.change_material_in_frozen.GetCurrentAnim().fps;
 					}
@@ -638,7 +638,7 @@ public partial class Block : BaseObj
 			}
 		}
 		
-		if ((Object)this.old_block_frozen != (Object)null)
+		if (this.old_block_frozen != null)
 		{
 			Destroy(this.old_block_frozen);
 		}
@@ -683,7 +683,7 @@ public partial class Block : BaseObj
 			// selecting (select_girl).
 			if (!Level.magic_mode && this.level.mouse_point.column == this.column && this.level.mouse_point.row == this.row)
 			{
-				if ((Object)this.level.selected_object == (Object)null)
+				if (this.level.selected_object == null)
 				{
 					// The block's own cell is opened in the pathfinding map for the duration of
 					// CalcPath, so the hero's path may end on it. It is closed again right after,
@@ -792,7 +792,7 @@ public partial class Block : BaseObj
 			}
 
 			
-			if ((Object)this.take_block_effect != (Object)null)
+			if (this.take_block_effect != null)
 			{
 				GameObject take_effect = (GameObject)Instantiate(this.take_block_effect, new Vector3(this.transform.position.x, this.transform.position.y, this.transform.position.z), Quaternion.identity);
 				take_effect.transform.Rotate(new Vector3(270, 0, 0));
@@ -817,9 +817,9 @@ public partial class Block : BaseObj
 					// layer because created_destroy_frozen_effect is reused.
 					if (this.frozen || this.double_frozen)
 					{
-						if ((Object)this.create_block_frozen != (Object)null)
+						if (this.create_block_frozen != null)
 						{
-							if ((Object)this.created_destroy_frozen_effect == (Object)null)
+							if (this.created_destroy_frozen_effect == null)
 							{
 								this.created_destroy_frozen_effect = (GameObject)Instantiate(this.destroy_frozen_effect, new Vector3(this.transform.position.x, this.transform.position.y, this.transform.position.z), Quaternion.identity);
 								this.created_destroy_frozen_effect.transform.Rotate(new Vector3(270, 0, 0));
@@ -831,7 +831,7 @@ public partial class Block : BaseObj
 								Level.sound_control.PlaySound("frozen_destroy", this.transform.position, null);
 							}
 							
-							if ((Object)this.change_material_in_frozen != (Object)null)
+							if (this.change_material_in_frozen != null)
 							{
 								this.change_material_in_frozen.SetOtherMaterial();
 								
@@ -846,7 +846,7 @@ public partial class Block : BaseObj
 										this.frozen = false;
 									}
 									this.for_explode = false;
-									if ((Object)this.create_block_frozen != (Object)null)
+									if (this.create_block_frozen != null)
 									{
 										// The ice object is handed to old_block_frozen and
 										// destroyed at the next Update, after the finished
@@ -866,7 +866,7 @@ public partial class Block : BaseObj
 						// inside the viewport.
 						if ((this.block_type >= 1 && this.block_type <= 8) || this.block_type == 13 || this.block_type == 16 || this.block_type == 17)
 						{
-							if ((Object)this.destroy_effect != (Object)null)
+							if (this.destroy_effect != null)
 							{
 								GameObject block_effect = (GameObject)Instantiate(this.destroy_effect, new Vector3(this.transform.position.x, this.transform.position.y, this.transform.position.z), Quaternion.identity);
 								block_effect.transform.Rotate(new Vector3(270, 0, 0));
@@ -965,7 +965,7 @@ public partial class Block : BaseObj
 						// After the effect starts, the block either fades out (deleted by the fade
 						// script) or is flagged for deletion at once when it has no FadeObject.
 						this.SetAnimState (BlockAnimStates.NONE);
-						if ((Object)this.fade_script != (Object)null)
+						if (this.fade_script != null)
 						{
 							this.fade_script.destroy_parent_after_fade = true;
 							if (this.fade_script.minimum != 0f)
@@ -991,10 +991,10 @@ public partial class Block : BaseObj
 		
 		if (this.falling)
 		{						
-			if ((Object)this.create_block_deselect != (Object)null || (Object)this.block_deselect == (Object)null)
+			if (this.create_block_deselect != null || this.block_deselect == null)
 			{
 				CombineController cc = this.GetComponentInChildren<CombineController>();
-				if ((Object)cc != (Object)null)
+				if (cc != null)
 				{
 					cc.move = true;
 				}
@@ -1004,9 +1004,9 @@ public partial class Block : BaseObj
 				{
 					if (this.frozen || this.double_frozen)
 					{
-						if ((Object)this.create_block_frozen != (Object)null)
+						if (this.create_block_frozen != null)
 						{
-							if ((Object)this.change_material_in_frozen != (Object)null)
+							if (this.change_material_in_frozen != null)
 							{
 								this.change_material_in_frozen.SetOtherMaterial();	
 							}						
@@ -1029,7 +1029,7 @@ public partial class Block : BaseObj
 					this.pos_y = 0f;
 					this.falling = false;
 					this.level.CheckBlockForExplode();
-					if ((Object)cc != (Object)null)
+					if (cc != null)
 					{
 						cc.move = false;
 					}
@@ -1073,7 +1073,7 @@ public partial class Block : BaseObj
 					}
 				}
 				
-				if ((Object)this.create_parachute != (Object)null)
+				if (this.create_parachute != null)
 				{
 					FadeObject parachute_fo = (FadeObject)this.create_parachute.GetComponentInChildren(typeof(FadeObject));
 					parachute_fo.Play();
@@ -1123,10 +1123,10 @@ public partial class Block : BaseObj
 			this.need_delete = value;
 			if (this.need_delete)
 			{
-				if ((Object)this.create_block_main != (Object)null)
+				if (this.create_block_main != null)
 				{
 					CombineController cc = this.create_block_main.GetComponentInChildren<CombineController>();
-					if ((Object)cc != (Object)null)
+					if (cc != null)
 					{
 						cc.NeedCombine = false;
 						Destroy(cc);
@@ -1134,10 +1134,10 @@ public partial class Block : BaseObj
 					Destroy(this.create_block_main);
 				}
 				
-				if ((bool)(Object)this.created_dust_for_main == true)
+				if ((bool)this.created_dust_for_main == true)
 				{
 					CombineController cc = this.created_dust_for_main.GetComponentInChildren<CombineController>();
-					if ((Object)cc != (Object)null)
+					if (cc != null)
 					{
 						cc.NeedCombine = false;
 						Destroy(cc);
@@ -1172,9 +1172,9 @@ public partial class Block : BaseObj
 		if (this.sleep_appear_time > 0f)
 			return;
 		
-		if (this.current_state == BlockAnimStates.FROM_NEWBORN && (Object)this.block_from_newborn != (Object)null && (Object)this.lock_for_door == (Object)null)
+		if (this.current_state == BlockAnimStates.FROM_NEWBORN && this.block_from_newborn != null && this.lock_for_door == null)
 		{
-			if ((Object)this.create_block_from_newborn == (Object)null)
+			if (this.create_block_from_newborn == null)
 			{
 				this.create_block_from_newborn = (GameObject)Instantiate(this.block_from_newborn, this.transform.position, Quaternion.identity);
 				this.create_block_from_newborn.transform.parent = this.transform;
@@ -1182,11 +1182,11 @@ public partial class Block : BaseObj
 			}
 			else
 			{
-				if ((Object)this.door_at != (Object)null && this.door_at.IsFinished() == true)
+				if (this.door_at != null && this.door_at.IsFinished() == true)
 				{
 					Destroy (this.create_block_from_newborn);
 					this.current_state = BlockAnimStates.NONE;
-					if ((Object)this.create_block_main == (Object)null)
+					if (this.create_block_main == null)
 					{
 						this.create_block_main = (GameObject)Instantiate(this.block_main, this.transform.position, Quaternion.identity);
 						this.create_block_main.transform.parent = this.transform;
@@ -1196,18 +1196,18 @@ public partial class Block : BaseObj
 		}
 		else
 		{					
-			if ((Object)this.create_block_main == (Object)null && (Object)this.block_main != (Object)null)
+			if (this.create_block_main == null && this.block_main != null)
 			{
 				this.create_block_main = (GameObject)Instantiate(this.block_main, this.transform.position, Quaternion.identity);
 				this.create_block_main.transform.parent = this.transform;
 			}
 			
-			if ((Object)this.door_ac == (Object)null)
+			if (this.door_ac == null)
 			{
 				this.door_ac = this.GetComponentInChildren<AnimationControl>();
 			}
 			
-			if ((Object)this.door_ac != (Object)null)
+			if (this.door_ac != null)
 			{
 				if (this.hero_in_door == false)
 				{
@@ -1335,11 +1335,11 @@ public partial class Block : BaseObj
 			return;
 		}
 		
-		if ((Object)level.moving_object != (Object)null || this.newborn || this.frozen || this.double_frozen)
+		if (level.moving_object != null || this.newborn || this.frozen || this.double_frozen)
 			return; //если блок движется или блок только родился или блок под ледяным щитом, то нажатия не воспринимаются
 		
 		// high priority select door
-		if (IsDoorBlock(this.block_type) && (Object)this.lock_for_door == (Object)null && (Object)level.selected_object == (Object)Level.hero_script.gameObject)
+		if (IsDoorBlock(this.block_type) && this.lock_for_door == null && level.selected_object == Level.hero_script.gameObject)
 		{
 			level.mouse_point.column = this.column;
 			level.mouse_point.row = this.row;
@@ -1349,7 +1349,7 @@ public partial class Block : BaseObj
 			
 			GameObject game_object = GameObject.Find("maine_base_camera");
 			BackgroundPlane bg_plane = (BackgroundPlane)game_object.GetComponentInChildren(typeof(BackgroundPlane));
-			if ((Object)bg_plane != (Object)null)
+			if (bg_plane != null)
 			{
 				bg_plane.OnMouseDown();
 			}			
@@ -1367,14 +1367,14 @@ public partial class Block : BaseObj
 		
 		// A second click on the selected block deselects it. Clicking another block clears every
 		// selection first, so only one object is ever selected.
-		if ((Object)this.level.selected_object == (Object)this.gameObject && (Object)this.level.moving_object == (Object)null)
+		if (this.level.selected_object == this.gameObject && this.level.moving_object == null)
 		{
 			this.level.selected_object = null;
 			this.SetAnimState(BlockAnimStates.DESELECT);
 		}
 		else
 		{
-			if ((Object)this.level.selected_object != (Object)this.gameObject && (Object)this.level.moving_object == (Object)null)
+			if (this.level.selected_object != this.gameObject && this.level.moving_object == null)
 			{
 				Level.mouse_cursor.CursorID = 2;
 			
@@ -1385,7 +1385,7 @@ public partial class Block : BaseObj
 				Level.hero_script.SetNeedPlaySelect();
 				Level.hero_script.SeeAtLevelPoint(this.transform.position, false, false);
 								
-				if ((Object)this.level.showing_object != (Object)null)
+				if (this.level.showing_object != null)
 				{
 					Destroy(this.level.showing_object);
 				}
@@ -1413,15 +1413,15 @@ public partial class Block : BaseObj
 	
 	private void OnMouseOver()
 	{
-		if ((Object)this.level == (Object)null)
+		if (this.level == null)
 			return;
 		
 		if ((Level.disable_mouse_reaction && !block_for_tutorial) || this.Falling || this.is_gift || Level.paused || this.hero_door)
 			return;
 		
-		if (!Level.magic_mode && IsDoorBlock(this.block_type) && (Object)this.lock_for_door == (Object)null)
+		if (!Level.magic_mode && IsDoorBlock(this.block_type) && this.lock_for_door == null)
 		{
-			if ((Object)level.selected_object == (Object)Level.hero_script.gameObject || (Object)level.selected_object == (Object)null)
+			if (level.selected_object == Level.hero_script.gameObject || level.selected_object == null)
 			{
 				// Both pathfinding maps are opened temporarily so the route to the door can end on
 				// the door cell. Every exit path below restores them to 1.
@@ -1430,12 +1430,12 @@ public partial class Block : BaseObj
 				if (this.level.CalcPath(out this.path_final_vector, 
 					out this.path_final, Level.hero_script.column, Level.hero_script.row, this.column, this.row, false) == true)
 				{
-					if ((Object)level.selected_object == (Object)null)
+					if (level.selected_object == null)
 					{
 						this.select_girl = true;
 						Level.hero_script.OnMouseDown();
 					}
-					if ((Object)level.selected_object == (Object)Level.hero_script.gameObject)
+					if (level.selected_object == Level.hero_script.gameObject)
 					{
 						this.level.mouse_point.column = this.column;
 						this.level.mouse_point.row = this.row;
@@ -1458,12 +1458,12 @@ public partial class Block : BaseObj
 		if (this.block_type == 16)
 		{
 			ChestEmissionRed chest = (ChestEmissionRed)this.GetComponentInChildren(typeof(ChestEmissionRed));
-			if ((Object)chest == (Object)null)
+			if (chest == null)
 			{
 				chest = (ChestEmissionRed)this.GetComponent(typeof(ChestEmissionRed));
 			}
 			
-			if ((Object)chest != (Object)null)
+			if (chest != null)
 			{
 				chest.OnMouseOver();
 			}
@@ -1501,7 +1501,7 @@ public partial class Block : BaseObj
 			}
 		}
 		
-		if ((Object)this.level.selected_object == (Object)this.gameObject)
+		if (this.level.selected_object == this.gameObject)
 		{
 			Level.cursor_on_selected_block = true;
 			this.level.mouse_point.column = this.column;
@@ -1510,7 +1510,7 @@ public partial class Block : BaseObj
 		
 		// Hover visuals are skipped for the selected block, while something moves, for newborn
 		// blocks and for types that cannot be selected.
-		if ((Object)this.level.selected_object == (Object)this.gameObject || (Object)level.moving_object != (Object)null 
+		if (this.level.selected_object == this.gameObject || level.moving_object != null 
 			|| this.newborn || !CanSelect(this.block_type))
 		{
 			return;
@@ -1518,7 +1518,7 @@ public partial class Block : BaseObj
 		
 		SetAnimState(BlockAnimStates.MOUSE_OVER);
 		
-		if ((Object)this.create_block_main != (Object)null && (Object)this.change_emission_color != (Object)null)
+		if (this.create_block_main != null && this.change_emission_color != null)
 		{
 			this.change_emission_color.OnMouseOverWithoutCollider();
 		}
@@ -1541,7 +1541,7 @@ public partial class Block : BaseObj
 			this.select_girl = false;
 		}
 		
-		if (IsDoorBlock(this.block_type) && (Object)this.lock_for_door == (Object)null)
+		if (IsDoorBlock(this.block_type) && this.lock_for_door == null)
 		{
 			this.cursor_on_door = false;
 			Level.hero_select_door = false;
@@ -1552,19 +1552,19 @@ public partial class Block : BaseObj
 		if (this.block_type == 16)
 		{
 			ChestEmissionRed chest = (ChestEmissionRed)this.GetComponentInChildren(typeof(ChestEmissionRed));
-			if ((Object)chest == (Object)null)
+			if (chest == null)
 			{
 				chest = (ChestEmissionRed)this.GetComponent(typeof(ChestEmissionRed));
 			}
 			
-			if ((Object)chest != (Object)null)
+			if (chest != null)
 			{
 				chest.OnMouseExit();
 			}
 		}
 		
-		if ((Object)this.level.selected_object == (Object)this.gameObject 
-			|| (Object)this.level.moving_object != (Object)null 
+		if (this.level.selected_object == this.gameObject 
+			|| this.level.moving_object != null 
 			|| this.newborn 
 			|| !CanSelect(this.block_type) || this.is_gift)
 		{
@@ -1573,7 +1573,7 @@ public partial class Block : BaseObj
 		
 		SetAnimState(BlockAnimStates.NONE);
 		
-		if ((Object)this.create_block_main != (Object)null && (Object)this.change_emission_color != (Object)null)
+		if (this.create_block_main != null && this.change_emission_color != null)
 		{
 			this.change_emission_color.OnMouseExitWithoutCollider();
 		}
@@ -1601,7 +1601,7 @@ public partial class Block : BaseObj
 	// effect for moving block
 	private void CreateBlockMove(bool _visible)
 	{
-		if ((Object)this.create_block_move == (Object)null)
+		if (this.create_block_move == null)
 		{
 			this.create_block_move = (GameObject)Instantiate(this.block_move, this.transform.position, Quaternion.identity);
 			this.create_block_move.transform.Rotate(new Vector3(270, 0, 0));
@@ -1626,7 +1626,7 @@ public partial class Block : BaseObj
 			foreach (MeshRenderer mr in anim_bg_arr)
 			{
 				ChangeShadow cs = (ChangeShadow)mr.GetComponent(typeof(ChangeShadow));
-				if ((Object)cs != (Object)null)
+				if (cs != null)
 				{
 					if (_visible)
 					{
@@ -1652,7 +1652,7 @@ public partial class Block : BaseObj
 	{
 		for (int i = 0; i < this.level.blocks_array.Count; ++i)
 		{
-			if ((Object)this.level.blocks_array[i] != (Object)null)
+			if (this.level.blocks_array[i] != null)
 			{
 				this.level.blocks_array[i].SetSelectedFalse();
 			}
@@ -1667,7 +1667,7 @@ public partial class Block : BaseObj
 	/// </summary>
 	public void SetSelectedFalse()
 	{
-		if ((Object)gameObject != (Object)null &&  (Object)level.moving_object != (Object)gameObject)
+		if (gameObject != null &&  level.moving_object != gameObject)
 		{
 			this.SetAnimState(BlockAnimStates.NONE);
 		}
@@ -1683,10 +1683,10 @@ public partial class Block : BaseObj
 		switch (type)
 		{
 		case BlockAnimStates.FROM_NEWBORN:
-			if ((Object)this.create_block_from_newborn != (Object)null)
+			if (this.create_block_from_newborn != null)
 			{
 				SetMaterial set_mat = (SetMaterial)this.create_block_from_newborn.GetComponentInChildren(typeof(SetMaterial));
-				if ((Object)set_mat != (Object)null)
+				if (set_mat != null)
 				{
 					set_mat.SetNewMaterial(0, ResLoader.block_from_newborn[this.block_type]);
 					if (this.block_type >= 1 && this.block_type <= 8)
@@ -1722,10 +1722,10 @@ public partial class Block : BaseObj
 			}
 			break;
 		case BlockAnimStates.NONE:
-			if ((Object)this.create_block_main != (Object)null)
+			if (this.create_block_main != null)
 			{
 				SetMaterial set_mat = (SetMaterial)this.create_block_main.GetComponentInChildren(typeof(SetMaterial));
-				if ((Object)set_mat != (Object)null)
+				if (set_mat != null)
 				{
 					set_mat.SetNewMaterial(0, ResLoader.block_main[this.block_type]);
 					if (this.block_type == 10 && !this.newborn)
@@ -1747,10 +1747,10 @@ public partial class Block : BaseObj
 			break;
 		
 		case BlockAnimStates.SELECT:
-			if ((Object)this.create_block_press != (Object)null)
+			if (this.create_block_press != null)
 			{
 				SetMaterial set_mat = (SetMaterial)this.create_block_press.GetComponentInChildren(typeof(SetMaterial));
-				if ((Object)set_mat != (Object)null)
+				if (set_mat != null)
 				{
 					set_mat.SetNewMaterial(0, ResLoader.block_push_2[this.block_type]);
 					if (this.block_type == 10 && !this.newborn)
@@ -1787,10 +1787,10 @@ public partial class Block : BaseObj
 			break;
 		
 		case BlockAnimStates.MOVE:
-			if ((Object)this.create_block_move != (Object)null)
+			if (this.create_block_move != null)
 			{
 				SetMaterial set_mat = (SetMaterial)this.create_block_move.GetComponentInChildren(typeof(SetMaterial));
-				if ((Object)set_mat != (Object)null)
+				if (set_mat != null)
 				{
 					set_mat.SetNewMaterial(0, ResLoader.block_fly[this.block_type]);
 					// Type 14 has no rotate or acceleration materials, which is why its
@@ -1852,10 +1852,10 @@ public partial class Block : BaseObj
 			break;
 			
 		case BlockAnimStates.MOUSE_OVER:
-			if ((Object)this.create_block_over != (Object)null)
+			if (this.create_block_over != null)
 			{
 				SetMaterial set_mat = (SetMaterial)this.create_block_over.GetComponentInChildren(typeof(SetMaterial));
-				if ((Object)set_mat != (Object)null)
+				if (set_mat != null)
 				{
 					set_mat.SetNewMaterial(0, ResLoader.block_push[this.block_type]);					
 					if (this.block_type == 10)
@@ -1892,10 +1892,10 @@ public partial class Block : BaseObj
 			break;
 			
 		case BlockAnimStates.DESELECT:
-			if ((Object)this.create_block_deselect != (Object)null)
+			if (this.create_block_deselect != null)
 			{
 				SetMaterial set_mat = (SetMaterial)this.create_block_deselect.GetComponentInChildren(typeof(SetMaterial));
-				if ((Object)set_mat != (Object)null)
+				if (set_mat != null)
 				{
 					set_mat.SetNewMaterial(0, ResLoader.block_deselect[this.block_type]);
 					if (this.block_type == 10 && !this.newborn)
@@ -1944,10 +1944,10 @@ public partial class Block : BaseObj
 			switch (type)
 			{
 			case BlockAnimStates.FROM_NEWBORN:
-				if ((Object)this.create_block_from_newborn != (Object)null)
+				if (this.create_block_from_newborn != null)
 				{
 					ChangeShadow cs = (ChangeShadow)this.create_block_from_newborn.GetComponentInChildren(typeof(ChangeShadow));
-					if ((Object)cs != (Object)null)
+					if (cs != null)
 					{
 						if (this.block_type == 14)
 						{
@@ -1963,10 +1963,10 @@ public partial class Block : BaseObj
 			case BlockAnimStates.NONE:
 				break;
 			case BlockAnimStates.MOUSE_OVER:
-				if ((Object)this.create_block_over != (Object)null)
+				if (this.create_block_over != null)
 				{
 					ChangeShadow cs = (ChangeShadow)this.create_block_over.GetComponentInChildren(typeof(ChangeShadow));
-					if ((Object)cs != (Object)null)
+					if (cs != null)
 					{
 						if (this.block_type == 14)
 						{
@@ -1980,10 +1980,10 @@ public partial class Block : BaseObj
 				}
 				break;
 			case BlockAnimStates.SELECT:
-				if ((Object)this.create_block_press != (Object)null)
+				if (this.create_block_press != null)
 				{
 					ChangeShadow cs = (ChangeShadow)this.create_block_press.GetComponentInChildren(typeof(ChangeShadow));
-					if ((Object)cs != (Object)null)
+					if (cs != null)
 					{
 						if (this.block_type == 14)
 						{
@@ -1997,10 +1997,10 @@ public partial class Block : BaseObj
 				}
 				break;				
 			case BlockAnimStates.MOVE:
-				if ((Object)this.create_block_move != (Object)null)
+				if (this.create_block_move != null)
 				{
 					ChangeShadow cs = (ChangeShadow)this.create_block_move.GetComponentInChildren(typeof(ChangeShadow));
-					if ((Object)cs != (Object)null)
+					if (cs != null)
 					{
 						if (this.block_type == 14)
 						{
@@ -2014,10 +2014,10 @@ public partial class Block : BaseObj
 				}
 				break;
 			case BlockAnimStates.DESELECT:
-				if ((Object)this.create_block_deselect != (Object)null)
+				if (this.create_block_deselect != null)
 				{
 					ChangeShadow cs = (ChangeShadow)this.create_block_deselect.GetComponentInChildren(typeof(ChangeShadow));
-					if ((Object)cs != (Object)null)
+					if (cs != null)
 					{
 						if (this.block_type == 14)
 						{
@@ -2038,11 +2038,11 @@ public partial class Block : BaseObj
 	
 	public void Release()
 	{
-		if ((Object)this.lock_for_door != (Object)null)
+		if (this.lock_for_door != null)
 		{
 			Destroy(this.lock_for_door);
 		}
-		if ((bool)(Object)this.create_parachute == true)
+		if ((bool)this.create_parachute == true)
 		{
 			Destroy(this.create_parachute);
 		}
@@ -2143,16 +2143,16 @@ public partial class Block : BaseObj
 		// The CombineController may sit under this block or under create_block_main. Both places
 		// are checked so that its move flag follows the block.
 		CombineController cc = this.GetComponentInChildren<CombineController>();
-		if ((Object)cc != (Object)null)
+		if (cc != null)
 		{
 			cc.move = true;
 		}
 		else
 		{
-			if ((Object)this.create_block_main != (Object)null)
+			if (this.create_block_main != null)
 			{
 				cc = this.create_block_main.GetComponentInChildren<CombineController>();
-				if ((Object)cc != (Object)null)
+				if (cc != null)
 				{
 					cc.move = true;
 				}
@@ -2168,16 +2168,16 @@ public partial class Block : BaseObj
 			if (this.path_count >= this.path_final_vector.Count - 1)
 			{
 				cc = this.GetComponentInChildren<CombineController>();
-				if ((Object)cc != (Object)null)
+				if (cc != null)
 				{
 					cc.move = false;
 				}
 				else
 				{
-					if ((Object)this.create_block_main != (Object)null)
+					if (this.create_block_main != null)
 					{
 						cc = this.create_block_main.GetComponentInChildren<CombineController>();
-						if ((Object)cc != (Object)null)
+						if (cc != null)
 						{
 							cc.move = false;
 						}
@@ -2234,7 +2234,7 @@ public partial class Block : BaseObj
 	/// </summary>
 	private void ShowTrace()
 	{
-		if ((Object)this.trace_effect_start != (Object)null && (Object)this.trace_effect_line != (Object)null && (Object)this.trace_effect_turn != (Object)null)
+		if (this.trace_effect_start != null && this.trace_effect_line != null && this.trace_effect_turn != null)
 		{
 			int column = CalcColumn(this.transform.position.x);
 			int row = CalcRow(this.transform.position.z);
@@ -2466,7 +2466,7 @@ public partial class Block : BaseObj
 		}
 		
 		ParticleAnimator pa = (ParticleAnimator)_effect.GetComponentInChildren(typeof(ParticleAnimator));
-		if ((Object)pa != (Object)null)
+		if (pa != null)
 		{
 			Color[] gradient = pa.colorAnimation;
 			
@@ -2491,7 +2491,7 @@ public partial class Block : BaseObj
 	{
 		GameObject gm;
 		
-		if ((Object)this.destroy_effect != (Object)null)
+		if (this.destroy_effect != null)
 		{
 			gm = (GameObject)Instantiate(this.destroy_effect, new Vector3(0f, 0f, 0f), Quaternion.identity);
 			Destroy(gm);
