@@ -1052,7 +1052,7 @@ public partial class Block : BaseObj
 					MagicFlyEffect mfe = (MagicFlyEffect)magic_add_effect_temp.GetComponent(typeof(MagicFlyEffect));
 					if (!this.block_for_girl)
 					{
-						Character found_bomb_character = (Character)this.level.FindCharacter(250);
+						Character found_bomb_character = this.level.FindCharacter(250);
 						if (found_bomb_character != null)
 						{
 							mfe.SetGoToCharacter(found_bomb_character.gameObject, this.level.success_turn_count);

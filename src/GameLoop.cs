@@ -992,7 +992,7 @@ public class GameLoop : MonoBehaviour
                 if (input_string.Contains("shfps"))
                 {
                     GameObject observerObject=GameObject.Find ("FPSText");
-                    showFPS observer = (showFPS)observerObject.GetComponent<showFPS>();  
+                    showFPS observer = observerObject.GetComponent<showFPS>();  
                     if (observer!=null)
                     {
                         observer.update_gui=!observer.update_gui;
@@ -1071,7 +1071,7 @@ public class GameLoop : MonoBehaviour
 		if (Input.GetKeyDown("f"))
 		{
 		    GameObject observerObject=GameObject.Find ("FPSText");
-		    showFPS observer = (showFPS)observerObject.GetComponent<showFPS>();  
+		    showFPS observer = observerObject.GetComponent<showFPS>();  
 		    if (observer!=null)
 		    {
 				observer.update_gui=!observer.update_gui;

@@ -189,7 +189,7 @@ public class MagicButton : MonoBehaviour
 			
 			// Fill percent, e.g. 15 of 30 gives 50. y_offset is then -40 at the start value -10,
 			// -22 when empty, 5 at half and 32 when full.
-			float cur_value = ((float)last_mana_count * 100.0f)/(float)max_mana_count;
+			float cur_value = (last_mana_count * 100.0f)/(float)max_mana_count;
 
 			if(_at != null)
 			{

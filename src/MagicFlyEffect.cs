@@ -86,11 +86,11 @@ public class MagicFlyEffect : MonoBehaviour {
             go_to_finish = true;                // target reached!
             
             // disabling particle
-            ParticleEmitter pe = GetComponentInChildren<ParticleEmitter>() as ParticleEmitter;
+            ParticleEmitter pe = GetComponentInChildren<ParticleEmitter>();
             // Emission stops and children fade, but the object is kept for 3 seconds so live
             // particles can finish.
             pe.emit = false;
-            FadeController[] fade_scripts = GetComponentsInChildren<FadeController>() as FadeController[];
+            FadeController[] fade_scripts = GetComponentsInChildren<FadeController>();
             foreach(FadeController script in fade_scripts)
                 script.Hide();
             Destroy(gameObject, 3f);

@@ -70,7 +70,7 @@ public class ShowWay : BaseObj
 			// The loop walks backwards so that removing entry i does not shift the entries still
 			// to be visited.
 			for(int i = delete_way_list.Count - 1; i >= 0; i--){
-				FadeObject fo = (FadeObject)delete_way_list[i];
+				FadeObject fo = delete_way_list[i];
 				// A minimum other than zero marks a tile not yet set up for removal. The first
 				// pass sets minimum to 0 and starts the fade, and later passes only wait for
 				// IsMinimum.
@@ -88,7 +88,7 @@ public class ShowWay : BaseObj
 					if(fo.IsMinimum()){
 						// The FadeObject sits on a child of the spawned prefab, so the parent is
 						// destroyed to remove the whole tile.
-						Destroy(((FadeObject)delete_way_list[i]).transform.parent.gameObject);
+						Destroy(delete_way_list[i].transform.parent.gameObject);
 						delete_way_list.Remove(delete_way_list[i]);
 					}
 				}
@@ -380,7 +380,7 @@ public class ShowWay : BaseObj
 												}
 
 												for(int k = 0; k < transparency_blocks.Count; k++){
-													bl_tr = (Block)transparency_blocks[k];
+													bl_tr = transparency_blocks[k];
 													// A block that is moving is left alone. Fading a
 													// block also turns its collider off, so it stops
 													// catching pointer rays until
@@ -497,7 +497,7 @@ public class ShowWay : BaseObj
 					bool all_disappear = true;
 					// заставляем исчезнуть блоки пути
 	 				for(int i = 0; i < way_list.Count; i++){
-						FadeObject fo = (FadeObject)way_list[i];
+						FadeObject fo = way_list[i];
 						// The first frame only starts the fades. play_disappear is set afterwards,
 						// so later frames only check whether every tile has reached the minimum.
 						if(play_disappear == false){
