@@ -109,8 +109,7 @@ public class BaseObj : MonoBehaviourEx {
     {
         // The row maps to world z and height is always 0. Callers needing a block level height
         // such as second_level_block_pos_y must set y themselves.
-        Vector3 point = new Vector3(CalcPosX(_column), 0f, CalcPosY(_row));
-        return point;
+        return new Vector3(CalcPosX(_column), 0f, CalcPosY(_row));
     }
 
     //---------------------------------------------------------------------------------------------
@@ -316,32 +315,28 @@ public class BaseObj : MonoBehaviourEx {
         // sits at x = -16, and (-16 - 28 + 150) / 30 = 3.53 gives 3. Any x from -106 to just under
         // -76 maps to column 0. The cast truncates toward zero, so x values a little below -122
         // also give 0, not -1.
-        int column = (int)((pos_x - 28f + level_size_x * 15f) / 30f);
-        return column;
+        return (int)((pos_x - 28f + level_size_x * 15f) / 30f);
     }
 
     public static int CalcRow(float pos_y)
     {
         // This is the inverse of CalcPosY, in the same way as CalcColumn. With level_size_y = 10,
         // row 0 sits at y = -121, and (-121 - 13 + 150) / 30 = 0.53 gives 0.
-        int row = (int)((pos_y - 13f + level_size_y * 15f) / 30f);
-        return row;
+        return (int)((pos_y - 13f + level_size_y * 15f) / 30f);
     }
 
     public static float CalcPosX(int column)
     {
         // The grid is centred on the origin in steps of 30, plus a fixed offset. With level_size_x
         // = 10, column 0 gives (0 - 5) * 30 + 44 = -106.
-        float pos_x = ((float)column - level_size_x * 0.5f) * 30f + 44f; 
-        return pos_x;
+        return ((float)column - level_size_x * 0.5f) * 30f + 44f;
     }
 
     public static float CalcPosY(int row)
     {
         // This gives the world z used by ConvertPointToVector. With level_size_y = 10, row 0 gives
         // (0 - 5) * 30 + 29 = -121.
-        float pos_y = ((float)row - level_size_y * 0.5f) * 30f + 29f;
-        return pos_y;
+        return ((float)row - level_size_y * 0.5f) * 30f + 29f;
     }
 
     //--------------------------------------------------------------------------------------------

@@ -214,13 +214,11 @@ public class MagicFlyEffect : MonoBehaviour {
                 if (button.purpose_in_menu == _name)
                 {
                     target_button = button;
-                    Vector3 return_pos = buttons[i].transform.position;
-                    return return_pos;
+                    return buttons[i].transform.position;
                 }
             }
         }
-        Vector3 error_return = new Vector3(0, 0, 0);
-        return error_return;
+        return new Vector3(0, 0, 0);
     }
 
     /// <summary>
