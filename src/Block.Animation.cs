@@ -288,7 +288,7 @@ public partial class Block : BaseObj
 		SetMaterialToObject(BlockAnimStates.NONE);
 		SetShadow(BlockAnimStates.NONE);
 		
-		if (this.block_type >= 1 && this.block_type <= 8 && this.block_dust_variant > 0 && this.dust_for_main != null)
+		if (this.block_type >= BLOCK_1 && this.block_type <= BLOCK_8 && this.block_dust_variant > 0 && this.dust_for_main != null)
 		{
 			this.created_dust_for_main = CreateLook(this.dust_for_main, 0f);
 			Transform dust_parent = Level.GetParentBlockDustTransform(this.block_dust_variant);

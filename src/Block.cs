@@ -359,13 +359,13 @@ public partial class Block : BaseObj
 			}
 		}
 		
-		if (this.block_type == 18) // hiden door
+		if (this.block_type == DOOR) // hiden door
 		{
 			this.sleep_appear_time = Random.Range(this.level.block_appear_time_min + Character.add_time_for_block, this.level.block_appear_time_max + Character.add_time_for_block);
 		}
 		
 		// effects for 9 block
-		if (this.block_type == 9 && !this.newborn && this.block_9_emitter_effect != null)
+		if (this.block_type == BLOCK_9 && !this.newborn && this.block_9_emitter_effect != null)
 		{
 			GameObject prefab = this.block_9_emitter_effect;
 			GameObject obj = (GameObject)Instantiate(prefab, new Vector3(this.transform.position.x, this.transform.position.y, this.transform.position.z), Quaternion.identity);
@@ -374,7 +374,7 @@ public partial class Block : BaseObj
 		}
 		
 		// effects for bomb block
-		if (this.block_type == 10 && !this.newborn && this.bomb_emitter_effect != null)
+		if (this.block_type == BOMB && !this.newborn && this.bomb_emitter_effect != null)
 		{
 			GameObject prefab = this.bomb_emitter_effect;
 			GameObject obj = (GameObject)Instantiate(prefab, new Vector3(this.transform.position.x, this.transform.position.y, this.transform.position.z), Quaternion.identity);
@@ -384,7 +384,7 @@ public partial class Block : BaseObj
 		}
 		
 		// effects for chain_light block
-		if (this.block_type == 11 && !this.newborn && this.chain_light_emitter_effect != null)
+		if (this.block_type == CHAIN_LIGHT && !this.newborn && this.chain_light_emitter_effect != null)
 		{
 			GameObject prefab = this.chain_light_emitter_effect;
 			GameObject obj = (GameObject)Instantiate(prefab, new Vector3(this.transform.position.x, this.transform.position.y, this.transform.position.z), Quaternion.identity);
@@ -394,7 +394,7 @@ public partial class Block : BaseObj
 		}
 		
 		// effects for chain_light block
-		if (this.block_type == 11 && !this.newborn && this.chain_light_in_effect != null)
+		if (this.block_type == CHAIN_LIGHT && !this.newborn && this.chain_light_in_effect != null)
 		{
 			GameObject prefab = this.chain_light_in_effect;
 			GameObject obj = (GameObject)Instantiate(prefab, new Vector3(this.transform.position.x, this.transform.position.y, this.transform.position.z), Quaternion.identity);
@@ -402,7 +402,7 @@ public partial class Block : BaseObj
 		}
 		
 		// effects for rainbow block
-		if (this.block_type == 14 && !this.newborn && this.rainbow_emitter_effect != null)
+		if (this.block_type == RAINBOW && !this.newborn && this.rainbow_emitter_effect != null)
 		{
 			GameObject prefab = this.rainbow_emitter_effect;
 			GameObject obj = (GameObject)Instantiate(prefab, new Vector3(this.transform.position.x, this.transform.position.y, this.transform.position.z), Quaternion.identity);
@@ -415,7 +415,7 @@ public partial class Block : BaseObj
 		// shape. Newborn ones keep the default collider.
 		if (!this.newborn)
 		{
-			if (this.block_type == 10 || this.block_type == 11 || this.block_type == 14)
+			if (this.block_type == BOMB || this.block_type == CHAIN_LIGHT || this.block_type == RAINBOW)
 			{
 				Destroy(collider);
 				SphereCollider col = (SphereCollider)this.gameObject.AddComponent("SphereCollider");
@@ -474,7 +474,7 @@ public partial class Block : BaseObj
 			}
 			this.transform.position = vec;
 			this.create_parachute.transform.position = vec;
-			if (this.block_type == 12 || this.block_type == 13)
+			if (this.block_type == ROCKET || this.block_type == DYNAMITE)
 			{
 				if (this.create_block_main != null)
 				{
@@ -551,7 +551,7 @@ public partial class Block : BaseObj
 		
 		
 		// logic for deselecting tresure mouse block
-		if (this.block_type == 16 && this.level.selected_object != null)
+		if (this.block_type == CHEST && this.level.selected_object != null)
 		{
 			if (this.level.mouse_point.column != this.column || this.level.mouse_point.row != this.row)
 			{
@@ -713,13 +713,13 @@ public partial class Block : BaseObj
 			this.for_explode = true;
 			StartCoroutine(WaitAndPlaySound(0.4f, "hero_take", Level.hero_script.transform.position, null, true));
 			
-			if (this.block_type == 22 || this.block_type == 72 || this.block_type == 73) // key
+			if (this.block_type == ITEM_KEY_1 || this.block_type == ITEM_KEY_2 || this.block_type == ITEM_KEY_3) // key
 			{
 				Level.sound_control.PlaySound("take_key", this.transform.position, null);
 				this.level.OpenKeyLock(this.block_type);
 			}
 			
-			if (this.block_type == 23) // mapmeter
+			if (this.block_type == ITEM_MAP) // mapmeter
 			{
 				this.level.OpenMapLock();
 			}
@@ -806,7 +806,7 @@ public partial class Block : BaseObj
 			{
 				// When the delay runs out, a block that cannot explode (other than type 17 or a
 				// taken item) just drops its explode flag and stays.
-				if (this.block_type != 17 && (!BlockCanExplode(this.block_type) && !this.take_block))
+				if (this.block_type != METAL_BLOCK && (!BlockCanExplode(this.block_type) && !this.take_block))
 				{
 					this.for_explode = false;
 				}
@@ -864,32 +864,32 @@ public partial class Block : BaseObj
 						// Types 1-8, 13, 16 and 17 share destroy_effect. Only 1-8 are tinted by
 						// block colour, and the generic destroy sound plays only if the block is
 						// inside the viewport.
-						if ((this.block_type >= 1 && this.block_type <= 8) || this.block_type == 13 || this.block_type == 16 || this.block_type == 17)
+						if ((this.block_type >= BLOCK_1 && this.block_type <= BLOCK_8) || this.block_type == DYNAMITE || this.block_type == CHEST || this.block_type == METAL_BLOCK)
 						{
 							if (this.destroy_effect != null)
 							{
 								GameObject block_effect = (GameObject)Instantiate(this.destroy_effect, new Vector3(this.transform.position.x, this.transform.position.y, this.transform.position.z), Quaternion.identity);
 								block_effect.transform.Rotate(new Vector3(270, 0, 0));
 								
-								if (this.block_type >= 1 && this.block_type <= 8)
+								if (this.block_type >= BLOCK_1 && this.block_type <= BLOCK_8)
 								{
 									SetEffectColors(block_effect);
 								}
 								
-								if (this.block_type == 13)
+								if (this.block_type == DYNAMITE)
 								{
 									Level.sound_control.PlaySound("dynamite_explode", this.transform.position, null);
 								}
 								else
 								{
 									Vector3 posViewport = Camera.mainCamera.WorldToViewportPoint(this.transform.position);
-									if (posViewport.x >= 0f && posViewport.x <= 1f && posViewport.y >= 0f && posViewport.y <= 1f && this.block_type != 16 && this.block_type != 17)
+									if (posViewport.x >= 0f && posViewport.x <= 1f && posViewport.y >= 0f && posViewport.y <= 1f && this.block_type != CHEST && this.block_type != METAL_BLOCK)
 									{
 										Level.sound_control.PlaySound("block_destroy", this.transform.position, null);
 									}
 								}
 								
-								if (this.block_type == 16)
+								if (this.block_type == CHEST)
 								{
 									if (this.object_type == 16 || this.object_type == 86 || this.object_type == 87)
 									{
@@ -917,7 +917,7 @@ public partial class Block : BaseObj
 										Level.sound_control.PlaySound("mushroom_block_destroy", this.transform.position, null);
 									}
 								}
-								if (this.block_type == 17)
+								if (this.block_type == METAL_BLOCK)
 								{
 									if ((this.object_type >= 122 && this.object_type <= 124) || this.object_type == 17)
 									{
@@ -928,34 +928,34 @@ public partial class Block : BaseObj
 						}
 						else
 						{
-							if (this.block_type == 9)
+							if (this.block_type == BLOCK_9)
 							{
 								GameObject box_effect = (GameObject)Instantiate(this.block_9_destroy_effect, new Vector3(this.transform.position.x, this.transform.position.y, this.transform.position.z), Quaternion.identity);
 								box_effect.transform.Rotate(new Vector3(270, 0, 0));
 								Level.sound_control.PlaySound("block_9_destroy", this.transform.position, null);
 							}
-							if (this.block_type == 10)
+							if (this.block_type == BOMB)
 							{
 								GameObject box_effect = (GameObject)Instantiate(this.bomb_destroy_effect, new Vector3(this.transform.position.x, this.transform.position.y, this.transform.position.z), Quaternion.identity);
 								box_effect.transform.Rotate(new Vector3(270, 0, 0));
 								Level.sound_control.PlaySound("bomb_explode", this.transform.position, null);
 							}
 							
-							if (this.block_type == 11)
+							if (this.block_type == CHAIN_LIGHT)
 							{
 								GameObject box_effect = (GameObject)Instantiate(this.chain_destroy_effect, new Vector3(this.transform.position.x, this.transform.position.y, this.transform.position.z), Quaternion.identity);
 								box_effect.transform.Rotate(new Vector3(270, 0, 0));
 								Level.sound_control.PlaySound("chain_explode", this.transform.position, null);
 							}
 							
-							if (this.block_type == 14)
+							if (this.block_type == RAINBOW)
 							{
 								GameObject box_effect = (GameObject)Instantiate(this.rainbow_destroy_effect, new Vector3(this.transform.position.x, this.transform.position.y, this.transform.position.z), Quaternion.identity);
 								box_effect.transform.Rotate(new Vector3(270, 0, 0));
 								Level.sound_control.PlaySound("rainbow_explode", this.transform.position, null);
 							}
 							
-							if (this.block_type == 12)
+							if (this.block_type == ROCKET)
 							{
 								GameObject box_effect = (GameObject)Instantiate(this.rocket_destroy_effect, new Vector3(this.transform.position.x, this.transform.position.y, this.transform.position.z), Quaternion.identity);
 								Level.sound_control.PlaySound("rocket_explode", this.transform.position, null);
@@ -1043,16 +1043,16 @@ public partial class Block : BaseObj
 			// Blocks 1-9 that are removed normally, and block 9 removed by magic, release a magic
 			// pickup. Block 9 flies to the hero or to character 250, and 1-8 fill their magic
 			// flask only if the level allows that button.
-			if ((this.block_type >= 1 && this.block_type <= 9 && !this.magic_explode) || 
-				(this.block_type == 9 && this.magic_explode))
+			if ((this.block_type >= BLOCK_1 && this.block_type <= BLOCK_9 && !this.magic_explode) || 
+				(this.block_type == BLOCK_9 && this.magic_explode))
 			{
-				if (this.block_type == 9)
+				if (this.block_type == BLOCK_9)
 				{
 					GameObject magic_add_effect_temp =  (GameObject)Instantiate(this.magic_add_effect,  this.transform.position, Quaternion.identity);
 					MagicFlyEffect mfe = (MagicFlyEffect)magic_add_effect_temp.GetComponent(typeof(MagicFlyEffect));
 					if (!this.block_for_girl)
 					{
-						Character found_bomb_character = this.level.FindCharacter(250);
+						Character found_bomb_character = this.level.FindCharacter(CHARACTER_NEXUS);
 						if (found_bomb_character != null)
 						{
 							mfe.SetGoToCharacter(found_bomb_character.gameObject, this.level.success_turn_count);
@@ -1096,11 +1096,11 @@ public partial class Block : BaseObj
 			{
 				Level.sound_control.PlaySound("hidden_gem_appear", this.transform.position, null);
 			}
-			if (this.hidden_bonus_type == 125 || this.hidden_bonus_type == 22 || this.hidden_bonus_type == 72 || this.hidden_bonus_type == 73)
+			if (this.hidden_bonus_type == ITEM_KEY_GOLD || this.hidden_bonus_type == ITEM_KEY_1 || this.hidden_bonus_type == ITEM_KEY_2 || this.hidden_bonus_type == ITEM_KEY_3)
 			{
 				Level.sound_control.PlaySound("hidden_key_appear", this.transform.position, null);
 			}
-			if (this.hidden_bonus_type == 18)
+			if (this.hidden_bonus_type == DOOR)
 			{
 				// The door sound is started on the level, because Unity stops a coroutine when its
 				// owner object is destroyed, and this block is being deleted.
@@ -1394,12 +1394,12 @@ public partial class Block : BaseObj
 				// and 14, which get a SphereCollider in Start, and a box for the others.
 				if (this.block_type >= 1 && this.block_type <= 14) // show block's interactive geometry start to move
 				{
-					if (this.block_type >= 1 && this.block_type <= 9 || this.block_type == 13 || this.block_type == 12)
+					if (this.block_type >= BLOCK_1 && this.block_type <= BLOCK_9 || this.block_type == DYNAMITE || this.block_type == ROCKET)
 					{					
 						this.level.showing_object = (GameObject)Instantiate(ResLoader.block_for_way, 
 							new Vector3(CalcPosX(this.column), 0f, CalcPosY(this.row)), Quaternion.identity);
 					}
-					if (this.block_type == 10 || this.block_type == 11 || this.block_type == 14)
+					if (this.block_type == BOMB || this.block_type == CHAIN_LIGHT || this.block_type == RAINBOW)
 					{					
 						this.level.showing_object = (GameObject)Instantiate(ResLoader.sphere_for_way, 
 							new Vector3(CalcPosX(this.column), 0f, CalcPosY(this.row)), Quaternion.identity);
@@ -1455,7 +1455,7 @@ public partial class Block : BaseObj
 		}
 		
 		// select treasure chest
-		if (this.block_type == 16)
+		if (this.block_type == CHEST)
 		{
 			ChestEmissionRed chest = (ChestEmissionRed)this.GetComponentInChildren(typeof(ChestEmissionRed));
 			if (chest == null)
@@ -1549,7 +1549,7 @@ public partial class Block : BaseObj
 		}
 		
 		// select treasure chest
-		if (this.block_type == 16)
+		if (this.block_type == CHEST)
 		{
 			ChestEmissionRed chest = (ChestEmissionRed)this.GetComponentInChildren(typeof(ChestEmissionRed));
 			if (chest == null)
@@ -1607,7 +1607,7 @@ public partial class Block : BaseObj
 			this.create_block_move.transform.Rotate(new Vector3(270, 0, 0));
 			this.create_block_move.transform.parent = this.transform;
 			
-			if (this.block_type == 14)
+			if (this.block_type == RAINBOW)
 			{
 				DestroyObject(this.create_block_move.GetComponentInChildren(typeof(ChangeMaterial)));
 			}
@@ -1689,7 +1689,7 @@ public partial class Block : BaseObj
 				if (set_mat != null)
 				{
 					set_mat.SetNewMaterial(0, ResLoader.block_from_newborn[this.block_type]);
-					if (this.block_type >= 1 && this.block_type <= 8)
+					if (this.block_type >= BLOCK_1 && this.block_type <= BLOCK_8)
 					{
 						if (this.block_dust_variant == 1)
 						{
@@ -1704,17 +1704,17 @@ public partial class Block : BaseObj
 							set_mat.AddNewMaterialToEnd(ResLoader.block_dust_3_from_newborn);
 						}
 					}
-					if (this.block_type == 10)
+					if (this.block_type == BOMB)
 					{
 						set_mat.AddNewMaterialToEnd(ResLoader.bomb_liquid_from_newborn);
 						set_mat.AddNewMaterialToEnd(ResLoader.bomb_liquid_2_from_newborn);
 					}
-					if (this.block_type == 11)
+					if (this.block_type == CHAIN_LIGHT)
 					{
 						set_mat.AddNewMaterialToEnd(ResLoader.chain_light_liquid_from_newborn);
 						set_mat.AddNewMaterialToEnd(ResLoader.chain_light_liquid_2_from_newborn);
 					}
-					if (this.block_type == 14)
+					if (this.block_type == RAINBOW)
 					{
 						set_mat.AddNewMaterialToEnd(ResLoader.rainbow_liquid_from_newborn);
 					}
@@ -1728,17 +1728,17 @@ public partial class Block : BaseObj
 				if (set_mat != null)
 				{
 					set_mat.SetNewMaterial(0, ResLoader.block_main[this.block_type]);
-					if (this.block_type == 10 && !this.newborn)
+					if (this.block_type == BOMB && !this.newborn)
 					{
 						set_mat.AddNewMaterialToEnd(ResLoader.bomb_liquid_main);
 						set_mat.AddNewMaterialToEnd(ResLoader.bomb_liquid_2_main);
 					}
-					if (this.block_type == 11 && !this.newborn)
+					if (this.block_type == CHAIN_LIGHT && !this.newborn)
 					{
 						set_mat.AddNewMaterialToEnd(ResLoader.chain_light_liquid_main);
 						set_mat.AddNewMaterialToEnd(ResLoader.chain_light_liquid_2_main);
 					}
-					if (this.block_type == 14 && !this.newborn)
+					if (this.block_type == RAINBOW && !this.newborn)
 					{
 						set_mat.AddNewMaterialToEnd(ResLoader.rainbow_liquid_main);
 					}
@@ -1753,21 +1753,21 @@ public partial class Block : BaseObj
 				if (set_mat != null)
 				{
 					set_mat.SetNewMaterial(0, ResLoader.block_push_2[this.block_type]);
-					if (this.block_type == 10 && !this.newborn)
+					if (this.block_type == BOMB && !this.newborn)
 					{
 						set_mat.AddNewMaterialToEnd(ResLoader.bomb_liquid_push_2);
 						set_mat.AddNewMaterialToEnd(ResLoader.bomb_liquid_2_push_2);
 					}
-					if (this.block_type == 11 && !this.newborn)
+					if (this.block_type == CHAIN_LIGHT && !this.newborn)
 					{
 						set_mat.AddNewMaterialToEnd(ResLoader.chain_light_liquid_push_2);
 						set_mat.AddNewMaterialToEnd(ResLoader.chain_light_liquid_2_push_2);
 					}
-					if (this.block_type == 14 && !this.newborn)
+					if (this.block_type == RAINBOW && !this.newborn)
 					{
 						set_mat.AddNewMaterialToEnd(ResLoader.rainbow_liquid_push_2);
 					}
-					if (this.block_type >= 1 && this.block_type <= 8)
+					if (this.block_type >= BLOCK_1 && this.block_type <= BLOCK_8)
 					{
 						if (this.block_dust_variant == 1)
 						{
@@ -1795,13 +1795,13 @@ public partial class Block : BaseObj
 					set_mat.SetNewMaterial(0, ResLoader.block_fly[this.block_type]);
 					// Type 14 has no rotate or acceleration materials, which is why its
 					// ChangeMaterial is removed in CreateBlockMove.
-					if (this.block_type != 14)
+					if (this.block_type != RAINBOW)
 					{
 						set_mat.SetMaterialToChangeMaterial(0, ResLoader.block_fly_rotate[this.block_type]);
 						set_mat.SetMaterialToChangeMaterial(1, ResLoader.block_acceleration_l2r[this.block_type]);
 						set_mat.SetMaterialToChangeMaterial(2, ResLoader.block_acceleration_r2l[this.block_type]);
 					}
-					if (this.block_type == 10 && !this.newborn)
+					if (this.block_type == BOMB && !this.newborn)
 					{
 						set_mat.AddNewMaterialToEnd(ResLoader.bomb_liquid_fly);
 						set_mat.AddNewMaterialToEnd(ResLoader.bomb_liquid_2_fly);
@@ -1810,7 +1810,7 @@ public partial class Block : BaseObj
 						set_mat.SetMaterialToChangeMaterial(5, ResLoader.bomb_liquid_acceleration_r2l);							
 						set_mat.SetMaterialToChangeMaterial(6, ResLoader.bomb_liquid_2_fly_rotate);							
 					}
-					if (this.block_type == 11 && !this.newborn)
+					if (this.block_type == CHAIN_LIGHT && !this.newborn)
 					{
 						set_mat.AddNewMaterialToEnd(ResLoader.chain_light_liquid_fly);
 						set_mat.AddNewMaterialToEnd(ResLoader.chain_light_liquid_2_fly);
@@ -1819,11 +1819,11 @@ public partial class Block : BaseObj
 						set_mat.SetMaterialToChangeMaterial(5, ResLoader.chain_light_liquid_acceleration_r2l);							
 						set_mat.SetMaterialToChangeMaterial(6, ResLoader.chain_light_liquid_2_fly_rotate);						
 					}
-					if (this.block_type == 14 && !this.newborn)
+					if (this.block_type == RAINBOW && !this.newborn)
 					{
 						set_mat.AddNewMaterialToEnd(ResLoader.rainbow_liquid_fly);
 					}
-					if (this.block_type >= 1 && this.block_type <= 8)
+					if (this.block_type >= BLOCK_1 && this.block_type <= BLOCK_8)
 					{
 						if (this.block_dust_variant == 1)
 						{
@@ -1858,21 +1858,21 @@ public partial class Block : BaseObj
 				if (set_mat != null)
 				{
 					set_mat.SetNewMaterial(0, ResLoader.block_push[this.block_type]);					
-					if (this.block_type == 10)
+					if (this.block_type == BOMB)
 					{
 						set_mat.AddNewMaterialToEnd(ResLoader.bomb_liquid_push);
 						set_mat.AddNewMaterialToEnd(ResLoader.bomb_liquid_2_push);
 					}
-					if (this.block_type == 11)
+					if (this.block_type == CHAIN_LIGHT)
 					{
 						set_mat.AddNewMaterialToEnd(ResLoader.chain_light_liquid_push);
 						set_mat.AddNewMaterialToEnd(ResLoader.chain_light_liquid_2_push);
 					}
-					if (this.block_type == 14)
+					if (this.block_type == RAINBOW)
 					{
 						set_mat.AddNewMaterialToEnd(ResLoader.rainbow_liquid_push);
 					}
-					if (this.block_type >= 1 && this.block_type <= 8)
+					if (this.block_type >= BLOCK_1 && this.block_type <= BLOCK_8)
 					{
 						if (this.block_dust_variant == 1)
 						{
@@ -1898,21 +1898,21 @@ public partial class Block : BaseObj
 				if (set_mat != null)
 				{
 					set_mat.SetNewMaterial(0, ResLoader.block_deselect[this.block_type]);
-					if (this.block_type == 10 && !this.newborn)
+					if (this.block_type == BOMB && !this.newborn)
 					{
 						set_mat.AddNewMaterialToEnd(ResLoader.bomb_liquid_deselect);
 						set_mat.AddNewMaterialToEnd(ResLoader.bomb_liquid_2_deselect);
 					}
-					if (this.block_type == 11 && !this.newborn)
+					if (this.block_type == CHAIN_LIGHT && !this.newborn)
 					{
 						set_mat.AddNewMaterialToEnd(ResLoader.chain_light_liquid_deselect);
 						set_mat.AddNewMaterialToEnd(ResLoader.chain_light_liquid_2_deselect);
 					}
-					if (this.block_type == 14 && !this.newborn)
+					if (this.block_type == RAINBOW && !this.newborn)
 					{
 						set_mat.AddNewMaterialToEnd(ResLoader.rainbow_liquid_deselect);
 					}
-					if (this.block_type >= 1 && this.block_type <= 8)
+					if (this.block_type >= BLOCK_1 && this.block_type <= BLOCK_8)
 					{
 						if (this.block_dust_variant == 1)
 						{
@@ -1939,7 +1939,7 @@ public partial class Block : BaseObj
 	/// </summary>
 	private void SetShadow(BlockAnimStates type)
 	{
-		if (this.block_type == 10 || this.block_type == 11 || this.block_type == 14)
+		if (this.block_type == BOMB || this.block_type == CHAIN_LIGHT || this.block_type == RAINBOW)
 		{
 			switch (type)
 			{
@@ -1949,7 +1949,7 @@ public partial class Block : BaseObj
 					ChangeShadow cs = (ChangeShadow)this.create_block_from_newborn.GetComponentInChildren(typeof(ChangeShadow));
 					if (cs != null)
 					{
-						if (this.block_type == 14)
+						if (this.block_type == RAINBOW)
 						{
 							cs.renderer.material = ResLoader.rainbow_shadow_from_newborn;
 						}
@@ -1968,7 +1968,7 @@ public partial class Block : BaseObj
 					ChangeShadow cs = (ChangeShadow)this.create_block_over.GetComponentInChildren(typeof(ChangeShadow));
 					if (cs != null)
 					{
-						if (this.block_type == 14)
+						if (this.block_type == RAINBOW)
 						{
 							cs.renderer.material = ResLoader.rainbow_shadow_push;
 						}
@@ -1985,7 +1985,7 @@ public partial class Block : BaseObj
 					ChangeShadow cs = (ChangeShadow)this.create_block_press.GetComponentInChildren(typeof(ChangeShadow));
 					if (cs != null)
 					{
-						if (this.block_type == 14)
+						if (this.block_type == RAINBOW)
 						{
 							cs.renderer.material = ResLoader.rainbow_shadow_push_2;
 						}
@@ -2002,7 +2002,7 @@ public partial class Block : BaseObj
 					ChangeShadow cs = (ChangeShadow)this.create_block_move.GetComponentInChildren(typeof(ChangeShadow));
 					if (cs != null)
 					{
-						if (this.block_type == 14)
+						if (this.block_type == RAINBOW)
 						{
 							cs.renderer.material = ResLoader.rainbow_shadow_fly;
 						}
@@ -2019,7 +2019,7 @@ public partial class Block : BaseObj
 					ChangeShadow cs = (ChangeShadow)this.create_block_deselect.GetComponentInChildren(typeof(ChangeShadow));
 					if (cs != null)
 					{
-						if (this.block_type == 14)
+						if (this.block_type == RAINBOW)
 						{
 							cs.renderer.material = ResLoader.rainbow_shadow_deselect;
 						}

@@ -143,8 +143,8 @@ public class ShowWay : BaseObj
 						// CalcPath, so a route can end on a character, an artefact or block type
 						// 18. It is set back to 1 after the search. Both steps test the same
 						// condition, so they must stay paired.
-						if(level.type_showing_object == 255){
-							if(ch != null || bl != null && (bl.block_type == 18 || IsArtefact(bl.block_type))){
+						if(level.type_showing_object == CHARACTER_HERO){
+							if(ch != null || bl != null && (bl.block_type == DOOR || IsArtefact(bl.block_type))){
 								// убираем данный блок из пути для героя
 								level.pathfinding_map_for_hero[column, row] = 0;
 							}
@@ -158,7 +158,7 @@ public class ShowWay : BaseObj
 							}
 							if(selected == false && column != -1
 							   && level.CalcPath(out path_final_vector, out path_final, hero_point.column, hero_point.row, column, row)){
-								if(level.type_showing_object == 255 && ch != null){
+								if(level.type_showing_object == CHARACTER_HERO && ch != null){
 									speak_cursor = true;
 								}
 								// Only path_final is used to build the tiles, and the vector form
@@ -186,10 +186,10 @@ public class ShowWay : BaseObj
 									// With type 255 the route stops with an arrow at a door, or
 									// before a character or artefact. Each drawn arrow ends the
 									// loop through the break below.
-									if(level.type_showing_object == 255 && level.CheckDoor(current_point)){
+									if(level.type_showing_object == CHARACTER_HERO && level.CheckDoor(current_point)){
 										change_with_arrow = true;
 									}
-									if(level.type_showing_object == 255 && change_with_arrow == false){
+									if(level.type_showing_object == CHARACTER_HERO && change_with_arrow == false){
 										if(level.CheckCharacters(next_point) || level.CheckArtefact(next_point)){
 											change_with_arrow = true;
 										}
@@ -478,8 +478,8 @@ public class ShowWay : BaseObj
 									TransparencyBlocksClear();
 								}
 							}
-						if(level.type_showing_object == 255){
-							if(ch != null || bl != null && (bl.block_type == 18 || IsArtefact(bl.block_type))){
+						if(level.type_showing_object == CHARACTER_HERO){
+							if(ch != null || bl != null && (bl.block_type == DOOR || IsArtefact(bl.block_type))){
 								// возвращаем блок снова в путь для героя
 								level.pathfinding_map_for_hero[column, row] = 1;
 							}
