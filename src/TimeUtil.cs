@@ -20,10 +20,10 @@ public class TimeUtil : MonoBehaviour {
     }
 
 	void Start () {
-        StartCoroutine(C());
+        StartCoroutine(WaitAndLog());
 	}
 
-    IEnumerator C() {
+    IEnumerator WaitAndLog() {
         yield return WaitForGameSeconds(2);
         Debug.Log("Blabla!");	}
 }
