@@ -1247,7 +1247,7 @@ public partial class Block : BaseObj
 						this.door_ac.SetAnimation(1);
 						this.door_open_anim = true;
 					}
-					// door_open_pause is never reset in the shown code, so the 0.1 s pause happens
+					// door_open_pause is never reset, so the 0.1 s pause happens
 					// only on the first entry.
 					if (this.door_open_anim == true && this.door_ac.IsCurrentAnimationFinished() == true)
 					{
