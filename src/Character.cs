@@ -118,7 +118,7 @@ public partial class Character : BaseObj {
              
         // Only a nexus that is placed on the level, and does not spawn in, gets a life bar for the
         // fight.
-        if(character_type == 250 && !is_nexus_spawn)
+        if(character_type == CHARACTER_NEXUS && !is_nexus_spawn)
         {
         	create_life_indicator = (GameObject)Instantiate(life_indicator, transform.position, Quaternion.identity);
         	curr_life = max_life;
@@ -127,7 +127,7 @@ public partial class Character : BaseObj {
 
         // A nexus, placed or spawned, enters through the door sequence with bubble effects. Every
         // other character starts idling.
-        if(is_nexus_spawn || character_type == 250)  //если это появляющиейся нексус или нексус (не сказочная фея)
+        if(is_nexus_spawn || character_type == CHARACTER_NEXUS)  //если это появляющиейся нексус или нексус (не сказочная фея)
         {
             StartCoroutine("WaitAndStartBubblesEffect", sleep_nexus_bubbles_time);
             ChangeState(CharacterStates.APPEAR);
@@ -183,7 +183,7 @@ public partial class Character : BaseObj {
         //end
 
         // тень для Nexus'а
-        if(character_type == 250 || character_type == 247) //проверяем кто этот нексус
+        if(character_type == CHARACTER_NEXUS || character_type == CHARACTER_NEXUS_SPAWN) //проверяем кто этот нексус
 		{
             // The shadow is shown only when a back tile stands in the cell to the left of the
             // character.
@@ -197,7 +197,7 @@ public partial class Character : BaseObj {
             }
         }
 
-        if(character_type == 252)   //для нексуса гоблина
+        if(character_type == CHARACTER_GOBLIN_MAG)   //для нексуса гоблина
         {
             if(level.FindBackTile(column - 1, row) == null)     //если перед нексусом в указанной клетке нет траффарета
             {
@@ -281,15 +281,15 @@ public partial class Character : BaseObj {
         // because of that dialog.
         if(check_dialog && Level.dialogue_script.CheckStartedDialogue() == 0)
         {
-            if(character_type == 248)
+            if(character_type == CHARACTER_SCARECROW)
             {
                 Level.sound_control.PlaySound("scarecrow_magic", transform.position);
             }
-            if(character_type == 252)
+            if(character_type == CHARACTER_GOBLIN_MAG)
             {
                 StartCoroutine(WaitAndPlaySound(sleep_effect_time, "goblin_mag_magic", transform.position));
             }
-            if(character_type == 250 || character_type == 247)
+            if(character_type == CHARACTER_NEXUS || character_type == CHARACTER_NEXUS_SPAWN)
             {
                 Level.sound_control.PlaySound("nexus_magic", transform.position);
             }
@@ -384,22 +384,22 @@ public partial class Character : BaseObj {
             	{
                     switch(character_type)
                     {
-                    	case 254:
+                    	case CHARACTER_GOBLIN:
                     		Level.sound_control.PlaySound("goblin_static", transform.position);
                     		break;
-                    	case 252:
+                    	case CHARACTER_GOBLIN_MAG:
                     		Level.sound_control.PlaySound("goblin_mag_static", transform.position);
                     		break;
-                    	case 251:
+                    	case CHARACTER_HARE:
                     		Level.sound_control.PlaySound("hare_static", transform.position);
                     		break;
-                    	case 249:
+                    	case CHARACTER_HARE_POSTMAN:
                     		Level.sound_control.PlaySound("hare_postman_static", transform.position);
                     		break;
-                    	case 250:
+                    	case CHARACTER_NEXUS:
                     		Level.sound_control.PlaySound("nexus_static", transform.position);
                     		break;
-                    	case 248:
+                    	case CHARACTER_SCARECROW:
                     		Level.sound_control.PlaySound("scarecrow_static", transform.position);
                     		break;
                     }
@@ -430,7 +430,7 @@ public partial class Character : BaseObj {
                 }
                 current_animations = create_character_magic.GetComponentsInChildren<AnimatedTexture>();
 
-                if(character_type == 250 || character_type == 247) //проверяем нексус и диспелл-1 и 2
+                if(character_type == CHARACTER_NEXUS || character_type == CHARACTER_NEXUS_SPAWN) //проверяем нексус и диспелл-1 и 2
                 {
                     // When a START_NEXUS dialog exists, the magic animation is left paused here.
                     // Update starts it after pause_time runs out, so sound and effect wait for the
@@ -460,15 +460,15 @@ public partial class Character : BaseObj {
                     }
 
                     // The scarecrow speaks its line on about half of the magic casts.
-                    if(character_type == 248 && Random.Range(0, 100) < 50) //для пугала проигрывает фразу иногда 
+                    if(character_type == CHARACTER_SCARECROW && Random.Range(0, 100) < 50) //для пугала проигрывает фразу иногда 
                     {
                         Level.sound_control.PlaySound("scarecrow_magic", transform.position);
                     }
-                    if(character_type == 252)
+                    if(character_type == CHARACTER_GOBLIN_MAG)
                     {
                         Level.sound_control.PlaySound("goblin_mag_magic", transform.position);
                     }
-                    if(character_type == 250 || character_type == 247)
+                    if(character_type == CHARACTER_NEXUS || character_type == CHARACTER_NEXUS_SPAWN)
                     {
                         Level.sound_control.PlaySound("nexus_magic", transform.position);
                     }

@@ -325,23 +325,23 @@ public partial class DialogueScript : BaseObj {
 	/// </summary>
 	Texture2D GetIconFromId(int id) {
 		switch (id) {
-		case 249:
+		case CHARACTER_HARE_POSTMAN:
 			return icon_character_hare_postman;
-		case 250:
+		case CHARACTER_NEXUS:
 			return icon_character_nexus;
-		case 251:
+		case CHARACTER_HARE:
 			return icon_character_hare;
-		case 252:
+		case CHARACTER_GOBLIN_MAG:
 			return icon_character_goblin_mag;
-		case 253:
+		case CHARACTER_WOOD:
 			return icon_character_wood;
-		case 254:
+		case CHARACTER_GOBLIN:
 			return icon_character_goblin;
-		case 255:
+		case CHARACTER_HERO:
 			return icon_character_hero;
-		case 999:
+		case CHARACTER_FAIRY:
 			return icon_character_fairy;
-		case 248:
+		case CHARACTER_SCARECROW:
 			return icon_character_hero;
 		}
 		return null;
@@ -378,7 +378,7 @@ public partial class DialogueScript : BaseObj {
 			return "";
 		}
 		
-		id_first = 251;
+		id_first = CHARACTER_HARE;
 		id_second = CHARACTER_FAIRY;
 
 		for (int i=0; i<2; i++) {
@@ -392,37 +392,37 @@ public partial class DialogueScript : BaseObj {
 				// one.
 				line = line.Replace("[E]","");
 				if (i == 0) {
-					id_first = 255;
+					id_first = CHARACTER_HERO;
 				}else{
-					id_second = 255;
+					id_second = CHARACTER_HERO;
 				}
 			}else if (id.Contains("[N]")) {
 				line = line.Replace("[N]","");
 				if (i == 0) {
-					id_first = 250;
+					id_first = CHARACTER_NEXUS;
 				}else{
-					id_second = 250;
+					id_second = CHARACTER_NEXUS;
 				}
 			}else if (id.Contains("[R]")) {
 				line = line.Replace("[R]","");
 				if (i == 0) {
-					id_first = 251;
+					id_first = CHARACTER_HARE;
 				}else{
-					id_second = 251;
+					id_second = CHARACTER_HARE;
 				}
 			}else if (id.Contains("[G]")) {
 				line = line.Replace("[G]","");
 				if (i == 0) {
-					id_first = 254;
+					id_first = CHARACTER_GOBLIN;
 				}else{
-					id_second = 254;
+					id_second = CHARACTER_GOBLIN;
 				}
 			}else if (id.Contains("[M]")) {
 				line = line.Replace("[M]","");
 				if (i == 0) {
-					id_first = 252;
+					id_first = CHARACTER_GOBLIN_MAG;
 				}else{
-					id_second = 252;
+					id_second = CHARACTER_GOBLIN_MAG;
 				}
 			}else if (id.Contains("[L]")) {
 				line = line.Replace("[L]","");
@@ -434,16 +434,16 @@ public partial class DialogueScript : BaseObj {
 			}else if (id.Contains("[S]")) {
 				line = line.Replace("[S]","");
 				if (i == 0) {
-					id_first = 248;
+					id_first = CHARACTER_SCARECROW;
 				}else{
-					id_second = 248;
+					id_second = CHARACTER_SCARECROW;
 				}
 			}else if (id.Contains("[P]")) {
 				line = line.Replace("[P]","");
 				if (i == 0) {
-					id_first = 249;
+					id_first = CHARACTER_HARE_POSTMAN;
 				}else{
-					id_second = 249;
+					id_second = CHARACTER_HARE_POSTMAN;
 				}
 			}
 

@@ -362,7 +362,7 @@ public partial class Hero : BaseObj
                 level.showing_object = (GameObject)Instantiate(ResLoader.girl_for_way,
                                                        new Vector3(CalcPosX(column), 0f, CalcPosY(row)),
                                                        Quaternion.identity);
-                level.type_showing_object = 255;
+                level.type_showing_object = CHARACTER_HERO;
             }
         }
     }
@@ -2043,7 +2043,7 @@ public partial class Hero : BaseObj
             {
                 Level.sound_control.PlaySound("hero_gameover", girl_pos);
 
-                Character character = level.FindCharacter(250);
+                Character character = level.FindCharacter(CHARACTER_NEXUS);
                 if (character != null)
                 {
                     StartCoroutine(WaitAndPlaySound(0.5f, "nexus_win", character.transform.position));
