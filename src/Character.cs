@@ -219,7 +219,7 @@ public partial class Character : BaseObj {
             wait_dialog = false;
         }
         
-        if(dialog_started && wait_end_dialog && Level.dialogue_script.CheckStartedDialogue() == 0)
+        if(dialog_started && wait_end_dialog && Level.dialogue_script.CheckStartedDialogue() == DialogueState.isNotStarted)
         {
             dialog_started = false;
             wait_end_dialog = false;
@@ -279,7 +279,7 @@ public partial class Character : BaseObj {
         WaitEndAndChangeState();
         // Runs once, after the START_NEXUS dialog ends. It plays what the MAGIC state skipped
         // because of that dialog.
-        if(check_dialog && Level.dialogue_script.CheckStartedDialogue() == 0)
+        if(check_dialog && Level.dialogue_script.CheckStartedDialogue() == DialogueState.isNotStarted)
         {
             if(character_type == CHARACTER_SCARECROW)
             {

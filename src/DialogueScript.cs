@@ -169,7 +169,7 @@ public partial class DialogueScript : BaseObj {
 		if(dialogue_started || dialogue_fairy_started){
 			return dialogue_number;
 		}else{
-			return 0;
+			return DialogueState.isNotStarted;
 		}
 	}
 	
