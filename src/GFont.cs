@@ -29,7 +29,7 @@ public class GFont : ScriptableObject {
 			// value will be null when root < Char > is found
 			if (value == null)
 				return;
-			GChar[] res = (GChar[])value;
+			GChar[] res = value;
 			list.Clear();		
 			foreach (GChar gchar in res)
 			{
