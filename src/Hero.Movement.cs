@@ -3,7 +3,7 @@ using UnityEngine;
 public partial class Hero : BaseObj
 {
 	/// <summary>
-	/// The character that comes with the fairy's restart question (Level.3.cs:927): the upper 16
+	/// The character that comes with the fairy's restart question (Level.WaitAndStartRestartDialog): the upper 16
 	/// bits hold a cell number, and only when it is 1 does the low byte give the character's type.
 	/// 0 means none.
 	/// </summary>
@@ -46,7 +46,7 @@ public partial class Hero : BaseObj
 		current_state = HeroAnimStates.ENTER;
 		next_state = HeroAnimStates.ENTER;
 
-		// A walk speeds up in the middle of a long segment as a moving block does (Block.cs:249-252).
+		// A walk speeds up in the middle of a long segment as a moving block does (Block's rotate_acceleration and distances).
 		rotate_acceleration = 1.6f;
 		distance_for_start_rotate = 40f;
 		distance_for_finish_rotate = 40f;
