@@ -275,7 +275,7 @@ public partial class GamePausedWindow : MonoBehaviour
 		int pn = InsertHighScore.GetPackNum ( lastlevel );
 		int lp = InsertHighScore.GetLevelInPackNum(lastlevel);
 		// Within pack 1, levels with an in-pack number below 3 lead back to the main menu, and all
-		// other levels lead to the map. SubFunc1 uses the same rule.
+		// other levels lead to the map. AskGoToMainMenu uses the same rule.
 		if ((pn == 1) && (lp < 3))
 		{
 			but_text = "Main Menu";
@@ -307,7 +307,7 @@ public partial class GamePausedWindow : MonoBehaviour
 		}
 	}
 
-	public void SubFunc1()
+	public void AskGoToMainMenu()
 	{
 		int lastl = InsertHighScore.GetLastLevelEasy ();
 		int pn = InsertHighScore.GetPackNum ( lastl );
@@ -328,7 +328,7 @@ public partial class GamePausedWindow : MonoBehaviour
 	}
 	public void Function()
 	{
-		SubFunc1();
+		AskGoToMainMenu();
 		game_paused_window_show = true;
 		are_you_sure_window_show = true;
 		yesno_mode = true;
@@ -336,7 +336,7 @@ public partial class GamePausedWindow : MonoBehaviour
 
 	public void Function2()
 	{
-		SubFunc1();
+		AskGoToMainMenu();
 		are_you_sure_window_show = true;
 		yesno_mode = true;
 	}
