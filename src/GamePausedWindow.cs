@@ -551,7 +551,7 @@ public partial class GamePausedWindow : MonoBehaviour
 				RestoreDialogue();
 				// OK writes to storage. Cancel only reloads the stored values, so every preview
 				// change made since opening the panel is undone.
-				InsertHighScore.SetOptionsFromDisc ( sound_volume, music_volume, fullscreen_toggle, custom_cursor_toggle, brightness_value);
+				InsertHighScore.SetOptionsToDisc ( sound_volume, music_volume, fullscreen_toggle, custom_cursor_toggle, brightness_value);
 				
 				MusicButton.max_volume = music_volume;
 				MusicButton.max_volume_sounds = sound_volume;

@@ -76,7 +76,7 @@ public class InsertHighScore : MonoBehaviour
 		PlayerPrefs.SetInt("AlreadyLaunched", int_value);
 		already_launched = boobs;		
 		SetDefaultHighScores();
-		SetOptionsFromDisc(100, 50, true, true, 0.8f);
+		SetOptionsToDisc(100, 50, true, true, 0.8f);
 	}
 
 
@@ -1509,7 +1509,7 @@ public class InsertHighScore : MonoBehaviour
 	}
 	
 	
-	public static void SetOptionsFromDisc(float sound_vol, float music_vol, bool fullscreen, bool custom_cursor, float brightness_value)
+	public static void SetOptionsToDisc(float sound_vol, float music_vol, bool fullscreen, bool custom_cursor, float brightness_value)
 	{
 		PlayerPrefs.SetFloat("SoundVolume", sound_vol);
 		PlayerPrefs.SetFloat("MusicVolume", music_vol);
@@ -1535,7 +1535,7 @@ public class InsertHighScore : MonoBehaviour
 
 
 	/// <summary>
-	/// The music volume comes first here, unlike the order in SetOptionsFromDisc.
+	/// The music volume comes first here, unlike the order in SetOptionsToDisc.
 	/// </summary>
 	public static void SetSoundAndMusicVolume(float music_vol, float sound_vol)
 	{

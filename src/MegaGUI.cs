@@ -2211,7 +2211,7 @@ public partial class MegaGUI : MonoBehaviour
     {
         yield return new WaitForSeconds(0.5f);
 
-        InsertHighScore.SetOptionsFromDisc(sound_volume, music_volume, fullscreen_toggle, custom_cursor_toggle, brightness_value);
+        InsertHighScore.SetOptionsToDisc(sound_volume, music_volume, fullscreen_toggle, custom_cursor_toggle, brightness_value);
         InsertHighScore.SetOptionsShowDialogues(GameSettings.flag_show_dialogues);
 		InsertHighScore.SetOptionsHQ(GameSettings.FlagHQ);
 
