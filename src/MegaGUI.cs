@@ -1143,8 +1143,8 @@ public partial class MegaGUI : MonoBehaviour
                 // it against the list again before removing anything.
                 player_id_to_delete = i;
                 are_you_sure_message = "delete player " + (string)player_list[i] + "?";
-                func_yes = new FuncDelegate(TypeNameAreYouSureYes);
-                func_cancel = new FuncDelegate(TypeNameAreYouSureNo);
+                func_yes = new FuncDelegate(DeletePlayerAreYouSureYes);
+                func_cancel = new FuncDelegate(DeletePlayerAreYouSureNo);
             }
 			GUI.depth++;
             
@@ -1342,7 +1342,7 @@ public partial class MegaGUI : MonoBehaviour
         yesno_mode = false;
     }
     
-    private void TypeNameAreYouSureNo()
+    private void DeletePlayerAreYouSureNo()
     {
         HideMenu(target_2, false);
         ShowMenu(target, true);
@@ -1351,7 +1351,7 @@ public partial class MegaGUI : MonoBehaviour
         yesno_mode = false;
     }
     
-    private void TypeNameAreYouSureYes()
+    private void DeletePlayerAreYouSureYes()
     {    	
     	RemovePlayerProfile();
 
