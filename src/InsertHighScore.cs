@@ -1109,8 +1109,7 @@ public class InsertHighScore : MonoBehaviour
 		
 		if(GetLevelProgress(out progress) == true)
 		{
-			int last_played_level = GetLastLevel(progress); // прогресс по паку
-		    return last_played_level;
+			return GetLastLevel(progress); // прогресс по паку
 		}
 		
 		return 0;
@@ -1432,8 +1431,7 @@ public class InsertHighScore : MonoBehaviour
 	{
 		if(PlayerPrefs.HasKey("PlayerScore@"+MegaGUI.current_player) == true)
 		{
-			int score_now = PlayerPrefs.GetInt("PlayerScore@"+MegaGUI.current_player);
-			return score_now;
+			return PlayerPrefs.GetInt("PlayerScore@"+MegaGUI.current_player);
 		}
 
 		return -1;

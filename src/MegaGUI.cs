@@ -1802,20 +1802,16 @@ public partial class MegaGUI : MonoBehaviour
     {
         if (created_arrow != null)
         {
-            FadeController fc;
             Component[] fade_cs = created_arrow.GetComponentsInChildren<FadeController>();
             foreach (FadeController item in fade_cs)
             {
-                fc = item;
-                fc.Hide();
+                item.Hide();
             }
 
-            ParticleEmitter pe;
             Component[] particle_emitters = created_arrow.GetComponentsInChildren<ParticleEmitter>();
             foreach (ParticleEmitter item1 in particle_emitters)
             {
-                pe = item1;
-                pe.emit = false;
+                item1.emit = false;
             }
         }
         arrow_show = false;
@@ -2334,20 +2330,16 @@ public partial class MegaGUI : MonoBehaviour
                         if (created_arrow != null)
                         {
                             arrow_show = true;
-                            FadeController fc;
                             Component[] fade_cs = created_arrow.GetComponentsInChildren<FadeController>();
                             foreach (FadeController item in fade_cs)
                             {
-                                fc = item;
-                                fc.Show();
+                                item.Show();
                             }
 
-                            ParticleEmitter pe;
                             Component[] particle_emitters = created_arrow.GetComponentsInChildren<ParticleEmitter>();
                             foreach (ParticleEmitter item1 in particle_emitters)
                             {
-                                pe = item1;
-                                pe.emit = true;
+                                item1.emit = true;
                             }
                         }
                         need_show_arrow = false;
@@ -2708,20 +2700,16 @@ public partial class MegaGUI : MonoBehaviour
             dialogue_script.NextPhrase();
 				if (created_arrow != null)
 				{
-					FadeController fc;
 					Component[] fade_cs = created_arrow.GetComponentsInChildren<FadeController>();
 					foreach (FadeController item in fade_cs)
 					{
-						fc = item;
-						fc.Show();
+						item.Show();
 					}
 					
-					ParticleEmitter pe;
 					Component[] particle_emitters = created_arrow.GetComponentsInChildren<ParticleEmitter>();
 					foreach (ParticleEmitter item1 in particle_emitters)
 					{
-						pe = item1;
-						pe.emit = true;
+						item1.emit = true;
 					}
 				}
 		}

@@ -136,9 +136,7 @@ public partial class MouseCursor : MonoBehaviour {
 		
 		// Frames are read as 64 pixel wide strips of the texture; once the next frame's offset
 		// reaches the texture width the animation ends.
-		bool temp_expr = 64 * (int)frame_num + 1 < current_tx.width;
-		
-		if(temp_expr)
+		if(64 * (int)frame_num + 1 < current_tx.width)
 		{
 			// A negative offset steps through the strip, e.g. frame 2 gives -128.
 			cur_anim_counter =  -64 * (int)frame_num;
