@@ -32,9 +32,8 @@ public class LogoData
         set {
             // Assigning null leaves the current logos in place.
             if (value == null) return;
-            Logo[] logoArray = (Logo[])value;
             listLogos.Clear();
-            foreach (Logo logo in logoArray)
+            foreach (Logo logo in value)
                 listLogos.Add(logo);
         }
     }
