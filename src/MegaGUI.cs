@@ -1143,8 +1143,8 @@ public partial class MegaGUI : MonoBehaviour
                 // it against the list again before removing anything.
                 player_id_to_delete = i;
                 are_you_sure_message = "delete player " + (string)player_list[i] + "?";
-                func_yes = new FuncDelegate(TypeNameAreYouSureYes);
-                func_cancel = new FuncDelegate(TypeNameAreYouSureNo);
+                func_yes = new FuncDelegate(DeletePlayerAreYouSureYes);
+                func_cancel = new FuncDelegate(DeletePlayerAreYouSureNo);
             }
 			GUI.depth++;
             
@@ -1342,7 +1342,7 @@ public partial class MegaGUI : MonoBehaviour
         yesno_mode = false;
     }
     
-    private void TypeNameAreYouSureNo()
+    private void DeletePlayerAreYouSureNo()
     {
         HideMenu(target_2, false);
         ShowMenu(target, true);
@@ -1351,7 +1351,7 @@ public partial class MegaGUI : MonoBehaviour
         yesno_mode = false;
     }
     
-    private void TypeNameAreYouSureYes()
+    private void DeletePlayerAreYouSureYes()
     {    	
     	RemovePlayerProfile();
 
@@ -1802,20 +1802,16 @@ public partial class MegaGUI : MonoBehaviour
     {
         if (created_arrow != null)
         {
-            FadeController fc;
             Component[] fade_cs = created_arrow.GetComponentsInChildren<FadeController>();
             foreach (FadeController item in fade_cs)
             {
-                fc = item;
-                fc.Hide();
+                item.Hide();
             }
 
-            ParticleEmitter pe;
             Component[] particle_emitters = created_arrow.GetComponentsInChildren<ParticleEmitter>();
             foreach (ParticleEmitter item1 in particle_emitters)
             {
-                pe = item1;
-                pe.emit = false;
+                item1.emit = false;
             }
         }
         arrow_show = false;
@@ -2211,7 +2207,7 @@ public partial class MegaGUI : MonoBehaviour
     {
         yield return new WaitForSeconds(0.5f);
 
-        InsertHighScore.SetOptionsFromDisc(sound_volume, music_volume, fullscreen_toggle, custom_cursor_toggle, brightness_value);
+        InsertHighScore.SetOptionsToDisc(sound_volume, music_volume, fullscreen_toggle, custom_cursor_toggle, brightness_value);
         InsertHighScore.SetOptionsShowDialogues(GameSettings.flag_show_dialogues);
 		InsertHighScore.SetOptionsHQ(GameSettings.FlagHQ);
 
@@ -2334,20 +2330,16 @@ public partial class MegaGUI : MonoBehaviour
                         if (created_arrow != null)
                         {
                             arrow_show = true;
-                            FadeController fc;
                             Component[] fade_cs = created_arrow.GetComponentsInChildren<FadeController>();
                             foreach (FadeController item in fade_cs)
                             {
-                                fc = item;
-                                fc.Show();
+                                item.Show();
                             }
 
-                            ParticleEmitter pe;
                             Component[] particle_emitters = created_arrow.GetComponentsInChildren<ParticleEmitter>();
                             foreach (ParticleEmitter item1 in particle_emitters)
                             {
-                                pe = item1;
-                                pe.emit = true;
+                                item1.emit = true;
                             }
                         }
                         need_show_arrow = false;
@@ -2708,20 +2700,16 @@ public partial class MegaGUI : MonoBehaviour
             dialogue_script.NextPhrase();
 				if (created_arrow != null)
 				{
-					FadeController fc;
 					Component[] fade_cs = created_arrow.GetComponentsInChildren<FadeController>();
 					foreach (FadeController item in fade_cs)
 					{
-						fc = item;
-						fc.Show();
+						item.Show();
 					}
 					
-					ParticleEmitter pe;
 					Component[] particle_emitters = created_arrow.GetComponentsInChildren<ParticleEmitter>();
 					foreach (ParticleEmitter item1 in particle_emitters)
 					{
-						pe = item1;
-						pe.emit = true;
+						item1.emit = true;
 					}
 				}
 		}
