@@ -258,19 +258,19 @@ public class MusicButton : MonoBehaviour {
 			state_music_mode = value;
 			if(state_music_mode == 0)
 			{
-				SetMaterial child_normal_sm = (SetMaterial)child_normal.GetComponent<SetMaterial>();
+				SetMaterial child_normal_sm = child_normal.GetComponent<SetMaterial>();
 				if(child_normal_sm != null)
 				{
 					child_normal_sm.SetNewMaterial(0,normal_mat_none);
 				}
 				
-				SetMaterial child_hover_sm = (SetMaterial)child_hover.GetComponent<SetMaterial>();
+				SetMaterial child_hover_sm = child_hover.GetComponent<SetMaterial>();
 				if(child_hover_sm != null)
 				{
 					child_hover_sm.SetNewMaterial(0,hover_mat_none);
 				}
 				
-				SetMaterial pressed_sm = (SetMaterial)child_pressed.GetComponent<SetMaterial>();
+				SetMaterial pressed_sm = child_pressed.GetComponent<SetMaterial>();
 				if(pressed_sm != null)
 				{
 					pressed_sm.SetNewMaterial(0,pressed_mat_none);
@@ -281,19 +281,19 @@ public class MusicButton : MonoBehaviour {
 			}
 			else if(state_music_mode == 1)
 			{
-				SetMaterial child_normal_sm = (SetMaterial)child_normal.GetComponent<SetMaterial>();
+				SetMaterial child_normal_sm = child_normal.GetComponent<SetMaterial>();
 				if(child_normal_sm != null)
 				{
 					child_normal_sm.SetNewMaterial(0,normal_mat_1);
 				}
 				
-				SetMaterial child_hover_sm = (SetMaterial)child_hover.GetComponent<SetMaterial>();
+				SetMaterial child_hover_sm = child_hover.GetComponent<SetMaterial>();
 				if(child_hover_sm != null)
 				{
 					child_hover_sm.SetNewMaterial(0,hover_mat_1);
 				}
 				
-				SetMaterial pressed_sm = (SetMaterial)child_pressed.GetComponent<SetMaterial>();
+				SetMaterial pressed_sm = child_pressed.GetComponent<SetMaterial>();
 				if(pressed_sm != null)
 				{
 					pressed_sm.SetNewMaterial(0,pressed_mat_1);
@@ -306,19 +306,19 @@ public class MusicButton : MonoBehaviour {
 				// Any value other than 0 or 1, including -1 from a press, becomes full volume.
 				state_music_mode = 2;
 				
-				SetMaterial child_normal_sm = (SetMaterial)child_normal.GetComponent<SetMaterial>();
+				SetMaterial child_normal_sm = child_normal.GetComponent<SetMaterial>();
 				if(child_normal_sm != null)
 				{
 					child_normal_sm.SetNewMaterial(0,normal_mat_2);
 				}
 				
-				SetMaterial child_hover_sm = (SetMaterial)child_hover.GetComponent<SetMaterial>();
+				SetMaterial child_hover_sm = child_hover.GetComponent<SetMaterial>();
 				if(child_hover_sm != null)
 				{
 					child_hover_sm.SetNewMaterial(0,hover_mat_2);
 				}
 				
-				SetMaterial pressed_sm = (SetMaterial)child_pressed.GetComponent<SetMaterial>();
+				SetMaterial pressed_sm = child_pressed.GetComponent<SetMaterial>();
 				if(pressed_sm != null)
 				{
 					pressed_sm.SetNewMaterial(0,pressed_mat_2);

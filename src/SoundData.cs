@@ -31,7 +31,7 @@ public class SoundData : ScriptableObject
 				return;
 			}
 		
-			GroupItem[] array = (GroupItem[])value;
+			GroupItem[] array = value;
 			group_list.Clear();
 			foreach(GroupItem item in array)
 			{	
@@ -57,7 +57,7 @@ public class SoundData : ScriptableObject
 				return;
 			}
 		
-			SoundItem[] array = (SoundItem[])value;
+			SoundItem[] array = value;
 			list.Clear();
 			foreach(SoundItem item in array)
 			{	
