@@ -148,9 +148,9 @@ public class RewardsLogic:MonoBehaviour
 		gem_array_list.Add(tr);
 		Invoke("EnableTrue", time);
 		if(to_open_door_or_not_to_open_door)
-			StartCoroutine(Cor(doors[tr.type-1], time+0.2f));
+			StartCoroutine(DelayedOpenDoor(doors[tr.type-1], time+0.2f));
 	}
-	IEnumerator Cor(GameObject go, float delay)
+	IEnumerator DelayedOpenDoor(GameObject go, float delay)
 	{
 		yield return new WaitForSeconds(delay);
 		go.SendMessage("SetState", true);
