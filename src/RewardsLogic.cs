@@ -10,7 +10,7 @@ public class RewardsLogic:MonoBehaviour
 	public GameObject[] doors;
 
 	bool flag = false;
-	RewardsGemLogic	tmp_rend;
+	RewardsGemLogic	tmp_gem;
 
 	float new_gem_show_delay_start = 2.0f;
 	float gem_appear_speed = 3f;
@@ -76,7 +76,7 @@ public class RewardsLogic:MonoBehaviour
 			{
 				if(rgl.id>(gem_quantity_on_pole[rgl.type-1]-gems_per_pole_delta[rgl.type-1]))
 				{
-					tmp_rend = rgl;
+					tmp_gem = rgl;
 					rgl.renderer.enabled = false;
 					bool ds = false;
 					// Id 20 is the gem that opens the door of its type; the viewed flag makes the
@@ -93,7 +93,7 @@ public class RewardsLogic:MonoBehaviour
 
 						// Each new gem is scheduled later than the previous one: 2.0 s, then 2.5
 						// s, then 3.0 s with the default settings.
-						DelayedEnableTrue(tmp_rend, new_gem_show_delay_start+(add)*new_gem_show_delay, ds);
+						DelayedEnableTrue(tmp_gem, new_gem_show_delay_start+(add)*new_gem_show_delay, ds);
 					
 					add+=counter_increment_speed;
 						
@@ -141,14 +141,14 @@ public class RewardsLogic:MonoBehaviour
 			gem_fx_tmp.transform.parent = tr;
 		}
 	}
-	void DelayedEnableTrue(RewardsGemLogic tr, float time, bool to_open_door_or_not_to_open_door)
+	void DelayedEnableTrue(RewardsGemLogic gem, float time, bool to_open_door_or_not_to_open_door)
 	{
 		// The queue is first in, first out, so each Invoke of EnableTrue reveals the next queued
 		// gem in order.
-		gem_array_list.Add(tr);
+		gem_array_list.Add(gem);
 		Invoke("EnableTrue", time);
 		if(to_open_door_or_not_to_open_door)
-			StartCoroutine(DelayedOpenDoor(doors[tr.type-1], time+0.2f));
+			StartCoroutine(DelayedOpenDoor(doors[gem.type-1], time+0.2f));
 	}
 	IEnumerator DelayedOpenDoor(GameObject go, float delay)
 	{
