@@ -39,7 +39,7 @@ public class BlackFader : MonoBehaviour
         if (fade_alpha != 0f)
         {
             GUI.color = fade_texture_alpha;
-            Rect rect = new Rect(0f, 0f, (float)Screen.width, (float)Screen.height);
+            Rect rect = new Rect(0f, 0f, Screen.width, Screen.height);
             GUI.DrawTexture(rect, fade_texture);
             // GUI.color is global GUI state. It is reset so later GUI drawing is not tinted with
             // this alpha.

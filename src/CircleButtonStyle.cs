@@ -116,7 +116,7 @@ public class CircleButtonStyle : UIButton {
 		base.Start();
 		
 		if(ui_skin != null)
-			basic_button_style = (GUIStyle)ui_skin.GetStyle("button");
+			basic_button_style = ui_skin.GetStyle("button");
 		else
 			Debug.Log("FairyWarning: no ui_skin present on instance of CircleButtonStyle");
 		

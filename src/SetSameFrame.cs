@@ -8,7 +8,7 @@ public class SetSameFrame : MonoBehaviour {
 	void Start () {
 		// Includes this object's own AnimatedTexture, which the loop skips.
 		anims = transform.parent.GetComponentsInChildren<AnimatedTexture> ();
-		at = GetComponent<AnimatedTexture> () as AnimatedTexture;
+		at = GetComponent<AnimatedTexture> ();
 		
 	}
 	

@@ -379,16 +379,16 @@ public class UIControl3D : MonoBehaviour
     private void Start()
     {
         // Finds the children by name on the parent; missing N, H or P leaves the fields null.
-        child_normal = (Transform)transform.parent.Find("N");
-        child_hover = (Transform)transform.parent.Find("H");
-        child_pressed = (Transform)transform.parent.Find("P");
-        child_fx = (Transform)transform.parent.Find("button_fx");
+        child_normal = transform.parent.Find("N");
+        child_hover = transform.parent.Find("H");
+        child_pressed = transform.parent.Find("P");
+        child_fx = transform.parent.Find("button_fx");
         if (child_fx != null)
             p_emitter_fx = child_fx.GetComponent(typeof(ParticleEmitter)) as ParticleEmitter;
-        child_fx_pressed = (Transform)transform.parent.Find("button_fx_pressed");
+        child_fx_pressed = transform.parent.Find("button_fx_pressed");
         if (child_fx_pressed != null)
             p_emitter_fx_pressed = child_fx_pressed.GetComponent(typeof(ParticleEmitter)) as ParticleEmitter;
-        child_fx_pressed_global = (Transform)transform.parent.Find("button_fx_pressed_global");
+        child_fx_pressed_global = transform.parent.Find("button_fx_pressed_global");
         if (child_fx_pressed_global != null)
             p_emitter_fx_pressed_global = child_fx_pressed_global.GetComponent(typeof(ParticleEmitter)) as ParticleEmitter;
         AdjustAlpha(child_hover, 0);
