@@ -14,13 +14,10 @@ public class SmoothRandom
         // when you call GetVector3, not between calls.
 		float time_val = UnityEngine.Time.time * 0.01f * speed;
 
-        UnityEngine.Vector3 vec3 = 
-			new UnityEngine.Vector3( 
+        return new UnityEngine.Vector3( 
 				Get().HybridMultifractal( time_val, 15.73f, 0.58f ),
 				Get().HybridMultifractal( time_val, 63.94f, 0.58f ),
 				Get().HybridMultifractal( time_val, 0.2f, 0.58f ) );
-
-        return vec3;
     }
 
     /// Returns a smoothly varying random float between -1 and 1.
