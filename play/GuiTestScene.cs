@@ -44,7 +44,7 @@ public static partial class Scenes
 		round.tx_button_disable = FxArt.Disc("tx_button_disable", 64);
 		circle.AddComponent<CircleGUITest>();
 
-		new GameObject("DD1").AddComponent<DD1>().SelectedListItem = -1;
+		new GameObject("ResolutionDropDown").AddComponent<ResolutionDropDown>().SelectedListItem = -1;
 		new GameObject("ProgressBar").AddComponent<SupaDupaProgressBar>();
 
 		// A 3D button with its debug readout of the N, H and P alphas.

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 /// Resolution dropdown drawn with immediate-mode GUI; picking an entry switches the screen to that
 /// size in fullscreen.
 /// </summary>
-public class DD1 : MonoBehaviour {
+public class ResolutionDropDown : MonoBehaviour {
 	// The box with the caption and the toggle, wide enough for both; the list opens under it.
 	private Rect DropDownRect = new Rect(20f, 210f, 180f, 24f);
 	private Vector2 ListScrollPos;
