@@ -28,11 +28,10 @@ public class GChar {
 	/// Each part is truncated toward zero, so x 3.7 is written as "3".
 	/// </summary>
 	public static string RectToString(Rect _rect){
-		string str = ((int)_rect.x).ToString() + " "
+		return ((int)_rect.x).ToString() + " "
 			+ ((int)_rect.y).ToString() +" "
 			+ ((int)_rect.width).ToString()+ " " 
 			+ ((int)_rect.height).ToString();
-		return str;
 	}
 	
 	/// <summary>
@@ -41,19 +40,16 @@ public class GChar {
 	/// </summary>
 	public static Rect StringToRect(string s){
 		string[] s_items = s.Split(new char[]{' '});
-		Rect r = new Rect(float.Parse(s_items[0]), float.Parse(s_items[1]), float.Parse(s_items[2]), float.Parse(s_items[3]));
-		return r;
+		return new Rect(float.Parse(s_items[0]), float.Parse(s_items[1]), float.Parse(s_items[2]), float.Parse(s_items[3]));
 	}
 	
 	public static string Vector2ToString(Vector2 vec2){
-		string str = ((int)(vec2.x)).ToString()+" "+((int)(vec2.y)).ToString();
-		return str;
+		return ((int)(vec2.x)).ToString()+" "+((int)(vec2.y)).ToString();
 	}
 	
 	public static Vector2 StringToVector2(string s){
 		string[] s_items = s.Split(new char[]{' '});
-		Vector2 v = new Vector2(float.Parse(s_items[0]), float.Parse(s_items[1]));
-		return v;
+		return new Vector2(float.Parse(s_items[0]), float.Parse(s_items[1]));
 	}
 	
 	
